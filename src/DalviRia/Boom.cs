@@ -1,0 +1,9 @@
+namespace DalviRia
+{
+    /// <summary>
+    /// 炸弹
+    /// </summary>
+    internal class Boom : FireBall
+    {
+    }
+}

@@ -1,0 +1,41 @@
+namespace DalviRia {
+    public class EndlessBallMoveCtrl : BallMoveCtrl {
+
+        public EndlessBallMoveCtrl(int roadIndex) : base(roadIndex)
+        {
+        }
+        public override void EnterLevelHandle()
+        {
+            ReduceEnterSpeed();
+            RuningTimeHandle();
+        }
+
+        public override bool RuningTimeHandle()
+        {
+            if (JudgeInserting())
+                return true;
+            CheckEliminate(false);
+            CheckFallBackBall();
+            if (CheckFireBallCross())
+                return true;
+            if (MoveState == 1)
+            {
+                if (isHit)
+                    HitBack();
+                else
+                    CheckFirstSegmentAttack();
+                if (CheckGameFailurePoint())
+                {
+                    GameEntry.SimpleEvent.SendMsg("Fail");
+                    return true;
+                }
+            }
+            if (MoveState == -1)
+                CheckLastSegmentAttack();
+            CheckSnakeConnect();
+            UpdateBallMove();
+            JudgePlayVirusSpeakSound();
+            return false;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace DalviRia
+{
+    /// <summary>
+    /// 药丸
+    /// </summary>
+    internal class FirePill : FireBall
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using GameFramework;
+namespace DalviRia
+{
+    public class HightestScore
+    {
+        public int process = 0;
+
+        public int score = 0;
+    }
+}

@@ -1,0 +1,11 @@
+using Spine.Unity;
+using UnityEngine;
+
+
+namespace DalviRia
+{
+    public class InitForm : MonoBehaviour
+    {
+        public SkeletonGraphic InitSpine;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DalviRia
+{
+    public class PropBuyForm : UGuiForm
+    {
+    }
+}

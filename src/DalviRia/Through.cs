@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DalviRia
+{
+    internal class Through : FireBall
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace GameFramework
+{
+    public enum TaskStatus
+    {
+        Todo,
+        Doing,
+        Done,
+    }
+}
