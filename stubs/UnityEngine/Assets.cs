@@ -1,0 +1,131 @@
+// Stand-in of Unity's asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, Material, Shader, Font, AudioClip): nothing is drawn or played; they keep what is set on them.
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public partial class TextAsset : Object
+    {
+        private readonly byte[] m_Bytes;
+
+        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
+        {
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            m_Bytes = bytes;
+        }
+
+        public byte[] bytes => m_Bytes;
+
+        // the text without a UTF-8 byte order mark
+        public string text => new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF');
+    }
+
+    public partial class Texture : Object
+    {
+        internal int m_Width;
+        internal int m_Height;
+
+        public virtual int width => m_Width;
+        public virtual int height => m_Height;
+    }
+
+    public partial class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            m_Width = width;
+            m_Height = height;
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
+        public void Apply()
+        {
+        }
+    }
+
+    public partial class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth)
+        {
+            m_Width = width;
+            m_Height = height;
+        }
+    }
+
+    public sealed partial class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
+        }
+    }
+
+    public sealed partial class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public partial class Material : Object
+    {
+        private Dictionary<string, object> m_Values = new Dictionary<string, object>();
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            renderQueue = source.renderQueue;
+            name = source.name;
+            m_Values = new Dictionary<string, object>(source.m_Values);
+        }
+
+        public Shader shader { get; set; }
+        public int renderQueue { get; set; } = 2000;
+
+        private T Get<T>(string name)
+        {
+            object v;
+            return m_Values.TryGetValue(name, out v) && v is T t ? t : default(T);
+        }
+
+        public void SetFloat(string name, float value) => m_Values[name] = value;
+        public void SetInt(string name, int value) => m_Values[name] = value;
+        public void SetColor(string name, Color value) => m_Values[name] = value;
+        public void SetVector(string name, Vector4 value) => m_Values[name] = value;
+        public void SetVectorArray(string name, Vector4[] values) => m_Values[name] = values.Clone();
+        public void SetTexture(string name, Texture value) => m_Values[name] = value;
+        public float GetFloat(string name) => Get<float>(name);
+        public int GetInt(string name) => Get<int>(name);
+        public Color GetColor(string name) => Get<Color>(name);
+        public Vector4 GetVector(string name) => Get<Vector4>(name);
+        public Texture GetTexture(string name) => Get<Texture>(name);
+
+        internal override Object CloneAsset()
+        {
+            Material m = (Material)base.CloneAsset();
+            m.m_Values = new Dictionary<string, object>(m_Values);
+            return m;
+        }
+    }
+
+    public partial class Font : Object
+    {
+    }
+
+    public sealed partial class AudioClip : Object
+    {
+    }
+}
