@@ -61,7 +61,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in s_Objects.ToArray())
                 {
-                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
+                    if (!go.m_Destroyed && go.m_Transform.m_Parent == null && (go.hideFlags & HideFlags.HideInHierarchy) == 0)
                     {
                         yield return go;
                     }

@@ -4,6 +4,20 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    [Flags]
+    public enum HideFlags
+    {
+        None = 0,
+        HideInHierarchy = 1,
+        HideInInspector = 2,
+        DontSaveInEditor = 4,
+        NotEditable = 8,
+        DontSaveInBuild = 16,
+        DontUnloadUnusedAsset = 32,
+        DontSave = 52,
+        HideAndDontSave = 61
+    }
+
     public partial class Object
     {
         private static int s_NextId;
@@ -26,6 +40,8 @@ namespace UnityEngine
                 }
             }
         }
+
+        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => m_InstanceID;
 
