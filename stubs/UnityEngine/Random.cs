@@ -3,14 +3,7 @@ namespace UnityEngine
 {
     public static partial class Random
     {
-        private static System.Random s_Random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            s_Random = new System.Random(seed);
-        }
-
-        public static float value => (float)s_Random.NextDouble();
+        private static readonly System.Random s_Random = new System.Random();
 
         public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
 

@@ -88,7 +88,7 @@ namespace UnityEngine
             }
             List<Transform> list = m_Parent.m_Children;
             list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
+            list.Insert(System.Math.Clamp(index, 0, list.Count), this);
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
