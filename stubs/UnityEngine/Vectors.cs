@@ -17,6 +17,7 @@ namespace UnityEngine
         public static Vector2 zero => new Vector2(0f, 0f);
         public static Vector2 one => new Vector2(1f, 1f);
 
+        public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public float sqrMagnitude => x * x + y * y;
 
         public static Vector2 Scale(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
@@ -54,6 +55,26 @@ namespace UnityEngine
             this.x = x;
             this.y = y;
             z = 0f;
+        }
+
+        public float this[int i]
+        {
+            get { return i == 0 ? x : i == 1 ? y : z; }
+            set
+            {
+                if (i == 0)
+                {
+                    x = value;
+                }
+                else if (i == 1)
+                {
+                    y = value;
+                }
+                else
+                {
+                    z = value;
+                }
+            }
         }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
