@@ -57,7 +57,7 @@ namespace UnityEngine
                     }
                     break;
                 case ".mat":
-                    asset = new Material((Shader)null) { name = name };
+                    asset = new Material { name = name };
                     break;
                 case ".mp3":
                 case ".wav":

@@ -1,4 +1,4 @@
-// Stand-in of Unity's asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, Material, Shader, Font, AudioClip): nothing is drawn or played; they keep what is set on them.
+// Stand-in of Unity's asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, Material, Font, AudioClip): nothing is drawn or played; they keep what is set on them.
 using System.Collections.Generic;
 using System.Text;
 
@@ -62,37 +62,21 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
+            return new Sprite { texture = texture, rect = rect, name = texture == null ? "" : texture.name };
         }
-    }
-
-    public sealed partial class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public partial class Material : Object
     {
         private Dictionary<string, object> m_Values = new Dictionary<string, object>();
 
-        public Material(Shader shader)
+        internal Material()
         {
-            this.shader = shader;
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            renderQueue = source.renderQueue;
-            name = source.name;
-            m_Values = new Dictionary<string, object>(source.m_Values);
-        }
-
-        public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
 
         private T Get<T>(string name)
