@@ -76,7 +76,7 @@ namespace UnityEngine
             }
         }
 
-        // fields that Unity would serialize; every field of the stand-in's own component types (their state is what Unity keeps natively)
+        // fields that Unity would serialize (delegates and plain collections other than List<> are left out); every field of the stand-in's own component types (their state is what Unity keeps natively)
         internal static IEnumerable<FieldInfo> SerializedFields(Type type, bool withEngineState)
         {
             for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
@@ -128,11 +128,14 @@ namespace UnityEngine
                 foreach (object e in (IList)v)
                 {
                     object c = CloneValue(e, map, depth + 1);
-                    r.Add(c == Skip ? null : c);
+                    if (c != Skip)
+                    {
+                        r.Add(c);
+                    }
                 }
                 return r;
             }
-            if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate))
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && t.Assembly != typeof(object).Assembly)
             {
                 object r = RuntimeHelpers.GetUninitializedObject(t);
                 for (Type k = t; k != null && k != typeof(object); k = k.BaseType)
