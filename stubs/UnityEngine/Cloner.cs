@@ -137,13 +137,16 @@ namespace UnityEngine
             }
             if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && t.Assembly != typeof(object).Assembly)
             {
-                object r = RuntimeHelpers.GetUninitializedObject(t);
+                object r = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
                 for (Type k = t; k != null && k != typeof(object); k = k.BaseType)
                 {
                     foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         object e = CloneValue(f.GetValue(v), map, depth + 1);
-                        f.SetValue(r, e == Skip ? null : e);
+                        if (e != Skip)
+                        {
+                            f.SetValue(r, e);
+                        }
                     }
                 }
                 return r;
