@@ -108,7 +108,7 @@ namespace UnityEngine
             Application.persistentDataPath = persistentDataPath;
             Directory.CreateDirectory(persistentDataPath);
             PlayerPrefs.Load();
-            Resetting?.Invoke();
+            Guard(Resetting);
         }
 
         public static void Run(float seconds)
