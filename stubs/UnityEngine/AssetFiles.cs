@@ -57,7 +57,7 @@ namespace UnityEngine
                     }
                     break;
                 case ".mat":
-                    asset = new Material { name = name };
+                    asset = new Material((Shader)null) { name = name };
                     break;
                 case ".mp3":
                 case ".wav":

@@ -1,4 +1,4 @@
-// Stand-in of Unity's asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, Material, Font, AudioClip): nothing is drawn or played; they keep what is set on them.
+// Stand-in of Unity's asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, Shader, Material, Font, AudioClip): nothing is drawn or played; they keep what is set on them.
 using System.Collections.Generic;
 using System.Text;
 
@@ -69,14 +69,29 @@ namespace UnityEngine
         }
     }
 
+    public sealed partial class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
     public partial class Material : Object
     {
         private Dictionary<string, object> m_Values = new Dictionary<string, object>();
 
-        internal Material()
+        public Material(Shader shader)
         {
+            this.shader = shader;
         }
 
+        public Material(Material source)
+        {
+            shader = source.shader;
+            renderQueue = source.renderQueue;
+            name = source.name;
+            m_Values = new Dictionary<string, object>(source.m_Values);
+        }
+
+        public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
 
         private T Get<T>(string name)
