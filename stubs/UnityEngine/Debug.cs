@@ -11,10 +11,8 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
 
         public static void LogException(Exception exception)
         {
@@ -32,10 +30,6 @@ namespace UnityEngine
         }
 
         public static void LogException(Exception exception, Object context) => LogException(exception);
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
         {
