@@ -1,0 +1,49 @@
+// Stand-in of Unity's BaseEventData and PointerEventData: the state of one pointer that the
+// EventSystem hands to the handlers (positions in screen pixels, the objects it is over, pressing
+// and dragging, and the camera of the canvas it hit).
+namespace UnityEngine.EventSystems
+{
+    public partial class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem)
+        {
+            this.eventSystem = eventSystem;
+        }
+
+        public EventSystem eventSystem { get; private set; }
+        public bool used { get; private set; }
+
+        public void Use()
+        {
+            used = true;
+        }
+    }
+
+    public partial class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        {
+        }
+
+        public Vector2 position { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public Vector2 delta { get; set; }
+        public InputButton button { get; set; }
+        public GameObject pointerEnter { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public Camera enterEventCamera { get; set; }
+        public Camera pressEventCamera { get; set; }
+        public bool eligibleForClick { get; set; }
+        public bool dragging { get; set; }
+        public int clickCount { get; set; }
+    }
+}

@@ -1,0 +1,99 @@
+// Stand-in of Unity's Canvas, CanvasGroup and CanvasRenderer: nothing is drawn; they keep their
+// settings, which the EventSystem reads to order and filter raycasts (sorting order, render mode
+// and camera; blocksRaycasts and interactable).
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public partial class Canvas : Behaviour
+    {
+        private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+        private int m_SortingOrder;
+        private bool m_OverrideSorting;
+        private Camera m_Camera;
+
+        public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
+        public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
+        public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
+        public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas c = this;
+                for (Canvas p = ParentCanvas(); p != null; p = p.ParentCanvas())
+                {
+                    c = p;
+                }
+                return c;
+            }
+        }
+
+        // The order it is drawn (and hit) in: its own when root or overriding, else its parent's.
+        internal int EffectiveSortingOrder()
+        {
+            Canvas c = this;
+            while (!c.m_OverrideSorting)
+            {
+                Canvas p = c.ParentCanvas();
+                if (p == null)
+                {
+                    break;
+                }
+                c = p;
+            }
+            return c.m_SortingOrder;
+        }
+
+        // The camera that sees it: none for an overlay root.
+        internal Camera EventCamera()
+        {
+            Canvas root = rootCanvas;
+            return root.m_RenderMode == RenderMode.ScreenSpaceOverlay ? null : root.m_Camera;
+        }
+
+        private Canvas ParentCanvas()
+        {
+            Transform p = transform.parent;
+            return p == null ? null : p.GetComponentInParent<Canvas>();
+        }
+    }
+
+    public sealed partial class CanvasGroup : Behaviour
+    {
+        private float m_Alpha = 1f;
+        private bool m_Interactable = true;
+        private bool m_BlocksRaycasts = true;
+
+        public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
+
+        // False when an enabled group on the object or above it turns the flag off.
+        internal static bool Allows(Transform t, bool raycasts)
+        {
+            for (; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+                {
+                    if (g.enabled && !(raycasts ? g.m_BlocksRaycasts : g.m_Interactable))
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
+        }
+    }
+
+    public sealed partial class CanvasRenderer : Component
+    {
+    }
+}

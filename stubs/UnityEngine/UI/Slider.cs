@@ -1,0 +1,63 @@
+// Stand-in of Unity's Slider: value kept between minValue and maxValue, onValueChanged on a
+// change; pressing or dragging sets the value from the pointer's place along the slider's rect
+// (left to right).
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public partial class Slider : Selectable, IDragHandler
+    {
+        [Serializable]
+        public partial class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        private float m_MinValue;
+        private float m_MaxValue = 1f;
+        private float m_Value;
+
+        [NonSerialized]
+        private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
+        public virtual float value { get { return m_Value; } set { Set(value); } }
+
+        private void Set(float input)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_Value == v)
+            {
+                return;
+            }
+            m_Value = v;
+            m_OnValueChanged.Invoke(v);
+        }
+
+        public override void OnPointerDown(PointerEventData eventData)
+        {
+            base.OnPointerDown(eventData);
+            UpdateDrag(eventData);
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            UpdateDrag(eventData);
+        }
+
+        private void UpdateDrag(PointerEventData eventData)
+        {
+            RectTransform rt = transform as RectTransform;
+            Vector2 local;
+            if (!MayPress(eventData) || rt == null || rt.rect.width <= 0f
+                || !RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out local))
+            {
+                return;
+            }
+            Set(Mathf.Lerp(m_MinValue, m_MaxValue, (local.x - rt.rect.xMin) / rt.rect.width));
+        }
+    }
+}
