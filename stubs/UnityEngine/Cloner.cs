@@ -76,7 +76,7 @@ namespace UnityEngine
             }
         }
 
-        // fields that Unity would serialize; every field of the stand-in's own component types (their state is what Unity keeps natively)
+        // fields that Unity would serialize (delegates and plain collections other than List<> are left out); every field of the stand-in's own component types (their state is what Unity keeps natively)
         internal static IEnumerable<FieldInfo> SerializedFields(Type type, bool withEngineState)
         {
             for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
@@ -128,19 +128,25 @@ namespace UnityEngine
                 foreach (object e in (IList)v)
                 {
                     object c = CloneValue(e, map, depth + 1);
-                    r.Add(c == Skip ? null : c);
+                    if (c != Skip)
+                    {
+                        r.Add(c);
+                    }
                 }
                 return r;
             }
-            if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate))
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate) && t.Assembly != typeof(object).Assembly)
             {
-                object r = RuntimeHelpers.GetUninitializedObject(t);
+                object r = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
                 for (Type k = t; k != null && k != typeof(object); k = k.BaseType)
                 {
                     foreach (FieldInfo f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
                         object e = CloneValue(f.GetValue(v), map, depth + 1);
-                        f.SetValue(r, e == Skip ? null : e);
+                        if (e != Skip)
+                        {
+                            f.SetValue(r, e);
+                        }
                     }
                 }
                 return r;
