@@ -59,7 +59,8 @@ namespace UnityEngine.EventSystems
             }
             else if (m_Pointer != null && Input.GetMouseButtonUp(0))
             {
-                Move(m_Pointer, pos, false);
+                m_Pointer.delta = pos - m_Pointer.position;
+                m_Pointer.position = pos;
                 Release(m_Pointer, Raycast(pos, out cam));
                 m_Pointer = null;
                 SendMouse(m_MouseTarget, "OnMouseUp");
