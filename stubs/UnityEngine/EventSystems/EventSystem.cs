@@ -15,7 +15,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        public int pixelDragThreshold = 10;
+        private const int DragThreshold = 10;
 
         [NonSerialized]
         private PointerEventData m_Pointer;
@@ -162,12 +162,10 @@ namespace UnityEngine.EventSystems
             data.delta = Vector2.zero;
             data.eligibleForClick = true;
             data.dragging = false;
-            data.clickCount = 1;
             data.pressEventCamera = cam;
             Hover(data, over, cam);
             GameObject press = ExecuteHierarchy<IPointerDownHandler>(over, h => h.OnPointerDown(data));
             data.pointerPress = press != null ? press : GetHandler<IPointerClickHandler>(over);
-            data.rawPointerPress = over;
             data.pointerDrag = GetHandler<IDragHandler>(over);
         }
 
@@ -181,7 +179,7 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
-            if (!data.dragging && (forceDrag || (pos - data.pressPosition).sqrMagnitude >= pixelDragThreshold * pixelDragThreshold))
+            if (!data.dragging && (forceDrag || (pos - data.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold))
             {
                 Execute<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
                 data.dragging = true;
@@ -195,7 +193,6 @@ namespace UnityEngine.EventSystems
                 Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
             }
             Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
         }
@@ -209,7 +206,6 @@ namespace UnityEngine.EventSystems
             }
             data.eligibleForClick = false;
             data.pointerPress = null;
-            data.rawPointerPress = null;
             if (data.pointerDrag != null && data.dragging)
             {
                 Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));

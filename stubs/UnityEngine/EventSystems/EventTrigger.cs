@@ -3,7 +3,7 @@
 namespace UnityEngine.EventSystems
 {
     public partial class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
-        IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+        IPointerUpHandler, IPointerClickHandler, IDragHandler
     {
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
@@ -25,15 +25,7 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-        }
-
         public virtual void OnDrag(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnEndDrag(PointerEventData eventData)
         {
         }
     }

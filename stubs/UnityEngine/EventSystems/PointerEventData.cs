@@ -11,12 +11,6 @@ namespace UnityEngine.EventSystems
         }
 
         public EventSystem eventSystem { get; private set; }
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
     }
 
     public partial class PointerEventData : BaseEventData
@@ -38,12 +32,10 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public Camera enterEventCamera { get; set; }
         public Camera pressEventCamera { get; set; }
         public bool eligibleForClick { get; set; }
         public bool dragging { get; set; }
-        public int clickCount { get; set; }
     }
 }
