@@ -2,9 +2,9 @@
 // the pointer that the host sets (Input.SetPointer) and, as a finger on a phone would: on press
 // the topmost raycast-target graphic under it gets enter and pointer down (bubbling to the nearest
 // parent with a handler), moving while pressed sends begin-drag/drag to the drag handler, release
-// sends pointer up, click when released over the pressed object, end-drag and exit. Presses also
-// send OnMouseDown/OnMouseDrag/OnMouseUp(AsButton) to the first collider hit by a ray from the
-// cameras. Tap and Drag (stand-in only) send the same events straight to an object for the host.
+// sends pointer up, click when released over the pressed object, end-drag and exit (the OnMouse
+// messages to colliders come from the Camera stand-in). Tap and Drag (stand-in only) send the
+// same events straight to an object for the host.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -19,8 +19,6 @@ namespace UnityEngine.EventSystems
 
         [NonSerialized]
         private PointerEventData m_Pointer;
-        [NonSerialized]
-        private GameObject m_MouseTarget;
 
         protected override void OnEnable()
         {
@@ -49,13 +47,10 @@ namespace UnityEngine.EventSystems
             {
                 m_Pointer = new PointerEventData(this) { position = pos };
                 Press(m_Pointer, Raycast(pos, out cam), cam);
-                m_MouseTarget = MouseHit(pos);
-                SendMouse(m_MouseTarget, "OnMouseDown");
             }
             else if (m_Pointer != null && Input.GetMouseButton(0))
             {
                 Move(m_Pointer, pos, false);
-                SendMouse(m_MouseTarget, "OnMouseDrag");
             }
             else if (m_Pointer != null && Input.GetMouseButtonUp(0))
             {
@@ -63,12 +58,6 @@ namespace UnityEngine.EventSystems
                 m_Pointer.position = pos;
                 Release(m_Pointer, Raycast(pos, out cam));
                 m_Pointer = null;
-                SendMouse(m_MouseTarget, "OnMouseUp");
-                if (m_MouseTarget != null && MouseHit(pos) == m_MouseTarget)
-                {
-                    SendMouse(m_MouseTarget, "OnMouseUpAsButton");
-                }
-                m_MouseTarget = null;
             }
         }
 
@@ -364,22 +353,6 @@ namespace UnityEngine.EventSystems
                 Debug.LogException(e);
                 return false;
             }
-        }
-
-        // The object of the first collider that a ray from a camera (nearest-drawn first) hits.
-        private static GameObject MouseHit(Vector2 pos)
-        {
-            List<Camera> cameras = new List<Camera>(Camera.allCameras);
-            cameras.Sort((a, b) => b.depth.CompareTo(a.depth));
-            foreach (Camera c in cameras)
-            {
-                RaycastHit hit;
-                if (Physics.Raycast(c.ScreenPointToRay(pos), out hit, float.PositiveInfinity, c.cullingMask))
-                {
-                    return hit.collider.gameObject;
-                }
-            }
-            return null;
         }
 
         private static void SendMouse(GameObject go, string message)
