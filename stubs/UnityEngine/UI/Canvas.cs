@@ -1,6 +1,6 @@
 // Stand-in of Unity's Canvas, CanvasGroup and CanvasRenderer: nothing is drawn; they keep their
 // settings, which the EventSystem reads to order and filter raycasts (sorting order, render mode
-// and camera; blocksRaycasts and interactable).
+// and camera; blocksRaycasts and interactable). A root canvas on screen is sized to the screen.
 namespace UnityEngine
 {
     public enum RenderMode
@@ -33,6 +33,23 @@ namespace UnityEngine
                     c = p;
                 }
                 return c;
+            }
+        }
+
+        private void OnEnable()
+        {
+            FitScreen();
+        }
+
+        // A root canvas on screen covers the screen, as Unity keeps it (its rect is the screen's
+        // already when its parent is no RectTransform).
+        internal void FitScreen()
+        {
+            RectTransform rt = transform as RectTransform;
+            RectTransform parent = rt == null ? null : rt.parent as RectTransform;
+            if (parent != null && m_RenderMode != RenderMode.WorldSpace && ParentCanvas() == null)
+            {
+                rt.sizeDelta = new Vector2(Screen.width, Screen.height) - Vector2.Scale(parent.rect.size, rt.anchorMax - rt.anchorMin);
             }
         }
 

@@ -38,7 +38,7 @@ namespace UnityEngine
                 worldPoint = ray.origin + ray.direction * (Vector3.Dot(rect.position - ray.origin, normal) / d);
                 return true;
             }
-            RectTransform root = canvas == null ? null : canvas.rootCanvas.transform as RectTransform;
+            RectTransform root = Root(canvas);
             if (root == null)
             {
                 worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
@@ -65,7 +65,7 @@ namespace UnityEngine
             {
                 return cam.WorldToScreenPoint(worldPoint);
             }
-            RectTransform root = canvas == null ? null : canvas.rootCanvas.transform as RectTransform;
+            RectTransform root = Root(canvas);
             if (root == null)
             {
                 return worldPoint;
@@ -73,6 +73,17 @@ namespace UnityEngine
             Rect r = root.rect;
             Vector3 local = root.InverseTransformPoint(worldPoint);
             return new Vector2((local.x - r.x) / r.width * Screen.width, (local.y - r.y) / r.height * Screen.height);
+        }
+
+        private static RectTransform Root(Canvas canvas)
+        {
+            if (canvas == null)
+            {
+                return null;
+            }
+            Canvas root = canvas.rootCanvas;
+            root.FitScreen();
+            return root.transform as RectTransform;
         }
     }
 }
