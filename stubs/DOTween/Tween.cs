@@ -50,8 +50,9 @@ namespace DG.Tweening
 
         internal void Advance(float deltaTime)
         {
+            // A little slack, so that a 1 s tween ends on the 60th frame of 1/60 s.
             m_Elapsed += deltaTime;
-            if (m_Elapsed >= FullDuration)
+            if (m_Elapsed >= FullDuration - 0.0001f)
             {
                 Complete();
             }

@@ -55,9 +55,9 @@ namespace Spine
                 {
                     continue;
                 }
-                int before = (int)(entry.m_Time / PlainDuration);
+                int before = (int)((entry.m_Time + 0.0001f) / PlainDuration);
                 entry.m_Time += deltaTime;
-                int after = (int)(entry.m_Time / PlainDuration);
+                int after = (int)((entry.m_Time + 0.0001f) / PlainDuration);
                 if (!entry.m_Loop)
                 {
                     after = before < 1 && after >= 1 ? 1 : 0;
