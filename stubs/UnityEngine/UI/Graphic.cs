@@ -20,7 +20,7 @@ namespace UnityEngine.UI
             {
                 if (s_DefaultMaterial == null)
                 {
-                    s_DefaultMaterial = new Material { name = "Default UI Material" };
+                    s_DefaultMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
                 }
                 return s_DefaultMaterial;
             }
