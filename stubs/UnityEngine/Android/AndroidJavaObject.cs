@@ -1,11 +1,9 @@
 // Stand-in of Unity's AndroidJavaObject and AndroidJavaClass, with a plain stand-in of the phone's native side behind them (the vivo ad SDK that VIVO.VIVOSdk calls):
 // every call is logged; "ShowRewardVideo" answers as the SDK would, through UnitySendMessage("UnityAndroid", "AndroidToUnity", "4_<state>") on the next three frames:
 // shown (2), rewarded (4), closed (3) - AnroidToUnityType.RewardVideo and AdCallBackState in src/AdManager.cs.
-using System;
-
 namespace UnityEngine
 {
-    public partial class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject
     {
         private readonly string m_ClassName;
 
@@ -16,22 +14,10 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args) => Native(methodName, args);
 
-        public T Call<T>(string methodName, params object[] args)
-        {
-            Native(methodName, args);
-            return default(T);
-        }
-
-        public void CallStatic(string methodName, params object[] args) => Native(methodName, args);
-
         // an object field (e.g. UnityPlayer.currentActivity) is a new object of that name
         public T GetStatic<T>(string fieldName)
         {
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(fieldName) : default(T);
-        }
-
-        public void Dispose()
-        {
         }
 
         private void Native(string methodName, object[] args)

@@ -1,4 +1,4 @@
-// Stand-in of Unity's Animator, RuntimeAnimatorController, AnimationClip and ParticleSystem: nothing animates or emits; parameters and play state are kept.
+// Stand-in of Unity's Animator, RuntimeAnimatorController, AnimationClip, AnimationState and ParticleSystem: nothing animates or emits; parameters and play state are kept.
 // An animator has a controller whose clips "death" and "turn1" (the names AnimaCtrl looks up) last 1 s each.
 using System.Collections.Generic;
 
@@ -24,6 +24,11 @@ namespace UnityEngine
     public partial class AnimationClip : Object
     {
         public float length = 1f;
+    }
+
+    // AnimaCtrl declares an unused field of this type
+    public sealed partial class AnimationState
+    {
     }
 
     public partial class ParticleSystem : Component

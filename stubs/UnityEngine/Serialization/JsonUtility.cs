@@ -1,45 +1,27 @@
-// Stand-in of Unity's JsonUtility and Resources. JsonUtility reads and writes JSON objects over the public and [SerializeField] instance fields
+// Stand-in of Unity's JsonUtility and Resources. JsonUtility.FromJson reads a JSON object into the public and [SerializeField] instance fields
 // (numbers, bools, strings, enums as numbers, arrays, List<T> and nested objects), through System.Text.Json.
 // Resources.GetBuiltinResource answers a blank asset named as asked.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Reflection;
-using System.Text;
 using System.Text.Json;
 
 namespace UnityEngine
 {
     public static partial class JsonUtility
     {
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
             if (string.IsNullOrEmpty(json))
             {
-                return null;
+                return default(T);
             }
             using (JsonDocument d = JsonDocument.Parse(json))
             {
-                return Read(d.RootElement, type);
+                return (T)Read(d.RootElement, typeof(T));
             }
-        }
-
-        public static string ToJson(object obj)
-        {
-            if (obj == null)
-            {
-                return "";
-            }
-            MemoryStream s = new MemoryStream();
-            using (Utf8JsonWriter w = new Utf8JsonWriter(s))
-            {
-                Write(w, obj);
-            }
-            return Encoding.UTF8.GetString(s.ToArray());
         }
 
         private static IEnumerable<FieldInfo> Fields(Type type)
@@ -104,49 +86,6 @@ namespace UnityEngine
                 }
             }
             return o;
-        }
-
-        private static void Write(Utf8JsonWriter w, object v)
-        {
-            if (v == null)
-            {
-                w.WriteNullValue();
-            }
-            else if (v is string s)
-            {
-                w.WriteStringValue(s);
-            }
-            else if (v is bool b)
-            {
-                w.WriteBooleanValue(b);
-            }
-            else if (v is Enum)
-            {
-                w.WriteNumberValue(Convert.ToInt64(v));
-            }
-            else if (v.GetType().IsPrimitive)
-            {
-                w.WriteRawValue(Convert.ToString(v, CultureInfo.InvariantCulture));
-            }
-            else if (v is IList list)
-            {
-                w.WriteStartArray();
-                foreach (object x in list)
-                {
-                    Write(w, x);
-                }
-                w.WriteEndArray();
-            }
-            else
-            {
-                w.WriteStartObject();
-                foreach (FieldInfo f in Fields(v.GetType()))
-                {
-                    w.WritePropertyName(f.Name);
-                    Write(w, f.GetValue(v));
-                }
-                w.WriteEndObject();
-            }
         }
     }
 
