@@ -209,11 +209,13 @@ namespace UnityEngine.Networking
     // the texture is not decoded: it has the size in a PNG header (else 0 x 0)
     public partial class DownloadHandlerTexture : DownloadHandler
     {
+        private Texture2D m_Texture;
+
         public DownloadHandlerTexture(bool readable)
         {
         }
 
-        public Texture2D texture => Make(m_Data);
+        public Texture2D texture => m_Texture ?? (m_Texture = Make(m_Data));
 
         internal static Texture2D Make(byte[] b)
         {
