@@ -284,7 +284,7 @@ namespace UnityGameFramework.Runtime
             {
                 if (m_InstanceRoot == null)
                 {
-                    m_InstanceRoot = new GameObject("UI Form Instances").transform;
+                    m_InstanceRoot = new GameObject("UI Form Instances", typeof(RectTransform)).transform;
                     m_InstanceRoot.SetParent(transform);
                 }
 
@@ -514,8 +514,7 @@ namespace UnityGameFramework.Runtime
             Type helperType = FindType(t => t.FullName == UIGroupHelperTypeName && typeof(UIGroupHelperBase).IsAssignableFrom(t));
             foreach (UIGroupSetting setting in UIGroups)
             {
-                GameObject root = new GameObject(Utility.Text.Format("UI Group - {0}", setting.Name));
-                root.AddComponent<RectTransform>();
+                GameObject root = new GameObject(Utility.Text.Format("UI Group - {0}", setting.Name), typeof(RectTransform));
                 root.transform.SetParent(InstanceRoot);
                 root.transform.localScale = Vector3.one;
                 UIGroup group = new UIGroup();
