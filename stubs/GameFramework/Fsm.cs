@@ -17,7 +17,7 @@ namespace GameFramework
 
     public abstract partial class Variable<T> : Variable
     {
-        public T Value;
+        public T Value { get; set; }
 
         public override object GetValue()
         {
