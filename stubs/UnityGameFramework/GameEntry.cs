@@ -117,8 +117,8 @@ namespace UnityGameFramework.Runtime
 }
 
 /// <summary>
-/// The framework's GetOrAddComponent, in the global namespace so that it is found with or without
-/// a using of UnityGameFramework.Runtime (a second copy there would make calls ambiguous).
+/// The framework's GetOrAddComponent, in the global namespace so that every file finds it, with or
+/// without a using of UnityGameFramework.Runtime (ADNetwork has none).
 /// </summary>
 public static partial class UnityGameFrameworkExtension
 {
