@@ -1,0 +1,52 @@
+// Data row of the Scene table (Scene.txt): a scene asset and its background music id (ProcedureChangeScene).
+using GameFramework;
+using System.IO;
+using System.Text;
+using UnityGameFramework.Runtime;
+
+namespace DalviRia
+{
+    public class DRScene : DataRowBase
+    {
+        private int m_Id;
+
+        public override int Id
+        {
+            get
+            {
+                return m_Id;
+            }
+        }
+        public string AssetName { get; private set; }
+        public int BackgroundMusicId { get; private set; }
+
+        public override bool ParseDataRow(GameFrameworkSegment<string> dataRowSegment)
+        {
+            string[] columnStrings = DataTableExtension.SplitDataRow(dataRowSegment);
+            int index = 0;
+            index++;
+            m_Id = int.Parse(columnStrings[index++]);
+            index++;
+            AssetName = columnStrings[index++];
+            BackgroundMusicId = int.Parse(columnStrings[index++]);
+            return true;
+        }
+
+        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
+        {
+            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
+            {
+                m_Id = binaryReader.ReadInt32();
+                AssetName = binaryReader.ReadString();
+                BackgroundMusicId = binaryReader.ReadInt32();
+            }
+            return true;
+        }
+
+        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
+        {
+            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
+            return false;
+        }
+    }
+}

@@ -1,0 +1,61 @@
+// Data row of the Sound table (Sound.txt): one sound, preloaded and played by id (SoundId).
+using GameFramework;
+using System.IO;
+using System.Text;
+using UnityGameFramework.Runtime;
+
+namespace DalviRia
+{
+    public class DRSound : DataRowBase
+    {
+        private int m_Id;
+
+        public override int Id
+        {
+            get
+            {
+                return m_Id;
+            }
+        }
+        public string AssetName { get; private set; }
+        public string SoundGroup { get; private set; }
+        public int Priority { get; private set; }
+        public bool Loop { get; private set; }
+        public float Volume { get; private set; }
+
+        public override bool ParseDataRow(GameFrameworkSegment<string> dataRowSegment)
+        {
+            string[] columnStrings = DataTableExtension.SplitDataRow(dataRowSegment);
+            int index = 0;
+            index++;
+            m_Id = int.Parse(columnStrings[index++]);
+            index++;
+            AssetName = columnStrings[index++];
+            SoundGroup = columnStrings[index++];
+            Priority = int.Parse(columnStrings[index++]);
+            Loop = bool.Parse(columnStrings[index++]);
+            Volume = float.Parse(columnStrings[index++]);
+            return true;
+        }
+
+        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
+        {
+            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
+            {
+                m_Id = binaryReader.ReadInt32();
+                AssetName = binaryReader.ReadString();
+                SoundGroup = binaryReader.ReadString();
+                Priority = binaryReader.ReadInt32();
+                Loop = binaryReader.ReadBoolean();
+                Volume = binaryReader.ReadSingle();
+            }
+            return true;
+        }
+
+        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
+        {
+            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
+            return false;
+        }
+    }
+}
