@@ -1,4 +1,4 @@
-// Stand-in of Unity's asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, Material, Shader, Font, AudioClip): nothing is drawn or played; they keep what is set on them.
+// Stand-in of Unity's asset types (TextAsset, Texture, Texture2D, RenderTexture, Sprite, Shader, Material, Font, AudioClip): nothing is drawn or played; they keep what is set on them.
 using System.Collections.Generic;
 using System.Text;
 
@@ -62,11 +62,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
+            return new Sprite { texture = texture, rect = rect, name = texture == null ? "" : texture.name };
         }
     }
 

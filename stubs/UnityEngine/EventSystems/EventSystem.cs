@@ -2,9 +2,9 @@
 // the pointer that the host sets (Input.SetPointer) and, as a finger on a phone would: on press
 // the topmost raycast-target graphic under it gets enter and pointer down (bubbling to the nearest
 // parent with a handler), moving while pressed sends begin-drag/drag to the drag handler, release
-// sends pointer up, click when released over the pressed object, end-drag and exit. Presses also
-// send OnMouseDown/OnMouseDrag/OnMouseUp(AsButton) to the first collider hit by a ray from the
-// cameras. Tap and Drag (stand-in only) send the same events straight to an object for the host.
+// sends pointer up, click when released over the pressed object, end-drag and exit (the OnMouse
+// messages to colliders come from the Camera stand-in). Tap and Drag (stand-in only) send the
+// same events straight to an object for the host.
 using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -15,12 +15,10 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        public int pixelDragThreshold = 10;
+        private const int DragThreshold = 10;
 
         [NonSerialized]
         private PointerEventData m_Pointer;
-        [NonSerialized]
-        private GameObject m_MouseTarget;
 
         protected override void OnEnable()
         {
@@ -49,25 +47,17 @@ namespace UnityEngine.EventSystems
             {
                 m_Pointer = new PointerEventData(this) { position = pos };
                 Press(m_Pointer, Raycast(pos, out cam), cam);
-                m_MouseTarget = MouseHit(pos);
-                SendMouse(m_MouseTarget, "OnMouseDown");
             }
             else if (m_Pointer != null && Input.GetMouseButton(0))
             {
                 Move(m_Pointer, pos, false);
-                SendMouse(m_MouseTarget, "OnMouseDrag");
             }
             else if (m_Pointer != null && Input.GetMouseButtonUp(0))
             {
-                Move(m_Pointer, pos, false);
+                m_Pointer.delta = pos - m_Pointer.position;
+                m_Pointer.position = pos;
                 Release(m_Pointer, Raycast(pos, out cam));
                 m_Pointer = null;
-                SendMouse(m_MouseTarget, "OnMouseUp");
-                if (m_MouseTarget != null && MouseHit(pos) == m_MouseTarget)
-                {
-                    SendMouse(m_MouseTarget, "OnMouseUpAsButton");
-                }
-                m_MouseTarget = null;
             }
         }
 
@@ -161,12 +151,10 @@ namespace UnityEngine.EventSystems
             data.delta = Vector2.zero;
             data.eligibleForClick = true;
             data.dragging = false;
-            data.clickCount = 1;
             data.pressEventCamera = cam;
             Hover(data, over, cam);
             GameObject press = ExecuteHierarchy<IPointerDownHandler>(over, h => h.OnPointerDown(data));
             data.pointerPress = press != null ? press : GetHandler<IPointerClickHandler>(over);
-            data.rawPointerPress = over;
             data.pointerDrag = GetHandler<IDragHandler>(over);
         }
 
@@ -180,7 +168,7 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
-            if (!data.dragging && (forceDrag || (pos - data.pressPosition).sqrMagnitude >= pixelDragThreshold * pixelDragThreshold))
+            if (!data.dragging && (forceDrag || (pos - data.pressPosition).sqrMagnitude >= DragThreshold * DragThreshold))
             {
                 Execute<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
                 data.dragging = true;
@@ -194,7 +182,6 @@ namespace UnityEngine.EventSystems
                 Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
             }
             Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
         }
@@ -208,7 +195,6 @@ namespace UnityEngine.EventSystems
             }
             data.eligibleForClick = false;
             data.pointerPress = null;
-            data.rawPointerPress = null;
             if (data.pointerDrag != null && data.dragging)
             {
                 Execute<IEndDragHandler>(data.pointerDrag, h => h.OnEndDrag(data));
@@ -367,22 +353,6 @@ namespace UnityEngine.EventSystems
                 Debug.LogException(e);
                 return false;
             }
-        }
-
-        // The object of the first collider that a ray from a camera (nearest-drawn first) hits.
-        private static GameObject MouseHit(Vector2 pos)
-        {
-            List<Camera> cameras = new List<Camera>(Camera.allCameras);
-            cameras.Sort((a, b) => b.depth.CompareTo(a.depth));
-            foreach (Camera c in cameras)
-            {
-                RaycastHit hit;
-                if (Physics.Raycast(c.ScreenPointToRay(pos), out hit, float.PositiveInfinity, c.cullingMask))
-                {
-                    return hit.collider.gameObject;
-                }
-            }
-            return null;
         }
 
         private static void SendMouse(GameObject go, string message)
