@@ -1,0 +1,62 @@
+// The project's own timer component: awaitable waits in game time, completed on the frame loop.
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityGameFramework.Runtime;
+
+namespace DalviRia
+{
+    public class TimerComponent : GameFrameworkComponent
+    {
+        private class Waiter
+        {
+            public float LeftTime;
+            public TaskCompletionSource<bool> Source;
+            public CancellationTokenRegistration Registration;
+        }
+
+        private readonly List<Waiter> m_Waiters = new List<Waiter>();
+
+        public Task WaitAsync(long ms)
+        {
+            return WaitAsync(ms, CancellationToken.None);
+        }
+
+        /// <summary>
+        /// 等待ms毫秒；取消时任务为取消状态，await之后的代码不再执行
+        /// </summary>
+        public Task WaitAsync(long ms, CancellationToken cancellationToken)
+        {
+            if (cancellationToken.IsCancellationRequested)
+            {
+                return Task.FromCanceled(cancellationToken);
+            }
+
+            Waiter waiter = new Waiter();
+            waiter.LeftTime = ms;
+            waiter.Source = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            waiter.Registration = cancellationToken.Register(() => waiter.Source.TrySetCanceled(cancellationToken));
+            m_Waiters.Add(waiter);
+            return waiter.Source.Task;
+        }
+
+        private void Update()
+        {
+            for (int i = 0; i < m_Waiters.Count;)
+            {
+                Waiter waiter = m_Waiters[i];
+                waiter.LeftTime -= Time.deltaTime * 1000f;
+                if (waiter.LeftTime > 0f && !waiter.Source.Task.IsCompleted)
+                {
+                    i++;
+                    continue;
+                }
+
+                m_Waiters.RemoveAt(i);
+                waiter.Registration.Dispose();
+                waiter.Source.TrySetResult(true);
+            }
+        }
+    }
+}
