@@ -66,8 +66,8 @@ namespace DalviRia
                 UIForm uiForm = GameEntry.UI.GetUIForm(untaggedFormIds[i]);
                 if (uiForm != null)
                 {
-                    uiForm.GetComponent<NPCForm>().SetImage(AssetUtility.GetNpcTagTextureName());
                     untaggedFormIds.RemoveAt(i);
+                    uiForm.GetComponent<NPCForm>().SetImage(AssetUtility.GetNpcTagTextureName());
                 }
             }
         }

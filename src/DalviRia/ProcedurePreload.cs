@@ -83,7 +83,6 @@ namespace DalviRia
                 GameEntry.Video.TodayShopVideoLookSum = 0;
                 GameEntry.Coin.UpdateTodayUseCoin(-GameEntry.Coin.TodayUseCoin);
                 GameEntry.Diamond.UpdateTodayUseDiamond(-GameEntry.Diamond.TodayUseDiamond);
-                GameEntry.Task.CompleteTask((int)TaskType.Login);
             }
 
             //服务器时间，回调为HttpConnector自己的

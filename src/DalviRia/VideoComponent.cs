@@ -35,7 +35,6 @@ namespace DalviRia
                 {
                     GameEntry.Setting.SetInt(SettingKey.TodayVideoPowerRemainTimes, TodayVideoPowerRemainTime - 1);
                 }
-                GameEntry.Task.CompleteTask((int)TaskType.Video);
                 onSuccess(obj);
             }, userData);
         }
