@@ -12,6 +12,7 @@ namespace DalviRia
         private const string SoundGroup = "Sound";
         private const int MaxCombo = 5;
 
+        private static SoundComponent s_MusicSound;
         private static int? s_MusicSerialId;
         private static int s_MusicId;
         private static readonly List<int> s_LoopSerialIds = new List<int>();
@@ -46,12 +47,13 @@ namespace DalviRia
         /// </summary>
         public static int? PlayMusic(this SoundComponent soundComponent, int musicId, object userData = null)
         {
-            if (s_MusicSerialId != null && s_MusicId == musicId)
+            if (s_MusicSound == soundComponent && s_MusicId == musicId)
             {
                 return s_MusicSerialId;
             }
 
             soundComponent.StopMusic();
+            s_MusicSound = soundComponent;
             s_MusicId = musicId;
             s_MusicSerialId = soundComponent.PlaySound(musicId, null, userData);
             return s_MusicSerialId;
@@ -64,12 +66,11 @@ namespace DalviRia
 
         public static void StopMusic(this SoundComponent soundComponent)
         {
-            if (s_MusicSerialId == null)
+            if (s_MusicSound == soundComponent && s_MusicSerialId != null)
             {
-                return;
+                soundComponent.StopSound(s_MusicSerialId.Value, GameDate.MusicFadeTime);
             }
-
-            soundComponent.StopSound(s_MusicSerialId.Value, GameDate.MusicFadeTime);
+            s_MusicSound = null;
             s_MusicSerialId = null;
         }
 
