@@ -21,10 +21,16 @@ namespace Host
         public static void Build()
         {
             Screen.SetResolution(1080, 1920, true);
-            Camera modelCamera = NewCamera("ModelCamera", new Vector3(0f, 20f, 0f), new Vector3(90f, 0f, 0f));
-            Camera uiCamera = NewCamera("UICamera", new Vector3(0f, 0f, -100f), Vector3.zero);
+            // the map camera looks straight down: 1 screen pixel is 1/64 world unit on the map plane, screen centre is the world origin
+            Camera modelCamera = NewCamera("ModelCamera", new Vector3(0f, 25.98f, 0f), new Vector3(90f, 0f, 0f), -1, ~((1 << 5) | (1 << 12)));
+            modelCamera.gameObject.AddComponent<WaveWarp>();
+            // the UI camera maps UI units to screen pixels, centred on the UI root
+            Camera uiCamera = NewCamera("UICamera", new Vector3(0f, 0f, -10f), Vector3.zero, 1, 1 << 5);
             uiCamera.tag = "MainCamera";
-            Camera uiModelCamera = NewCamera("UIModelCamera", new Vector3(0f, 100f, -10f), Vector3.zero);
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = 960f;
+            Camera uiModelCamera = NewCamera("UIModelCamera", new Vector3(100f, 0f, -5f), Vector3.zero, 2, 1 << 12);
+            uiModelCamera.targetTexture = new RenderTexture(1080, 1920, 24);
             new GameObject("Light").transform.eulerAngles = new Vector3(50f, -30f, 0f);
             GameObject eventSystem = new GameObject("EventSystem");
             eventSystem.AddComponent<EventSystem>();
@@ -33,7 +39,9 @@ namespace Host
             ui.AddComponent<RectTransform>();
             GameObject instances = new GameObject("UI Form Instances");
             instances.AddComponent<RectTransform>().SetParent(ui.transform, false);
-            instances.AddComponent<Canvas>().renderMode = RenderMode.ScreenSpaceOverlay;
+            Canvas canvas = instances.AddComponent<Canvas>();
+            canvas.renderMode = RenderMode.ScreenSpaceCamera;
+            canvas.worldCamera = uiCamera;
             GameObject uiInit = new GameObject("UIInit");
             uiInit.AddComponent<RectTransform>().SetParent(instances.transform, false);
             GameObject loadForm = new GameObject("LoadForm");
@@ -44,17 +52,17 @@ namespace Host
             GameObject obj = new GameObject("GameFramework");
             obj.SetActive(false);
             obj.AddComponent<ProcedureInit>();
-            Type[] components = new[] { typeof(GameFrameworkComponent).Assembly, typeof(GameEntry).Assembly }
+            Type[] components = new[] { typeof(GameFrameworkComponent).Assembly, typeof(DalviRia.GameEntry).Assembly }
                 .SelectMany(a => a.GetTypes())
                 .Where(t => t.IsSubclassOf(typeof(GameFrameworkComponent)) && !t.IsAbstract && t != typeof(UnityAndroidComponent))
                 .ToArray();
             foreach (Type type in components)
             {
-                GameObject child = new GameObject(type.Name.Replace("Component", ""));
+                GameObject child = new GameObject(type.Name);
                 child.transform.SetParent(obj.transform);
                 child.AddComponent(type);
             }
-            Set(obj.GetComponentInChildren<UIComponent>(true), "m_InstanceRoot", instances.transform);
+            obj.GetComponentInChildren<UIComponent>(true).InstanceRoot = instances.transform;
             EntityComponent entity = obj.GetComponentInChildren<EntityComponent>(true);
             foreach ((string name, int preLoad) in EntityGroups)
             {
@@ -78,12 +86,15 @@ namespace Host
             procedureManager.ADObj = adObj;
         }
 
-        private static Camera NewCamera(string name, Vector3 position, Vector3 euler)
+        private static Camera NewCamera(string name, Vector3 position, Vector3 euler, float depth, int cullingMask)
         {
             GameObject go = new GameObject(name);
             go.transform.position = position;
             go.transform.eulerAngles = euler;
-            return go.AddComponent<Camera>();
+            Camera camera = go.AddComponent<Camera>();
+            camera.depth = depth;
+            camera.cullingMask = cullingMask;
+            return camera;
         }
 
         private static void Set(object target, string field, object value)

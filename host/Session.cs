@@ -19,6 +19,8 @@ namespace Host
 
         public Session(string saveFolder, bool online = true)
         {
+            // the game parses its tables' decimals with the current culture, as on a phone set to English
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Engine.Reset(saveFolder);
             Engine.HostMap.Clear();
             string address = "127.0.0.1:9";
@@ -139,30 +141,33 @@ namespace Host
             return text.ToString();
         }
 
+        // a lookup that never makes a component (a placeholder answers GetComponent with a new one)
+        private static T Get<T>(Transform t) where T : Component => t.GetComponents<Component>().OfType<T>().FirstOrDefault();
+
         private static void Show(Transform t, int depth, StringBuilder text)
         {
             text.Append(' ', depth * 2).Append(t.name);
-            Text label = t.GetComponent<Text>();
+            Text label = Get<Text>(t);
             if (label != null && label.enabled)
             {
                 text.Append(" \"").Append(label.text).Append('"');
             }
-            InputField input = t.GetComponent<InputField>();
+            InputField input = Get<InputField>(t);
             if (input != null)
             {
                 text.Append(" [input \"").Append(input.text).Append("\"]");
             }
-            Toggle toggle = t.GetComponent<Toggle>();
+            Toggle toggle = Get<Toggle>(t);
             if (toggle != null)
             {
                 text.Append(toggle.isOn ? " [on]" : " [off]");
             }
-            Slider slider = t.GetComponent<Slider>();
+            Slider slider = Get<Slider>(t);
             if (slider != null)
             {
                 text.Append(" [value ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
             }
-            Button button = t.GetComponent<Button>();
+            Button button = Get<Button>(t);
             if (button != null)
             {
                 text.Append(button.interactable && button.enabled ? " [button]" : " [button off]");

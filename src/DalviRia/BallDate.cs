@@ -99,7 +99,7 @@ namespace DalviRia {
         {
 
         }
-        public BallDate(int          entityId , BallType ballType , BallColor ballColor , int roadIndex , bool isLetter = false, bool isPill = false)
+        public BallDate(int          entityId , BallType ballType , BallColor ballColor , int roadIndex = 0, bool isLetter = false, bool isPill = false)
             : base(entityId)
         {
 
@@ -186,7 +186,7 @@ namespace DalviRia {
         {
             bossLevel = level;
         }
-        public void SetDisplay(bool b)
+        public void SetDisplay(bool b = true)
         {
             isDisplay = b;
         }

@@ -72,7 +72,7 @@ namespace DalviRia
         /// 金币增加
         /// </summary>
         /// <param name="num">增加量</param>
-        public void AddCoin(int num, bool isPlaySound,int soundId=0)
+        public void AddCoin(int num, bool isPlaySound = false,int soundId=0)
         {
             CoinSum += num;
             GameEntry.SimpleEvent.SendMsg(UiEvent.CoinChange);

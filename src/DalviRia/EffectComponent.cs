@@ -107,7 +107,7 @@ namespace DalviRia
         /// </summary>
         /// <param name="balls"></param>
         /// <param name="index"></param>
-        public void VirusDeathAfterEnd(List<Ball> balls, int index)
+        public void VirusDeathAfterEnd(List<Ball> balls, int index = 1)
         {
             for (int i = 0; i < balls.Count; i++)
             {
@@ -119,7 +119,7 @@ namespace DalviRia
         /// 注射器攻击特效
         /// </summary>
         /// <param name="parentId"></param>
-        public void FirePillEffect(int parentId,System.Action action)
+        public void FirePillEffect(int parentId,ref System.Action action)
         {
             int serialId = GameEntry.Entity.GenerateSerialId();
             EffectData effect = new EffectData(serialId, parentId, "fireEffect", 0, null);
@@ -294,7 +294,7 @@ namespace DalviRia
         /// <param name="obj">参数</param>
         /// <param name="isRandom">随机数量</param>
         public void CoinCollectEffect(Vector3 startPos, Vector3 endPos,
-            System.Action<object> action, object obj,bool isRandom)
+            System.Action<object> action, object obj,bool isRandom = false)
         {
             int serialId = GameEntry.Entity.GenerateSerialId();
             Vector3 p0 = startPos + new Vector3(Random.Range(-0.3f, 0.3f), 0.2f, Random.Range(-0.3f, 0.3f));

@@ -63,7 +63,7 @@ namespace DalviRia
         public void Fire()
         {
             isFire = true;
-            GameEntry.Effect.FirePillEffect(Entity.Id,fireEffectHandle);
+            GameEntry.Effect.FirePillEffect(Entity.Id,ref fireEffectHandle);
         }
 
         /// <summary>

@@ -81,14 +81,6 @@ namespace DalviRia
         AddSameColorUseNum,
     }
 
-    public enum ChoseTipType
-    {
-        OK,
-        OKClose,
-        YesNo,
-        YesNoClose,
-    }
-
     public enum DialogueHeadImgType
     {
         Nurse,
@@ -323,6 +315,7 @@ namespace DalviRia
         KillThreeStongr = 119,
         KillTwoVariation = 120,
         SinglePill = 121,
+        SingleArrowKill = 122,
     }
 
     public enum TitleType

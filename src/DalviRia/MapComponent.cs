@@ -508,7 +508,7 @@ namespace DalviRia
         /// 获取初始出生点
         /// </summary>
         /// <returns></returns>
-        public Vector3 GetBornPos(int roadIndex)
+        public Vector3 GetBornPos(int roadIndex = 0)
         {
             //currLevelpath可能为空的，需要先赋值
             if(currLevelPath==null)

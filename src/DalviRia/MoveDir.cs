@@ -2,14 +2,6 @@ using UnityEngine;
 
 namespace DalviRia
 {
-    enum MoveDir
-    {
-        Top,
-        Down,
-        Left,
-        Right,
-    }
-
     class Move : MonoBehaviour
     {
         public MoveDir Dir;

@@ -12,7 +12,7 @@ namespace DalviRia
         /// <param name="assetName">资源地址</param>
         /// <param name="priority">优先级</param>
         /// <param name="userData">附带数据</param>
-        public static Task<LoadInfo> LoadResourceAsync(string assetName, int priority, object userData = null)
+        public static Task<LoadInfo> LoadResourceAsync(string assetName, int priority = 0, object userData = null)
         {
             TaskCompletionSource<LoadInfo> tsc = new TaskCompletionSource<LoadInfo>();
             LoadAssetCallbacks loadAssetCallbacks = new LoadAssetCallbacks(

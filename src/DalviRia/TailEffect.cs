@@ -71,7 +71,7 @@ namespace DalviRia
         /// </summary>
         private void JudgeDir()
         {
-            if (!tailEffectData.IsAtRoad && tailEffectData.TailEffectDir != TailEffectDir.none)
+            if (!tailEffectData.IsAtRoad && tailEffectData.TailEffectDir != TailEffectDir.None)
             {
                 switch (tailEffectData.TailEffectDir)
                 {

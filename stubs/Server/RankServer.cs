@@ -71,6 +71,7 @@ namespace Stubs
                     body = Answer(context.Request, ref status);
                 }
                 context.Response.StatusCode = status;
+                context.Response.KeepAlive = false;
                 context.Response.OutputStream.Write(body, 0, body.Length);
                 context.Response.Close();
             }

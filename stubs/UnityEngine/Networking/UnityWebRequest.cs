@@ -64,6 +64,7 @@ namespace UnityEngine.Networking
         private CancellationTokenSource m_Cancel;
         private AsyncOperation m_Operation;
         private int m_Frame;
+        private Task m_Task;
         // set by the background task: applies the answer on the loop thread
         private volatile Action m_Answer;
 
@@ -107,7 +108,7 @@ namespace UnityEngine.Networking
             }
             s_Running.Add(this);
             CancellationToken token = m_Cancel.Token;
-            Task.Run(() => Send(token));
+            m_Task = Task.Run(() => Send(token));
             return m_Operation;
         }
 
@@ -159,7 +160,8 @@ namespace UnityEngine.Networking
         {
             foreach (UnityWebRequest r in s_Running.ToArray())
             {
-                if (r.m_Answer != null && r.m_Frame < Time.frameCount)
+                // game time runs faster than the wire: a request sent on an earlier frame is waited for, so it lands on the next frame
+                if (r.m_Frame < Time.frameCount && r.m_Task.Wait(TimeSpan.FromSeconds(r.timeout > 0 ? r.timeout : 30)) && r.m_Answer != null)
                 {
                     r.m_Answer();
                     r.Finish();
