@@ -21,6 +21,14 @@ namespace Tests
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "dalviria-test-" + Guid.NewGuid().ToString("N"));
             Console.SetOut(m_Log);
+            // a new process for the game: its static state starts over
+            foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
+            {
+                if (type.TypeInitializer != null && !type.ContainsGenericParameters)
+                {
+                    type.TypeInitializer.Invoke(null, null);
+                }
+            }
             Session = new Session(SaveFolder, online);
             if (consent && PlayerPrefs.GetString("privacy") == "")
             {
