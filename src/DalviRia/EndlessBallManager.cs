@@ -21,6 +21,7 @@ namespace DalviRia
 
         public override void Enter()
         {
+            base.Enter();
             for (int i = 0; i < GameEntry.Map.GetVertexCount(); i++)
             {
                 BallMoveCtrl[i].Enter(GameDate.MoveSpeed);

@@ -9,7 +9,7 @@ namespace DalviRia
         private IDataTable<DREndlessInfo> dtEndlessInfo;
         
         //默认简单
-        private int currDifficult = 1;
+        private int currDifficult = (int)Difficult.Simple;
 
         public EndlessGame()
         {
@@ -69,7 +69,7 @@ namespace DalviRia
             CancelAsyncFun();
             isStart = false;
             isGaming = false;
-            currDifficult = 1;
+            currDifficult = (int)Difficult.Simple;
         }
         
         /// <summary>

@@ -20,7 +20,7 @@ namespace DalviRia
         public override void OnOpen(object userData)
         { 
             base.OnOpen(userData);
-            if (userData == null)
+            if (!(userData is Ball))
                 return;
             follower = userData as Ball;
             transform.localPosition = GameEntry.Map.WorldToUIPos(follower.CachedTransform.position);

@@ -19,7 +19,7 @@ namespace DalviRia
             set
             {
                 totalScore = value;
-                GameEntry.Setting.SetInt(SettingKey.TotalScore, GameDate.TotalScore);
+                GameEntry.Setting.SetInt(SettingKey.TotalScore, totalScore);
             }
         }
 
@@ -75,7 +75,7 @@ namespace DalviRia
 
         public void Start()
         {
-            var totalScore = GameEntry.GetComponent<SettingComponent>().GetInt(SettingKey.TotalScore);
+            totalScore = GameEntry.GetComponent<SettingComponent>().GetInt(SettingKey.TotalScore);
             var hightestScoreStr = GameEntry.GetComponent<SettingComponent>().GetString(SettingKey.HighestScore);
             hightestScore = JsonUtility.FromJson<HightestScore>(hightestScoreStr);
 
@@ -212,6 +212,7 @@ namespace DalviRia
             {
                 HightestScore.process = index;
                 HightestScore.score = TotalScore;
+                HightestScore = hightestScore;
             }
         }
         /// <summary>

@@ -277,27 +277,27 @@ namespace DalviRia
                         modelList.Clear();
                         if (toggleRed.isOn)
                         {
-                            modelList.Add(1);
+                            modelList.Add((int)BallColor.red);
                         }
                         if (toggleYellow.isOn)
                         {
-                            modelList.Add(2);
+                            modelList.Add((int)BallColor.yellow);
                         }
                         if (toggleGreen.isOn)
                         {
-                            modelList.Add(3);
+                            modelList.Add((int)BallColor.green);
                         }
                         if (toggleBlue.isOn)
                         {
-                            modelList.Add(4);
+                            modelList.Add((int)BallColor.blue);
                         }
                         if (togglePurple.isOn)
                         {
-                            modelList.Add(5);
+                            modelList.Add((int)BallColor.purple);
                         }
                         if (toggleWhite.isOn)
                         {
-                            modelList.Add(6);
+                            modelList.Add((int)BallColor.white);
                         }
                         GameDate.IsSwitch = toggleMsic.isOn;
                         GameDate.AccumulateTime = float.Parse(accumulateTime.text);

@@ -24,19 +24,19 @@ namespace DalviRia
         }
 
         /// <summary>
-        /// 等待ms毫秒；取消时任务为取消状态，await之后的代码不再执行
+        /// 等待ms毫秒；取消时任务不再完成，await之后的代码不再执行
         /// </summary>
         public Task WaitAsync(long ms, CancellationToken cancellationToken)
         {
             if (cancellationToken.IsCancellationRequested)
             {
-                return Task.FromCanceled(cancellationToken);
+                return new TaskCompletionSource<bool>().Task;
             }
 
             Waiter waiter = new Waiter();
             waiter.LeftTime = ms;
             waiter.Source = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            waiter.Registration = cancellationToken.Register(() => waiter.Source.TrySetCanceled(cancellationToken));
+            waiter.Registration = cancellationToken.Register(() => m_Waiters.Remove(waiter));
             m_Waiters.Add(waiter);
             return waiter.Source.Task;
         }

@@ -63,7 +63,7 @@ namespace PathCreation
             return m_Points[i] + (m_Points[i + 1] - m_Points[i]) * t;
         }
 
-        // Looks along the path, world up.
+        // Looks along the path; its up lies in the map plane across the track (the callers tell a ball's sides by it).
         public Quaternion GetRotationAtDistance(float dst, EndOfPathInstruction endOfPathInstruction = EndOfPathInstruction.Loop)
         {
             if (m_Points.Count < 2)
@@ -71,7 +71,8 @@ namespace PathCreation
                 return Quaternion.identity;
             }
             int i = Segment(Clip(dst, endOfPathInstruction));
-            return Quaternion.LookRotation(m_Points[i + 1] - m_Points[i], Vector3.up);
+            Vector3 tangent = m_Points[i + 1] - m_Points[i];
+            return Quaternion.LookRotation(tangent, Vector3.Cross(Vector3.up, tangent));
         }
 
         public float GetClosestDistanceAlongPath(Vector3 worldPoint)

@@ -86,6 +86,7 @@ namespace UnityEngine
             }
         }
 
+        // an active object of that name; below it, a path reaches inactive children too (the callers test activeInHierarchy after a path lookup)
         public static GameObject Find(string name)
         {
             bool rooted = name.StartsWith("/");
@@ -101,7 +102,7 @@ namespace UnityEngine
                     return go;
                 }
                 Transform t = go.m_Transform.FindChild(parts[1], false);
-                if (t != null && t.gameObject.activeInHierarchy)
+                if (t != null)
                 {
                     return t.gameObject;
                 }

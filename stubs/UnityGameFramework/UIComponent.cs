@@ -316,11 +316,6 @@ namespace UnityGameFramework.Runtime
             return OpenUIForm(uiFormAssetName, 0, false, userData);
         }
 
-        public int OpenUIForm(string uiFormAssetName, bool pauseCoveredUIForm)
-        {
-            return OpenUIForm(uiFormAssetName, 0, pauseCoveredUIForm, null);
-        }
-
         /// <summary>
         /// Opens a form at once when a closed one of the asset is kept, else on a later frame.
         /// </summary>
