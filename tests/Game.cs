@@ -1,6 +1,10 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using DalviRia;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -11,6 +15,7 @@ namespace Tests
 {
     public sealed class Game : IDisposable
     {
+        private static Dictionary<FieldInfo, object> s_Start;
         private readonly TextWriter m_Console = Console.Out;
         private readonly StringWriter m_Log = new StringWriter();
         public readonly string SaveFolder;
@@ -21,12 +26,30 @@ namespace Tests
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "dalviria-test-" + Guid.NewGuid().ToString("N"));
             Console.SetOut(m_Log);
-            // a new process for the game: its static state starts over
-            foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
+            // a new process for the game: its static state back to where it started (a type initializer runs once a process)
+            if (s_Start == null)
             {
-                if (type.TypeInitializer != null && !type.ContainsGenericParameters)
+                s_Start = new Dictionary<FieldInfo, object>();
+                foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    foreach (FieldInfo field in type.ContainsGenericParameters ? new FieldInfo[0] : type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!field.IsLiteral)
+                        {
+                            s_Start[field] = field.GetValue(null);
+                        }
+                    }
+                }
+            }
+            foreach (KeyValuePair<FieldInfo, object> start in s_Start)
+            {
+                if (!start.Key.IsInitOnly)
+                {
+                    start.Key.SetValue(null, start.Value);
+                }
+                else if (start.Value is IList list && !(list is Array))
+                {
+                    list.Clear();
                 }
             }
             Session = new Session(SaveFolder, online);
@@ -48,6 +71,39 @@ namespace Tests
         }
 
         public string Log => m_Log.ToString();
+
+        // runs 0.1 s steps until the condition holds or max seconds have passed; returns whether it holds
+        public bool WaitFor(Func<bool> condition, float max)
+        {
+            for (float t = 0; t < max && !condition(); t += 0.1f)
+            {
+                Run("wait 0.1");
+            }
+            return condition();
+        }
+
+        // starts a level as a chapter button does, the guide done, reads a first or boss level's dialogue through, and runs until the chain moves
+        public void Play(int process, int level)
+        {
+            Run("wait 3");
+            GameEntry.Setting.SetBool(SettingKey.IsFinishGuide, true);
+            GameEntry.Level.SetCurrProcess(process);
+            GameEntry.Level.CurLevel = level;
+            ((ProcedureMain)GameEntry.Procedure.CurrentProcedure).StartGame();
+            Func<bool> running = () => GameBulletinBord.BallManager?.GameState == GameState.runningTime && GameBulletinBord.FireManager.CurrBattery != null;
+            while (!WaitFor(() => running() || Run("forms").Contains("DialogueForm"), 15) || !running())
+            {
+                Run("click NestBtn", "wait 0.3");
+            }
+        }
+
+        // taps at the screen point of a map point and lets go: the battery aims there and fires
+        public string Fire(Vector3 world)
+        {
+            Vector3 p = GameEntry.Map.ModelCamera.WorldToScreenPoint(world);
+            string at = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
+            return Run("down " + at, "up " + at);
+        }
 
         // the same save folder started again, as a player restarting the app
         public Game Restart()

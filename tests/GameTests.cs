@@ -1,0 +1,241 @@
+using System.Linq;
+using DalviRia;
+using Host;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    // One test a job of the game itself, played through the host's commands.
+    public class GameTests
+    {
+        private static BallManager Balls => GameBulletinBord.BallManager;
+
+        private static FireBall Pill(bool next = false)
+        {
+            Battery battery = GameBulletinBord.FireManager.CurrBattery;
+            return (next ? battery.NextTran : battery.FireTran).GetComponentInChildren<FireBall>();
+        }
+
+        private static void ReadDialogue(Game game)
+        {
+            while (game.Run("forms").Contains("DialogueForm"))
+            {
+                game.Run("click NestBtn", "wait 0.3");
+            }
+        }
+
+        [Fact]
+        public void FirstPlayLoadsLevelOneThenRunsItsDialogueAndTheGuide()
+        {
+            using (Game game = new Game())
+            {
+                game.Run("wait 9");
+                ReadDialogue(game);
+                ReadDialogue(game);
+                game.Run("click MapUIForm(Clone)/VirusBtnPa/V1");
+                Assert.True(game.WaitFor(() => game.Run("forms").Contains("DialogueForm"), 15));
+                string forms = game.Run("forms");
+                Assert.All(new[] { "GameMainHall", "GamePropForm", "FireForm" }, f => Assert.Contains(f, forms));
+                Assert.False(Session.Find("UI Form Instances").transform.Find("LoadForm").gameObject.activeSelf);
+                Assert.Contains("Level1", game.Run("show Level_101"));
+                Assert.Contains("battery(Clone)", game.Run("show"));
+                Assert.Contains("救命", game.Run("show DialogueForm(Clone)"));
+
+                // the guide: a first shot at the marked viruses, a second, then the nurse's last words
+                ReadDialogue(game);
+                Assert.Contains("GuideForm", game.Run("forms"));
+                game.Fire(GameEntry.Guide.TargetPos);
+                Assert.True(game.WaitFor(() => game.Run("forms").Contains("GuideForm"), 3));
+                Assert.True(LevelDate.EliminateCount >= 3);
+                game.Fire(GameEntry.Guide.TargetPos);
+                Assert.True(game.WaitFor(() => game.Run("forms").Contains("DialogueForm"), 3));
+                Assert.True(GameEntry.Setting.GetBool(SettingKey.IsFinishGuide));
+                ReadDialogue(game);
+                Assert.Equal(GameState.runningTime, Balls.GameState);
+            }
+        }
+
+        [Fact]
+        public void ChainComesOutPushesOnSlowsNearTheEndAndRaisesTheAlarm()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                BallMoveCtrl road = Balls.BallMoveCtrl[0];
+                Ball tail = road.SnakeSegment[0].Tail;
+                float process = tail.process;
+                game.Run("wait 1");
+                Assert.InRange(tail.process - process, 0.8f, 1f);
+                Assert.True(Balls.GetAllBall().Count > 10);
+
+                // four times the clock: the tail reaches 70% of the track, the chain slows; at 90% the alarm flickers
+                Time.timeScale = 4;
+                Assert.True(game.WaitFor(() => road.MoveSpeed < GameDate.MoveSpeed, 20));
+                Assert.True(tail.ProcessRatio() >= LevelDate.ReduceArea);
+                Assert.True(game.WaitFor(() => road.IsArriveDanger, 10));
+                Assert.True(tail.ProcessRatio() >= LevelDate.DangerArea);
+                Assert.True(game.WaitFor(() => game.Run("show GameMainHall(Clone)").Contains("remain"), 1));
+            }
+        }
+
+        [Fact]
+        public void AimTurnsTheBatteryDrawsTheLineAndThePillGoesInWhereItHits()
+        {
+            using (Game game = new Game())
+            {
+                // level 1: the chain comes along the top of the map, clear of the chests that swallow pills
+                game.Play(1, 1);
+                BallColor next = Pill(true).BallDate.BallColor;
+                game.Run("click battery(Clone)");
+                Assert.Equal(next, Pill().BallDate.BallColor);
+
+                // a colour the level does not have, so that nothing vanishes
+                Pill().BallDate.ChangeBallColor(BallColor.green);
+                Ball tail = Balls.BallMoveCtrl[0].SnakeSegment[0].Tail;
+                Vector3 target = GameEntry.Map.GetCurrLevelPoint(tail.process + 1f, 0);
+                int count = Balls.GetAllBall().Count;
+                Vector3 p = GameEntry.Map.ModelCamera.WorldToScreenPoint(target);
+                game.Run($"down {p.x:0} {p.y:0}");
+                Transform battery = GameBulletinBord.FireManager.CurrBattery.CachedTransform;
+                Assert.True(Vector3.Angle(battery.forward, target - battery.position) < 2);
+                Assert.Equal(2, GameEntry.Map.GetComponent<LineRenderer>().positionCount);
+                game.Run($"up {p.x:0} {p.y:0}", "wait 0.5");
+                Assert.Equal(0, GameEntry.Map.GetComponent<LineRenderer>().positionCount);
+                Ball pill = tail.Next;
+                Assert.IsType<Pills>(pill);
+                Assert.Equal(BallColor.green, pill.BallDate.BallColor);
+                Assert.Equal(tail.process + GameDate.MinDistance, pill.process, 3);
+                Assert.Contains(pill, Balls.GetAllBall());
+            }
+        }
+
+        [Fact]
+        public void ThreeOfAColourVanishTheChainClosesUpAndScoreAndFloatWordsShow()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 1);
+                game.WaitFor(() => LevelDate.IsProductFinish(), 15);
+                // two viruses of a colour on the top of the map, and a pill of that colour
+                Ball target = Balls.GetAllBall().First(b => b.process < 10 && b is Normal && b.Next is Normal && b.BallDate.BallColor == b.Next.BallDate.BallColor);
+                Ball second = target.Next;
+                Pill().BallDate.ChangeBallColor(target.BallDate.BallColor);
+                Vector3 at = GameEntry.Map.GetCurrLevelPoint(target.process + 0.4f, 0);
+                game.Fire(GameEntry.Map.GetCurrLevelPoint(target.process + 0.4f + 0.9f * at.magnitude / 40, 0));
+                Assert.True(game.WaitFor(() => LevelDate.EliminateCount >= 2, 1));
+                Assert.Contains("FloatWordForm", game.Run("wait 0.1", "forms"));
+                game.Run("wait 0.5");
+                Assert.DoesNotContain(target, Balls.GetAllBall());
+                Assert.DoesNotContain(second, Balls.GetAllBall());
+
+                // the rear part pushes on until it meets the front part
+                Assert.True(game.WaitFor(() => Balls.BallMoveCtrl[0].SnakeSegment.Count == 1, 10));
+                Assert.Contains($"\"{LevelDate.EliminateCount}/16\"", game.Run("show TestVirusNumText"));
+                Assert.True(LevelDate.CurrScore >= LevelDate.EliminateCount * 100 + 200);
+                Assert.Contains($"\"{LevelDate.CurrScore}\"", game.Run("show TestScoreNumText"));
+            }
+        }
+
+        [Fact]
+        public void HoldingChargesTheBarHalfMakesACapsuleOrStrongPillFullASpecialOne()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                BallDate pill = Pill().BallDate;
+                BallColor next = Pill(true).BallDate.BallColor;
+                game.Run("down 540 1400", "wait 1");
+                Image bar = Session.Find("GameMainHall(Clone)/accumulateProcess").GetComponent<Image>();
+                Assert.InRange(bar.fillAmount, 0.2f, 0.3f);
+                game.Run("wait 2.5");
+                BallDate half = Pill().BallDate;
+                if (next == pill.BallColor)
+                {
+                    Assert.Equal(BallType.pillStrong, half.BallType);
+                }
+                else
+                {
+                    Assert.Equal(BallType.pillDoubleColor, half.BallType);
+                    Assert.Equal(new[] { pill.BallColor, next }, half.DoubleColor);
+                }
+                game.Run("wait 3.5");
+                Assert.Equal(BallType.pillSpecial, Pill().BallDate.BallType);
+                Assert.True(Pill().BallDate.IsSpecial);
+                game.Run("up 540 1400");
+                Assert.Equal(0, bar.fillAmount);
+            }
+        }
+
+        [Fact]
+        public void BossLevelBringsTheBossWithThirtyHealthItsBarAndItsChaptersSkill()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 3);
+                VirusBoss boss = Assert.IsType<VirusBoss>(Balls.GetAllBall()[0]);
+                Assert.Equal(30, boss.CurrHeath);
+                Assert.IsType<BlueBossSkill>(boss.SkillCtrl.Skill);
+                Assert.Contains("Hp(Clone)", game.Run("show"));
+                // chapter 1's skill: every 15 s the pills fly at half speed for 8 s
+                Assert.True(game.WaitFor(() => GameDate.FireSpeed == 20, 16));
+                Assert.True(game.WaitFor(() => GameDate.FireSpeed == 40, 9));
+                // all five fever letters clear the screen; the boss loses 10
+                game.Run("key A", "wait 1");
+                Assert.Equal(20, boss.CurrHeath);
+                Assert.Same(boss, Assert.Single(Balls.GetAllBall()));
+            }
+        }
+
+        [Fact]
+        public void QuotaKilledWithNoBallLeftWinsThenPassLevelFormGoesOnToTheNextLevel()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                game.WaitFor(() => LevelDate.IsProductFinish(), 15);
+                game.Run("key A", "wait 1");
+                Assert.Equal(20, LevelDate.EliminateCount);
+                Assert.Empty(Balls.GetAllBall());
+                Assert.Equal(GameState.beginEnvirment, Balls.GameState);
+                game.Run("wait 5");
+                Assert.Contains("PassLevelForm", game.Run("forms"));
+                string form = game.Run("show PassLevelForm(Clone)");
+                Assert.Contains("NextLevelBtn", form);
+                Assert.False(GameDate.IsOpenChoseLevelForm);
+                Assert.InRange(LevelDate.CurrStar, 1, 3);
+                Assert.Equal(3, GameEntry.Level.CurLevel);
+
+                game.Run("click NextLevelBtn", "wait 1");
+                Assert.DoesNotContain("PassLevelForm", game.Run("forms"));
+                Assert.Contains("\"第3关\"", game.Run("show currLevel"));
+                Assert.Equal(24, LevelDate.CustomValue);
+            }
+        }
+
+        [Fact]
+        public void ChainAtTheEndLosesThenRevivalCountsTenAndGameOverRestarts()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                Time.timeScale = 4;
+                Assert.True(game.WaitFor(() => game.Run("forms").Contains("RevivalForm"), 40));
+                Time.timeScale = 1;
+                Assert.Contains("倒计时:10", game.Run("show CountdownText"));
+                game.Run("wait 5");
+                Assert.Contains("倒计时:5", game.Run("show CountdownText"));
+                game.Run("wait 5");
+                string forms = game.Run("forms");
+                Assert.DoesNotContain("RevivalForm", forms);
+                Assert.Contains("GameOverForm", forms);
+
+                game.Run("click ReStartBtn", "wait 1");
+                Assert.DoesNotContain("GameOverForm", game.Run("forms"));
+                Assert.Equal(0, LevelDate.EliminateCount);
+                Assert.True(game.WaitFor(() => Balls.GameState == GameState.runningTime, 10));
+            }
+        }
+    }
+}
