@@ -23,7 +23,8 @@ namespace Host
             Screen.SetResolution(1080, 1920, true);
             // the map camera looks straight down: 1 screen pixel is 1/64 world unit on the map plane, screen centre is the world origin
             Camera modelCamera = NewCamera("ModelCamera", new Vector3(0f, 25.98f, 0f), new Vector3(90f, 0f, 0f), -1, ~((1 << 5) | (1 << 12)));
-            modelCamera.gameObject.AddComponent<WaveWarp>();
+            // the red boss's wave effect, off until its skill turns it on
+            modelCamera.gameObject.AddComponent<WaveWarp>().enabled = false;
             // the UI camera maps UI units to screen pixels, centred on the UI root
             Camera uiCamera = NewCamera("UICamera", new Vector3(0f, 0f, -10f), Vector3.zero, 1, 1 << 5);
             uiCamera.tag = "MainCamera";

@@ -118,23 +118,26 @@ namespace Tests
             {
                 game.Play(1, 1);
                 game.WaitFor(() => LevelDate.IsProductFinish(), 15);
-                // two viruses of a colour on the top of the map, and a pill of that colour
-                Ball target = Balls.GetAllBall().First(b => b.process < 10 && b is Normal && b.Next is Normal && b.BallDate.BallColor == b.Next.BallDate.BallColor);
-                Ball second = target.Next;
+                // a run of two or more viruses (level 1 has only plain ones) and a pill of its colour;
+                // what follows the run is given a colour the level lacks, so that the ends do not pull together
+                Ball target = Balls.GetAllBall().First(b => b.Next != null && b.BallDate.BallColor == b.Next.BallDate.BallColor);
+                int run = target.TheSameColorQueue(out Ball head, out Ball tail);
+                tail.Next?.BallDate.ChangeBallColor(BallColor.green);
                 Pill().BallDate.ChangeBallColor(target.BallDate.BallColor);
                 Vector3 at = GameEntry.Map.GetCurrLevelPoint(target.process + 0.4f, 0);
                 game.Fire(GameEntry.Map.GetCurrLevelPoint(target.process + 0.4f + 0.9f * at.magnitude / 40, 0));
-                Assert.True(game.WaitFor(() => LevelDate.EliminateCount >= 2, 1));
+                Assert.True(game.WaitFor(() => LevelDate.EliminateCount == run, 1));
                 Assert.Contains("FloatWordForm", game.Run("wait 0.1", "forms"));
                 game.Run("wait 0.5");
                 Assert.DoesNotContain(target, Balls.GetAllBall());
-                Assert.DoesNotContain(second, Balls.GetAllBall());
+                Assert.DoesNotContain(head, Balls.GetAllBall());
+                // a kill is 100, the end of a combo of one 200
+                Assert.Equal(run * 100 + 200, LevelDate.CurrScore);
+                Assert.Contains($"\"{LevelDate.CurrScore}\"", game.Run("show TestScoreNumText"));
+                Assert.Contains($"\"{run}/16\"", game.Run("show TestVirusNumText"));
 
                 // the rear part pushes on until it meets the front part
-                Assert.True(game.WaitFor(() => Balls.BallMoveCtrl[0].SnakeSegment.Count == 1, 10));
-                Assert.Contains($"\"{LevelDate.EliminateCount}/16\"", game.Run("show TestVirusNumText"));
-                Assert.True(LevelDate.CurrScore >= LevelDate.EliminateCount * 100 + 200);
-                Assert.Contains($"\"{LevelDate.CurrScore}\"", game.Run("show TestScoreNumText"));
+                Assert.True(game.WaitFor(() => Balls.BallMoveCtrl[0].SnakeSegment.Count == 1, 8));
             }
         }
 

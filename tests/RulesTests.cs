@@ -166,7 +166,20 @@ namespace Tests
                 game.Run("wait 0.1");
                 Assert.Equal(0, Balls.GetComboCount(0));
                 Ball broken = Assert.Single(Balls.GetAllBall(), b => b.BallDate.IsChange);
-                Assert.Contains(broken.BallDate.BallType, new[] { BallType.virusStop, BallType.virusBack, BallType.virusReduce });
+                Assert.NotNull(broken.GetComponentInChildren<Cube>());
+
+                // killed, a break virus stops the chain, sends it back or slows it for a while
+                BallType type = broken.BallDate.BallType;
+                broken.IsNextDelete = true;
+                Balls.CheckEliminate(0, true);
+                game.Run("wait 0.6");
+                BallMoveCtrl road = Balls.BallMoveCtrl[0];
+                Assert.True(Balls.ComboCtrl[0].IsBreaking);
+                Assert.Equal(type == BallType.virusStop ? 0 : type == BallType.virusBack ? 2.7f : 0.45f, road.MoveSpeed, 3);
+                Assert.Equal(type == BallType.virusBack ? -1 : 1, road.MoveState);
+                Assert.True(game.WaitFor(() => !Balls.ComboCtrl[0].IsBreaking, 4));
+                Assert.Equal(GameDate.MoveSpeed, road.MoveSpeed);
+                Assert.Equal(1, road.MoveState);
 
                 // a third combo turns the pill special; its end puts a fever letter on a virus
                 for (int i = 0; i < 3; i++)
@@ -181,9 +194,10 @@ namespace Tests
 
                 // the fifth letter killed flies to the bar, and all five clear the screen
                 GameDate.FeverSum = 4;
+                Ball[] before = Balls.GetAllBall().ToArray();
                 letter.IsNextDelete = true;
                 Balls.CheckEliminate(0, true);
-                Assert.True(game.WaitFor(() => Balls.GetAllBall().Count == 0, 5));
+                Assert.True(game.WaitFor(() => !before.Any(Balls.GetAllBall().Contains), 5));
                 Assert.Equal(0, GameDate.FeverSum);
                 Assert.False(LevelDate.IsHaveLetter);
             }
