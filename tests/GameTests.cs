@@ -240,5 +240,167 @@ namespace Tests
                 Assert.True(game.WaitFor(() => Balls.GameState == GameState.runningTime, 10));
             }
         }
+
+        [Fact]
+        public void PropCardsAreCountedSpentAndTurnThePillOrClearTheScreen()
+        {
+            using (Game game = new Game())
+            {
+                game.Run("wait 3");
+                foreach (PropType prop in new[] { PropType.Dye, PropType.SameColorElimination, PropType.FullScreenSkill, PropType.Single })
+                {
+                    GameEntry.Props.BuyProp(prop, 1);
+                }
+                game.Play(1, 1);
+                Assert.Contains("sum \"1\"", game.Run("show Props/Dye"));
+                game.Run("click Props/Dye", "wait 0.3");
+                Assert.Equal(BallType.pillDye, Pill().BallDate.BallType);
+                game.Run("click Props/Single", "wait 0.3");
+                Assert.Equal(BallType.pillSingle, Pill().BallDate.BallType);
+
+                // the same-colour pill takes every virus of the colour it hits
+                game.Run("click Props/SameColorElimination", "wait 0.3");
+                Assert.Equal(BallType.pillSame, Pill().BallDate.BallType);
+                Ball target = Balls.BallMoveCtrl[0].SnakeSegment[0].Tail;
+                Ball[] same = Balls.GetAllBall().Where(b => b.BallDate.BallColor == target.BallDate.BallColor).ToArray();
+                Vector3 at = GameEntry.Map.GetCurrLevelPoint(target.process, 0);
+                game.Fire(GameEntry.Map.GetCurrLevelPoint(target.process + 0.9f * at.magnitude / 40, 0));
+                game.Run("wait 1");
+                Assert.True(LevelDate.EliminateCount >= same.Length);
+                Assert.DoesNotContain(Balls.GetAllBall(), same.Contains);
+
+                game.Run("click Props/FullScreenSkill", "wait 1");
+                Assert.Empty(Balls.GetAllBall());
+                Assert.All(new[] { PropType.Dye, PropType.SameColorElimination, PropType.FullScreenSkill, PropType.Single }, p => Assert.Equal(0, GameEntry.Props.GetPropNum(p)));
+                string props = game.Run("show Props");
+                Assert.Contains("sum \"0\"", props);
+                Assert.DoesNotContain("sum \"1\"", props);
+                Assert.Contains("mask", props);
+            }
+        }
+
+        [Fact]
+        public void ChestsSwallowPillsASpecialOneOpensThemAndAnNPCWaitsAtItsPoint()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 1);
+                TreasureChest chest = Object.FindObjectsOfType<TreasureChest>().Single(c => c.CachedTransform.position.x < 0);
+                Assert.Equal(new Vector3(-300, 0, 100) / 64, new Vector3(chest.CachedTransform.position.x, 0, chest.CachedTransform.position.z));
+                Vector3 at = chest.CachedTransform.position;
+                at.y = 0;
+                game.Fire(at);
+                game.Run("wait 0.5");
+                Assert.True(chest.Visible);
+                Assert.Empty(GameBulletinBord.FireManager.GetActiveFireList());
+                GameBulletinBord.FireManager.ChangeBall(BallType.pillSpecial);
+                game.Fire(at);
+                game.Run("wait 3");
+                Assert.False(chest.Visible);
+                Assert.Equal(50, GameEntry.Coin.CoinSum);
+
+                NPC npc = Object.FindObjectsOfType<NPC>().Single();
+                Assert.Equal(new Vector3(-6.72f, 0, 12.97f), npc.CachedTransform.position);
+                Assert.Contains("S1", game.Run("show NPCForm(Clone)"));
+            }
+        }
+
+        [Fact]
+        public void PauseStopsTheChainSwitchesSoundAndContinuesAfterACountdown()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                game.Run("click btn_stop", "wait 0.5");
+                Assert.Contains("PauseForm", game.Run("forms"));
+                Assert.Equal(GameState.stop, Balls.GameState);
+                Ball tail = Balls.BallMoveCtrl[0].SnakeSegment[0].Tail;
+                float process = tail.process;
+                game.Run("click MusicToggle", "click SoundToggle", "wait 1");
+                Assert.Equal(process, tail.process);
+                Assert.Equal(0, GameEntry.Sound.GetVolume("Music"));
+                Assert.Equal(0, GameEntry.Sound.GetVolume("Sound"));
+                game.Run("click MusicToggle", "click SoundToggle");
+                Assert.Equal(1, GameEntry.Sound.GetVolume("Music"));
+                Assert.Equal(1, GameEntry.Sound.GetVolume("Sound"));
+
+                game.Run("click ContinueBtn", "wait 0.5");
+                Assert.Contains("\"3\"", game.Run("show CountDownForm(Clone)"));
+                Assert.Equal(GameState.stop, Balls.GameState);
+                game.Run("wait 3");
+                Assert.DoesNotContain("CountDownForm", game.Run("forms"));
+                Assert.Equal(GameState.runningTime, Balls.GameState);
+
+                game.Run("click btn_stop", "wait 0.5", "click MainMenuBtn", "wait 2");
+                Assert.Contains("MainUIForm", game.Run("forms"));
+            }
+        }
+
+        [Fact]
+        public void EndlessGameRisesInDifficultyCountsKillsRevivesInPlaceAndRanksTheBest()
+        {
+            using (Game first = new Game())
+            {
+                first.Run("wait 3");
+                using (Game game = first.Restart())
+                {
+                    game.Run("wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5", "click EndlessModeBtn");
+                    Assert.True(game.WaitFor(() => Balls?.GameState == GameState.runningTime, 15));
+                    Assert.Contains("当前难度:Simple", game.Run("show TestDifficultText"));
+                    // the screen cleared every 5 s: after 40 viruses the next row of the table
+                    Assert.True(game.WaitFor(() => game.Run("key A", "wait 5") != null && LevelDate.ProductCount > 40, 60));
+                    Assert.Contains("当前难度:Medium", game.Run("show TestDifficultText"));
+                    Assert.Equal(4, LevelDate.ColorSum);
+                    int kills = GameEntry.Score.EndlessTotalKillSum;
+                    Assert.True(kills >= 35);
+                    Assert.Contains($"\"{kills}\"", game.Run("show virusNum"));
+                    Assert.Equal(GameEntry.Score.EndlessTotalScore, GameEntry.Score.EndlessHighestScore);
+
+                    Time.timeScale = 4;
+                    Assert.True(game.WaitFor(() => game.Run("forms").Contains("RevivalForm"), 40));
+                    Time.timeScale = 1;
+                    game.Run("click AdsRevivalBtn", "wait 0.5");
+                    BallMoveCtrl road = Balls.BallMoveCtrl[0];
+                    Assert.Equal(-1, road.MoveState);
+                    Assert.True(game.WaitFor(() => road.MoveState == 1, 8));
+                    Assert.True(GameEntry.Score.EndlessTotalKillSum >= kills);
+
+                    // the revived chain slows near the end again and is lost again
+                    Time.timeScale = 4;
+                    Assert.True(game.WaitFor(() => road.MoveSpeed < GameDate.MoveSpeed, 40));
+                    Assert.True(game.WaitFor(() => game.Run("forms").Contains("RevivalForm"), 40));
+                    game.Run("click RevivalForm(Clone)/CloseBtn", "wait 1");
+                    string over = game.Run("show GameOverForm(Clone)");
+                    Assert.Contains("EndlessNode", over);
+                    Assert.Contains($"ScoreNumText \"{GameEntry.Score.EndlessHighestScore}\"", over);
+                    Assert.Contains("Rank1", over);
+                }
+            }
+        }
+
+        [Fact]
+        public void TestPanelAppliesWhatItsPanelsHoldWhenTheyClose()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(6, 2);
+                GameEntry.UI.OpenUIForm(UIType.TestForm, false);
+                // models: only red viruses once the run being made is out
+                game.Run("wait 0.2", "click btn_testModel", "wait 0.2", "click toggleRed", "click btn_closeMode", "wait 0.2");
+                Assert.Equal(new[] { (int)BallColor.red }, TestForm.modelList);
+                game.Run("key A", "wait 9");
+                Assert.All(Balls.GetAllBall().OrderBy(b => b.process).Take(3), b => Assert.Equal(BallColor.red, b.BallDate.BallColor));
+
+                // data: the chain's speed
+                game.Run("click btn_Date", "wait 0.2", "type inputSpeed 2", "click btn_closeDate", "wait 0.2");
+                Assert.Equal(2, GameDate.MoveSpeed);
+                // balls: a stop virus
+                game.Run("click btn_testBall", "wait 0.2", "click btn_stop", "wait 0.2", "click btn_closeBall", "wait 0.2");
+                Assert.Single(Balls.GetAllBall(), b => b.BallDate.BallType == BallType.virusStop);
+                // game: victory
+                game.Run("click btn_testProcedure", "wait 0.2", "click btn_victory", "wait 0.2", "click btn_closeProcedure", "wait 0.5");
+                Assert.Equal(GameState.victory, Balls.GameState);
+            }
+        }
     }
 }
