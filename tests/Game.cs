@@ -1,6 +1,7 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
 using System.IO;
+using System.Reflection.Emit;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -21,12 +22,17 @@ namespace Tests
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "dalviria-test-" + Guid.NewGuid().ToString("N"));
             Console.SetOut(m_Log);
-            // a new process for the game: its static state starts over
+            // a new process for the game: its static state starts over (each static initialiser called again;
+            // reflection's Invoke of a type initialiser would not run it a second time)
             foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
             {
-                if (type.TypeInitializer != null && !type.ContainsGenericParameters)
+                if (type.TypeInitializer != null && !type.ContainsGenericParameters && !type.IsInterface)
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    DynamicMethod rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, type, true);
+                    ILGenerator il = rerun.GetILGenerator();
+                    il.Emit(OpCodes.Call, type.TypeInitializer);
+                    il.Emit(OpCodes.Ret);
+                    rerun.Invoke(null, null);
                 }
             }
             Session = new Session(SaveFolder, online);

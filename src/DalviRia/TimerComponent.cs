@@ -24,19 +24,19 @@ namespace DalviRia
         }
 
         /// <summary>
-        /// 等待ms毫秒；取消时任务为取消状态，await之后的代码不再执行
+        /// 等待ms毫秒；取消时等待被移除、任务不再完成，await之后的代码不再执行（也不抛出异常）
         /// </summary>
         public Task WaitAsync(long ms, CancellationToken cancellationToken)
         {
-            if (cancellationToken.IsCancellationRequested)
-            {
-                return Task.FromCanceled(cancellationToken);
-            }
-
             Waiter waiter = new Waiter();
             waiter.LeftTime = ms;
             waiter.Source = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-            waiter.Registration = cancellationToken.Register(() => waiter.Source.TrySetCanceled(cancellationToken));
+            if (cancellationToken.IsCancellationRequested)
+            {
+                return waiter.Source.Task;
+            }
+
+            waiter.Registration = cancellationToken.Register(() => m_Waiters.Remove(waiter));
             m_Waiters.Add(waiter);
             return waiter.Source.Task;
         }
@@ -47,7 +47,7 @@ namespace DalviRia
             {
                 Waiter waiter = m_Waiters[i];
                 waiter.LeftTime -= Time.deltaTime * 1000f;
-                if (waiter.LeftTime > 0f && !waiter.Source.Task.IsCompleted)
+                if (waiter.LeftTime > 0f)
                 {
                     i++;
                     continue;

@@ -100,8 +100,9 @@ namespace UnityEngine
                 {
                     return go;
                 }
+                // as in Unity, a path below an active root finds its end even when that is inactive
                 Transform t = go.m_Transform.FindChild(parts[1], false);
-                if (t != null && t.gameObject.activeInHierarchy)
+                if (t != null)
                 {
                     return t.gameObject;
                 }

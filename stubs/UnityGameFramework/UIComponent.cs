@@ -316,9 +316,10 @@ namespace UnityGameFramework.Runtime
             return OpenUIForm(uiFormAssetName, 0, false, userData);
         }
 
+        // the bool is handed on as the form's user data too: MapUIForm reads it as (bool)userData
         public int OpenUIForm(string uiFormAssetName, bool pauseCoveredUIForm)
         {
-            return OpenUIForm(uiFormAssetName, 0, pauseCoveredUIForm, null);
+            return OpenUIForm(uiFormAssetName, 0, pauseCoveredUIForm, pauseCoveredUIForm);
         }
 
         /// <summary>
@@ -603,13 +604,29 @@ namespace UnityGameFramework.Runtime
             uiForm.m_Paused = true;
             uiForm.m_Covered = true;
             uiForm.m_Group = group;
-            if (isNewInstance)
+            // as the framework's UIForm: an exception in the form's own OnInit or OnOpen is logged and the open goes on
+            try
             {
-                uiForm.Logic.OnInit(userData);
+                if (isNewInstance)
+                {
+                    uiForm.Logic.OnInit(userData);
+                }
+            }
+            catch (Exception exception)
+            {
+                Log.Error("UI form '[{0}]{1}' OnInit with exception '{2}'.", serialId, uiForm.UIFormAssetName, exception);
             }
 
             group.Forms.Insert(0, uiForm);
-            uiForm.Logic.OnOpen(userData);
+            try
+            {
+                uiForm.Logic.OnOpen(userData);
+            }
+            catch (Exception exception)
+            {
+                Log.Error("UI form '[{0}]{1}' OnOpen with exception '{2}'.", serialId, uiForm.UIFormAssetName, exception);
+            }
+
             group.Refresh();
             EventComponent eventComponent = GameEntry.GetComponent<EventComponent>();
             if (eventComponent != null)

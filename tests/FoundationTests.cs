@@ -1,0 +1,120 @@
+using System.Linq;
+using DalviRia;
+using Host;
+using PathCreation;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using GameEntry = DalviRia.GameEntry;
+
+namespace Tests
+{
+    // The engine, framework and library replacements and the project's own parts, seen through the game's first-commit code
+    public class FoundationTests
+    {
+        // a second start: the main menu with the day's sign-in closed
+        private static Game MainMenu()
+        {
+            Game first = new Game();
+            first.Run("wait 3");
+            Game game = first.Restart();
+            game.Run("wait 3");
+            game.Run("click SignInForm(Clone)/CloseBtn", "wait 0.5");
+            return game;
+        }
+
+        // the first level of the first chapter, entered from the chapter map (5 power spent)
+        private static Game Level1()
+        {
+            Game game = MainMenu();
+            game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", "click MapUIForm(Clone)/VirusBtnPa/V1", "wait 6");
+            return game;
+        }
+
+        private static bool IsOpen(string form) => GameEntry.UI.HasUIForm(AssetUtility.GetUIFormAsset(form));
+
+        private static string TextAt(string path) => Session.Find(path).GetComponent<Text>().text;
+
+        [Fact]
+        public void AMenuTapRunsItsActionWhenTheButtonsPulseCompletes()
+        {
+            using (Game game = MainMenu())
+            {
+                Transform button = Session.Find("MainUIForm(Clone)/SettingBtn").transform;
+                game.Run("click MainUIForm(Clone)/SettingBtn");
+                Assert.InRange(button.localScale.x, 0.8f, 0.99f);
+                Assert.False(IsOpen(UIType.MusicSettingForm));
+                game.Run("wait 0.07");
+                Assert.True(IsOpen(UIType.MusicSettingForm));
+                game.Run("wait 0.1");
+                Assert.Equal(1f, button.localScale.x, 3);
+            }
+        }
+
+        [Fact]
+        public void ThePowerTipRisesHoldsAndClosesItself()
+        {
+            Game first = new Game();
+            first.Run("wait 3");
+            using (Game game = first.Restart())
+            {
+                for (int i = 0; i < 60 && !IsOpen(UIType.NormalTipForm); i++)
+                {
+                    game.Run("wait 0.1");
+                }
+                Transform text = Session.Find("NormalTipForm(Clone)/text").transform;
+                Assert.Equal("体力恢复50点", text.GetComponent<Text>().text);
+                game.Run("wait 0.5");
+                Assert.InRange(text.localPosition.y, 501f, 599f);
+                game.Run("wait 0.7");
+                Assert.Equal(600f, text.localPosition.y, 2);
+                Assert.True(IsOpen(UIType.NormalTipForm));
+                game.Run("wait 0.4");
+                Assert.False(IsOpen(UIType.NormalTipForm));
+            }
+        }
+
+        [Fact]
+        public void ALevelsTrackPiecesJoinIntoThePathItsBallsFollow()
+        {
+            using (Game game = Level1())
+            {
+                Vector3[] points = new[] { "road1", "road2" }
+                    .Select(name => Session.Find("Level_101/mapCanva/Level1/" + name).GetComponent<PathCreator>())
+                    .SelectMany(piece => piece.points.Select(p => piece.transform.TransformPoint(p)))
+                    .ToArray();
+                float length = 0f;
+                for (int i = 1; i < points.Length; i++)
+                {
+                    length += Vector3.Distance(points[i - 1], points[i]);
+                }
+                Assert.Equal(length, GameEntry.Map.GetCurrLevelLength(0), 2);
+                Assert.Equal(points[0], GameEntry.Map.GetBornPos());
+                Assert.Equal(points[0], GameEntry.Map.GetCurrLevelPoint(-1f, 0));
+                Assert.Equal(points[points.Length - 1], GameEntry.Map.GetCurrLevelPoint(length + 1f, 0));
+                float half = Vector3.Distance(points[0], points[1]) / 2f;
+                Assert.True(Vector3.Distance((points[0] + points[1]) / 2f, GameEntry.Map.GetCurrLevelPoint(half, 0)) < 0.001f);
+            }
+        }
+
+        [Fact]
+        public void TheIntroFormInitsUpdatesEachFrameAndClosesIntoTheMap()
+        {
+            using (Game game = new Game())
+            {
+                game.Run("wait 2.5");
+                Assert.True(IsOpen(UIType.LaunchUIForm));
+                Assert.False(Session.Find("UI Form Instances").transform.Find("UIInit").gameObject.activeSelf);
+                Transform viruses = Session.Find("LaunchUIForm(Clone)/VirusParent").transform;
+                int shown = Enumerable.Range(0, viruses.childCount).Count(i => viruses.GetChild(i).gameObject.activeSelf);
+                game.Run("wait 2");
+                Assert.Equal(shown + 2, Enumerable.Range(0, viruses.childCount).Count(i => viruses.GetChild(i).gameObject.activeSelf));
+                game.Run("wait 7");
+                Assert.True(IsOpen(UIType.DialogueForm));
+                game.Run("click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5");
+                Assert.True(IsOpen(UIType.MapUIForm));
+                Assert.False(IsOpen(UIType.LaunchUIForm));
+            }
+        }
+    }
+}
