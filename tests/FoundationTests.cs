@@ -18,8 +18,7 @@ namespace Tests
             Game first = new Game();
             first.Run("wait 3");
             Game game = first.Restart();
-            game.Run("wait 3");
-            game.Run("click SignInForm(Clone)/CloseBtn", "wait 0.5");
+            game.Run("wait 3", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
             return game;
         }
 
@@ -30,6 +29,7 @@ namespace Tests
             game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", "click MapUIForm(Clone)/VirusBtnPa/V1", "wait 6");
             return game;
         }
+
 
         private static bool IsOpen(string form) => GameEntry.UI.HasUIForm(AssetUtility.GetUIFormAsset(form));
 
@@ -114,6 +114,93 @@ namespace Tests
                 game.Run("click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5");
                 Assert.True(IsOpen(UIType.MapUIForm));
                 Assert.False(IsOpen(UIType.LaunchUIForm));
+            }
+        }
+
+        [Fact]
+        public void TheBatteryTheGamePreloadedIsShownAndAfterTheLevelReusedFromThePool()
+        {
+            using (Game game = Level1())
+            {
+                GameObject battery = GameBulletinBord.FireManager.CurrBattery.gameObject;
+                Assert.Equal(GameEntry.Entity.PreLoadDic["battery"], GameEntry.Entity.GetEntityGroupInstancePoolCount("battery"));
+                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 3");
+                Assert.False(battery.activeSelf);
+                game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", "click MapUIForm(Clone)/VirusBtnPa/V1", "wait 10");
+                Assert.Same(battery, GameBulletinBord.FireManager.CurrBattery.gameObject);
+                Assert.True(battery.activeSelf);
+                Assert.Equal(GameEntry.Entity.PreLoadDic["battery"], GameEntry.Entity.GetEntityGroupInstancePoolCount("battery"));
+            }
+        }
+
+        [Fact]
+        public void TheRevivalCountdownTicksEachSecondAndItsLastTickEndsTheGame()
+        {
+            using (Game game = Level1())
+            {
+                // what the chain sends on reaching the end of its track
+                GameEntry.SimpleEvent.SendMsg("Fail");
+                game.Run("wait 5.2");
+                Assert.Equal("倒计时:10", TextAt("RevivalForm(Clone)/CountdownText"));
+                game.Run("wait 4.5");
+                Assert.Equal("倒计时:6", TextAt("RevivalForm(Clone)/CountdownText"));
+                game.Run("wait 5");
+                Assert.Equal("倒计时:1", TextAt("RevivalForm(Clone)/CountdownText"));
+                Assert.False(IsOpen(UIType.GameOverForm));
+                game.Run("wait 0.5");
+                Assert.False(IsOpen(UIType.RevivalForm));
+                Assert.True(IsOpen(UIType.GameOverForm));
+            }
+        }
+
+        [Fact]
+        public void LeavingALevelDuringThePauseCountdownCancelsItsWait()
+        {
+            using (Game game = Level1())
+            {
+                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/ContinueBtn", "wait 1");
+                Assert.True(IsOpen(UIType.CountDownForm));
+                string log = game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 4");
+                Assert.True(IsOpen(UIType.MainForm));
+                // the wait's continuation would close the countdown form that leaving the level has closed already
+                Assert.DoesNotContain("Can not find UI form", log);
+                Assert.DoesNotContain("Exception", log);
+            }
+        }
+
+        [Fact]
+        public void APowerVideoGoesThroughThePhonesAdAndGivesFivePower()
+        {
+            using (Game game = Level1())
+            {
+                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 3");
+                Assert.Equal(45, GameEntry.Power.CurPower);
+                game.Run("click MainUIForm(Clone)/PowBtn", "wait 0.5");
+                Assert.Equal("4", TextAt("PowerUIForm(Clone)/RemainVideoTimeText"));
+                string log = game.Run("click PowerUIForm(Clone)/VideoPowerBtn", "wait 1");
+                Assert.Contains("currentActivity.ShowRewardVideo()", log);
+                Assert.Equal(50, GameEntry.Power.CurPower);
+                Assert.Equal("50", TextAt("MainUIForm(Clone)/PowText"));
+                Assert.Equal(3, GameEntry.Video.TodayVideoPowerRemainTime);
+                Assert.False(IsOpen(UIType.PowerUIForm));
+            }
+        }
+
+        [Fact]
+        public void TheTaskListRendersAnItemForEachOfTodaysTasks()
+        {
+            using (Game game = MainMenu())
+            {
+                game.Run("click MainUIForm(Clone)/TaskBtn", "wait 0.5");
+                Transform list = Session.Find("TaskForm(Clone)/TaskSV").transform;
+                Transform[] items = Enumerable.Range(0, list.childCount).Select(list.GetChild).Where(t => t.gameObject.activeSelf).ToArray();
+                Assert.Equal(8, items.Length);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    DRTasks task = GameEntry.Task.GetDRTask(GameEntry.Task.TodayTaskIdList[i]);
+                    Assert.Equal(task.TaskDescription, items[i].Find("TaskText").GetComponent<Text>().text);
+                    Assert.Equal("0/" + task.TaskSum, items[i].Find("TaskProcessSlider/TaskProcessText").GetComponent<Text>().text);
+                }
             }
         }
     }
