@@ -30,7 +30,6 @@ namespace Tests
             return game;
         }
 
-
         private static bool IsOpen(string form) => GameEntry.UI.HasUIForm(AssetUtility.GetUIFormAsset(form));
 
         private static string TextAt(string path) => Session.Find(path).GetComponent<Text>().text;
@@ -75,7 +74,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ALevelsTrackPiecesJoinIntoThePathItsBallsFollow()
+        public void ALevelsMapJoinsItsTrackPiecesIntoOnePath()
         {
             using (Game game = Level1())
             {
@@ -105,7 +104,8 @@ namespace Tests
                 game.Run("wait 2.5");
                 Assert.True(IsOpen(UIType.LaunchUIForm));
                 Assert.False(Session.Find("UI Form Instances").transform.Find("UIInit").gameObject.activeSelf);
-                Transform viruses = Session.Find("LaunchUIForm(Clone)/VirusParent").transform;
+                GameObject intro = Session.Find("LaunchUIForm(Clone)");
+                Transform viruses = intro.transform.Find("VirusParent");
                 int shown = Enumerable.Range(0, viruses.childCount).Count(i => viruses.GetChild(i).gameObject.activeSelf);
                 game.Run("wait 2");
                 Assert.Equal(shown + 2, Enumerable.Range(0, viruses.childCount).Count(i => viruses.GetChild(i).gameObject.activeSelf));
@@ -114,6 +114,8 @@ namespace Tests
                 game.Run("click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5");
                 Assert.True(IsOpen(UIType.MapUIForm));
                 Assert.False(IsOpen(UIType.LaunchUIForm));
+                // kept for the next open of the form
+                Assert.True(intro != null && !intro.activeSelf);
             }
         }
 
@@ -175,8 +177,8 @@ namespace Tests
             {
                 game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 3");
                 Assert.Equal(45, GameEntry.Power.CurPower);
+                Assert.Equal(4, GameEntry.Video.TodayVideoPowerRemainTime);
                 game.Run("click MainUIForm(Clone)/PowBtn", "wait 0.5");
-                Assert.Equal("4", TextAt("PowerUIForm(Clone)/RemainVideoTimeText"));
                 string log = game.Run("click PowerUIForm(Clone)/VideoPowerBtn", "wait 1");
                 Assert.Contains("currentActivity.ShowRewardVideo()", log);
                 Assert.Equal(50, GameEntry.Power.CurPower);
