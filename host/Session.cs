@@ -70,7 +70,15 @@ namespace Host
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                     break;
                 case "type":
-                    Find(words[1]).GetComponent<InputField>().text = words.Length > 2 ? line.Substring(line.IndexOf(words[1]) + words[1].Length + 1) : "";
+                    string typed = words.Length > 2 ? line.Substring(line.IndexOf(words[1]) + words[1].Length + 1) : "";
+                    Dropdown dropdown = Get<Dropdown>(Find(words[1]).transform);
+                    if (dropdown != null)
+                    {
+                        // a dropdown: the option of that index picked
+                        dropdown.value = int.Parse(typed, CultureInfo.InvariantCulture);
+                        break;
+                    }
+                    Find(words[1]).GetComponent<InputField>().text = typed;
                     break;
                 case "send":
                     Engine.UnitySendMessage(words[1], words[2], words.Length > 3 ? words[3] : "");

@@ -1,8 +1,11 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
 using System.IO;
+using System.Reflection.Emit;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,7 +29,12 @@ namespace Tests
             {
                 if (type.TypeInitializer != null && !type.ContainsGenericParameters)
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    // called as code: reflection's Invoke of a static constructor that already ran does nothing
+                    DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+                    ILGenerator il = rerun.GetILGenerator();
+                    il.Emit(OpCodes.Call, type.TypeInitializer);
+                    il.Emit(OpCodes.Ret);
+                    ((Action)rerun.CreateDelegate(typeof(Action)))();
                 }
             }
             Session = new Session(SaveFolder, online);
@@ -48,6 +56,28 @@ namespace Tests
         }
 
         public string Log => m_Log.ToString();
+
+        // a later start of a fresh save: the main menu, its daily sign-in popup closed
+        public static Game AtMainMenu()
+        {
+            Game first = new Game();
+            first.Run("wait 2");
+            Game game = first.Restart();
+            game.Run("wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
+            return game;
+        }
+
+        // taps an object that a path cannot tell apart (an item of a list), then half a second of frames
+        public string Tap(Transform target)
+        {
+            int start = m_Log.GetStringBuilder().Length;
+            EventSystem.current.Tap(target.gameObject);
+            Session.Execute("wait 0.5");
+            return m_Log.ToString().Substring(start);
+        }
+
+        // the text at the path, e.g. "NormalTipForm(Clone)/text"
+        public static string TextAt(string path) => Session.Find(path).GetComponent<Text>().text;
 
         // the same save folder started again, as a player restarting the app
         public Game Restart()

@@ -43,7 +43,7 @@ namespace DalviRia
             base.OnOpen(userData);
 
            
-            updateBtnState(0);
+            ChangeType(0);
         }
 
         public override void OnDepthChanged(int uiGroupDepth, int depthInUIGroup)

@@ -182,6 +182,11 @@ namespace DalviRia
         /// </summary>
         public int UpgradeTalent()
         {
+            var talentId = GetUpgradeTalentId();
+            if (talentId == -1)
+            {
+                return -1;
+            }
             if (!GameEntry.Coin.UseCoin((UpgradeTime+1) * UpgradeNeedCoin))
             {
                 return -1;
@@ -189,11 +194,6 @@ namespace DalviRia
             
 
             UpgradeTime++;
-            var talentId = GetUpgradeTalentId();
-            if (talentId == -1)
-            {
-                return -1;
-            }
             var talentItem = GetTalentItem(talentId);
             talentItem.Level += 1;
             if (talentItem .Level>= TopLevel)
