@@ -157,6 +157,29 @@ namespace Tests
         }
 
         [Fact]
+        public void EndlessTaskGoesToAnEndlessGameForFivePowerElseToThePowerScreen()
+        {
+            using (Game game = Game.AtMainMenu())
+            {
+                GameEntry.Setting.SetString("todayTaskKey", "111_112_107_108_101_105_106_113");
+                GameEntry.Power.UpdatePower(-46);
+                game.Run("click MainUIForm(Clone)/TaskBtn", "wait 0.5");
+                Transform endless = Session.Find("TaskForm(Clone)/TaskSV").transform.GetChild(1);
+                game.Tap(endless.Find("GoBtn"));
+                Assert.True(GameEntry.UI.HasUIForm(UIType.PowerUIForm));
+                Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
+
+                GameEntry.Power.UpdatePower(46);
+                game.Run("click PowerUIForm(Clone)/CloseBtn", "wait 0.5", "click MainUIForm(Clone)/TaskBtn", "wait 0.5");
+                game.Tap(endless.Find("GoBtn"));
+                game.Run("wait 2");
+                Assert.Equal(45, GameEntry.Power.CurPower);
+                Assert.Equal(1, GameDate.GameId);
+                Assert.Equal("ProcedureGame", GameEntry.Procedure.CurrentProcedure.GetType().Name);
+            }
+        }
+
+        [Fact]
         public void TasksCompleteAtTheirCountAndAtTheSpendingThresholds()
         {
             using (Game game = Game.AtMainMenu())

@@ -199,6 +199,7 @@ namespace DalviRia
             bool isEnough = GameEntry.Power.IsCanEnterGame();
             if (isEnough)
             {
+                GameEntry.Power.UpdatePower(-5);
                 GameDate.GameId = 1;
                 int tempProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess());
                 GameEntry.Level.SetCurrProcess(tempProcess);
