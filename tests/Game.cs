@@ -1,6 +1,7 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -26,7 +27,9 @@ namespace Tests
             {
                 if (type.TypeInitializer != null && !type.ContainsGenericParameters)
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    // Invoke runs a type initializer only the first time; its code is called again directly
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
                 }
             }
             Session = new Session(SaveFolder, online);

@@ -199,15 +199,13 @@ namespace DalviRia
 			string responseError = null;
 			bool isSuccess = false;
 
-			// The HTTP error text is captured, but it does not decide success.
-			if (webRequest.isHttpError)
+			// The network or HTTP error text is captured, and an error means no success.
+			if (webRequest.isNetworkError || webRequest.isHttpError)
 			{
 				responseError = webRequest.error;
 			}
 
-			// isSuccess follows isDone, so a callback can receive true together with an error
-			// string and the server's error body; callers should check responseError as well.
-			if (webRequest.isDone)
+			if (webRequest.isDone && responseError == null)
 			{
 				responseContent = webRequest.downloadHandler.text;
 				isSuccess = true;
@@ -253,6 +251,7 @@ namespace DalviRia
 
 		private void Start()
 		{
+			GetSeverTime(SeverTimeCallback);
         }
 
         /// <summary>

@@ -84,10 +84,6 @@ namespace DalviRia
                 GameEntry.Coin.UpdateTodayUseCoin(-GameEntry.Coin.TodayUseCoin);
                 GameEntry.Diamond.UpdateTodayUseDiamond(-GameEntry.Diamond.TodayUseDiamond);
             }
-
-            //服务器时间，回调为HttpConnector自己的
-            GameEntry.HttpConnector.GetSeverTime((HttpConnectorResponseCallback)Delegate.CreateDelegate(
-                typeof(HttpConnectorResponseCallback), GameEntry.HttpConnector, "SeverTimeCallback"));
         }
     }
 }

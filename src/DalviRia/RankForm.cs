@@ -183,7 +183,7 @@ namespace DalviRia
                 {
                     StoryScrollView.BackTop();
                 }
-                GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, classicRankPage, limitNum, 1, classicResponseCallback);
+                if (classicBattleRankList.Count == 0) GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, classicRankPage, limitNum, 1, classicResponseCallback);
             }
             else if (toggleName == "UnlimitedBattleRank")
             {
@@ -193,7 +193,7 @@ namespace DalviRia
                     UnlimitedScrollView.BackTop();
                 }
 
-                GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, unLimitedRankPage, limitNum, 2, unlimitedResponseCallback);
+                if (unlimitedBattleRankList.Count == 0) GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, unLimitedRankPage, limitNum, 2, unlimitedResponseCallback);
             }
             else
             {

@@ -68,7 +68,15 @@ namespace Stubs
                 byte[] body;
                 lock (m_Players)
                 {
-                    body = Answer(context.Request, ref status);
+                    try
+                    {
+                        body = Answer(context.Request, ref status);
+                    }
+                    catch (Exception e)
+                    {
+                        status = 400;
+                        body = Encoding.UTF8.GetBytes("{\"code\":400,\"msg\":\"" + e.GetType().Name + "\"}");
+                    }
                 }
                 context.Response.StatusCode = status;
                 context.Response.KeepAlive = false;
@@ -102,12 +110,13 @@ namespace Stubs
                     player.KillNum = player.Score == int.Parse(form["unlimitedScore"]) ? int.Parse(form["killNum"]) : player.KillNum;
                     return Encoding.UTF8.GetBytes("{\"code\":0}");
                 case "/gameUser/findUserInfo":
-                    Player found = GetPlayer(form["userId"]);
+                    Player found = FindPlayer(form["userId"]);
                     return Encoding.UTF8.GetBytes(JsonMapper.ToJson(new object[] { found.Id, found.Name, 0, found.Score, found.KillNum }));
                 case "/common/currentTime":
-                    DateTime now = DateTime.Now;
+                    // the day turns at midnight UTC+8, where the client counts its days from (ConverUtcToDateTime)
+                    const long Day = 24 * 3600 * 1000;
                     long currentTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-                    int surplusTime = (int)(now.Date.AddDays(1) - now).TotalMilliseconds;
+                    int surplusTime = (int)(Day - (currentTime + 8 * 3600 * 1000) % Day);
                     return Encoding.UTF8.GetBytes("{\"data\":{\"currentTime\":" + currentTime + ",\"surplusTime\":" + surplusTime + "}}");
                 default:
                     status = 404;
@@ -144,14 +153,21 @@ namespace Stubs
             return player;
         }
 
+        // a player the server has not been sent anything for: unranked, not kept
+        private Player FindPlayer(string id)
+        {
+            return m_Players.TryGetValue(id, out Player player) ? player : new Player { Id = id };
+        }
+
         // type 1 (classic): [id, name, head, chapter, level, score, rank, previous rank]; nothing uploads classic progress, so those stay 0
         // type 2 (endless): [id, name, head, score, rank, previous rank, kills]
+        // ranked are the players that sent their data; the asking player's own row has rank 0 until then
         private string Ranking(Dictionary<string, string> form)
         {
             int type = int.Parse(form["type"]);
             int page = int.Parse(form["page"]);
             int limit = int.Parse(form["limit"]);
-            Player self = GetPlayer(form["userId"]);
+            Player self = FindPlayer(form["userId"]);
             List<Player> ranked = m_Players.Values.OrderByDescending(p => type == 2 ? p.Score : 0).ThenBy(p => p.Id).ToList();
             List<object[]> rows = new List<object[]>();
             for (int i = 0; i < ranked.Count; i++)
