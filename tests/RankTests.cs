@@ -81,5 +81,122 @@ namespace Tests
                 Assert.Equal(new[] { "10 Namep10", "11 Namep11", "12 Namep12", "13 Namep13", "14 Namep14", "15 Namep15" }, Rows("RankForm(Clone)/StoryScrollView"));
             }
         }
+        [Fact]
+        public void UserInfoShowsTheUserAndANewNameReachesTheServer()
+        {
+            using (Game game = AtMainMenu())
+            {
+                GameEntry.Props.BuyProp(PropType.Dye, 2);
+                game.Run("click MainUIForm(Clone)/HeadBtn", "wait 1", "click PropToggle", "wait 0.2");
+                Assert.Equal("ID:" + GameEntry.UserInfo.ShowUserId, Text("UserInfoForm(Clone)/IDText"));
+                Assert.Equal("称号;乡村卫士", Text("UserInfoForm(Clone)/TitleText"));
+                Assert.Equal("已拥有:2", Text("PropsInfo/Dye/PropNum"));
+                Assert.Equal("已拥有:0", Text("PropsInfo/Revival/PropNum"));
+
+                game.Run("click ChangeNameBtn", "wait 1", "type NameInputField Alice", "click ChangeNameForm(Clone)/CloseBtn", "wait 1");
+                Assert.Equal("昵称:Alice", Text("UserInfoForm(Clone)/NameText"));
+                Assert.Equal("Alice", (string)Ranking(game, 1)["data"]["userInfo"][1]);
+
+                game.Run("click RandomNameBtn", "wait 0.2");
+                Assert.NotEqual("Alice", GameEntry.UserInfo.UserName);
+                Assert.Equal("昵称:" + GameEntry.UserInfo.UserName, Text("UserInfoForm(Clone)/NameText"));
+            }
+        }
+
+        [Fact]
+        public void EndlessEndSendsTheNewBestAndGameOverShowsTheRanksAndThePlayersPlace()
+        {
+            using (Game game = AtMainMenu())
+            {
+                Send(game, ("p1", 3000000), ("p2", 2000000), ("p3", 1000000), ("p4", 1));
+                game.Run("click MainUIForm(Clone)/EndlessModeBtn", "wait 6", "key A", "wait 1");
+                int best = GameEntry.Score.EndlessHighestScore;
+                Assert.True(best > 1);
+                // what the chain sends when it reaches the end of the track
+                GameEntry.SimpleEvent.SendMsg("Fail");
+                game.Run("wait 5", "click RevivalForm(Clone)/CloseBtn", "wait 1");
+                string name = GameEntry.UserInfo.UserName;
+                Assert.Equal(new[] { "Rank1 Namep1", "Rank2 Namep2", "Rank3 Namep3", "4 " + name, "5 Namep4" }, Rows("EndlessNode/RankScrollView", "UserNameText"));
+                Assert.Equal("4", Text("GameOverForm(Clone)/PlayerRankText"));
+                Assert.False(Session.Find("EndlessNode/RankScrollView").transform.parent.Find("NotNetworkImg").gameObject.activeSelf);
+                Assert.Equal(best, (int)Ranking(game, 1)["data"]["userInfo"][3]);
+            }
+        }
+
+        [Fact]
+        public void StartAsksTheServerTimeAndANewDayClearsTheEndlessBest()
+        {
+            Game game = new Game();
+            try
+            {
+                game.Run("wait 3");
+                long now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+                Assert.InRange(GameEntry.HttpConnector.SeverTimeStamp, now - 60000, now);
+                Assert.InRange(GameEntry.HttpConnector.SurplusTimeRefresh, 1, Day);
+                // today's noon in the zone where the client counts its days (UTC+8)
+                long noon = (now + Zone) / Day * Day - Zone + Day / 2;
+                GameEntry.Setting.SetFloat(SettingKey.SeverTimeStamp, noon);
+                GameEntry.Score.EndlessHighestScore = 500;
+                game = game.Restart();
+                game.Run("wait 1");
+                Assert.Equal(500, GameEntry.Score.EndlessHighestScore);
+                GameEntry.Setting.SetFloat(SettingKey.SeverTimeStamp, noon - Day);
+                game = game.Restart();
+                game.Run("wait 1");
+                Assert.Equal(0, GameEntry.Score.EndlessHighestScore);
+            }
+            finally
+            {
+                game.Dispose();
+            }
+        }
+
+        private const long Day = 24 * 3600 * 1000, Zone = 8 * 3600 * 1000;
+
+        [Fact]
+        public void OfflineTheLeaderboardAndGameOverShowTheirNoNetworkState()
+        {
+            using (Game game = AtMainMenu(online: false))
+            {
+                string log = game.Run("click MainUIForm(Clone)/LeaderBoardBtn", "wait 1", "click UnlimitedBattleRank", "wait 1");
+                Assert.Contains("Cannot connect to destination host", log);
+                Assert.DoesNotContain("Exception", log);
+                Assert.Empty(Rows("RankForm(Clone)/UnlimitedScrollView"));
+
+                game.Run("click RankForm(Clone)/CloseBtn", "wait 1", "click MainUIForm(Clone)/EndlessModeBtn", "wait 6");
+                GameEntry.SimpleEvent.SendMsg("Fail");
+                log = game.Run("wait 5", "click RevivalForm(Clone)/CloseBtn", "wait 1");
+                Assert.True(Session.Find("EndlessNode/NotNetworkImg").activeSelf);
+                Assert.DoesNotContain("GameOverForm.cs", log);
+                Assert.DoesNotContain("EndlessGame.cs", log);
+            }
+        }
+
+        [Fact]
+        public void TheServerRanksByEndlessBestInPagesOfTenAndRefusesAWrongToken()
+        {
+            using (Game game = new Game())
+            {
+                game.Run("wait 3");
+                Send(game, Enumerable.Range(1, 12).Select(i => ("p" + i.ToString("00"), i * 10)).ToArray());
+                Send(game, ("p01", 5));
+                JsonData page1 = Ranking(game, 1);
+                Assert.Equal(12, (int)page1["count"]);
+                Assert.Equal(Enumerable.Range(3, 10).Reverse().Select(i => "p" + i.ToString("00")), Enumerable.Range(0, 10).Select(i => (string)page1["data"]["rankingList"][i][0]));
+                Assert.Equal(Enumerable.Range(1, 10), Enumerable.Range(0, 10).Select(i => (int)page1["data"]["rankingList"][i][4]));
+                Assert.Equal(0, (int)page1["data"]["userInfo"][4]);
+                JsonData page2 = Ranking(game, 2);
+                Assert.Equal(2, page2["data"]["rankingList"].Count);
+                Assert.Equal("p01", (string)page2["data"]["rankingList"][1][0]);
+                Assert.Equal(10, (int)page2["data"]["rankingList"][1][3]);
+                Assert.Equal(12, (int)page2["data"]["rankingList"][1][4]);
+
+                RankInterfaceApi.TokenKey = "NOT_THE_KEY";
+                string reply = null;
+                GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, 1, 10, 2, (ok, content, error) => reply = ok + " " + content + " " + error);
+                game.Run("wait 0.1");
+                Assert.Equal("False  HTTP/1.1 401 Unauthorized", reply);
+            }
+        }
     }
 }
