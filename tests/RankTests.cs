@@ -32,10 +32,11 @@ namespace Tests
             game.Run("wait 0.1");
         }
 
-        private static JsonData Ranking(Game game, int page, int type = 2)
+        // the endless ranks as the server answers the game
+        private static JsonData Ranking(Game game, int page)
         {
             string reply = null;
-            GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, page, 10, type, (ok, content, error) => reply = ok + " " + (content ?? error));
+            GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, page, 10, 2, (ok, content, error) => reply = ok + " " + (content ?? error));
             game.Run("wait 0.1");
             Assert.StartsWith("True ", reply);
             return JsonMapper.ToObject(reply.Substring(5));
