@@ -217,7 +217,7 @@ namespace DalviRia
             if (GameEntry.Power.IsCanEnterGame())
             {
                 GameDate.GameId = 0;
-                GameEntry.UI.OpenUIForm(UIType.MapUIForm, false);
+                GameEntry.UI.OpenUIForm(UIType.MapUIForm, (object)false);
             }
             else
             {

@@ -50,7 +50,7 @@ namespace DalviRia
         private void OkBtnClick()
         {
             GameEntry.UI.CloseUIForm(UIForm);
-            GameEntry.UI.OpenUIForm(UIType.MapUIForm, false);
+            GameEntry.UI.OpenUIForm(UIType.MapUIForm, (object)false);
         }
 
         /// <summary>

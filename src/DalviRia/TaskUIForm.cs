@@ -184,7 +184,7 @@ namespace DalviRia
             if (isEnough)
             {
                 GameDate.GameId = 0;
-                GameEntry.UI.OpenUIForm(UIType.MapUIForm, false);
+                GameEntry.UI.OpenUIForm(UIType.MapUIForm, (object)false);
             }
             else
             {

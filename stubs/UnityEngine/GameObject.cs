@@ -100,8 +100,9 @@ namespace UnityEngine
                 {
                     return go;
                 }
+                // as Unity: the first name among active objects, the rest of the path walked whatever its activity
                 Transform t = go.m_Transform.FindChild(parts[1], false);
-                if (t != null && t.gameObject.activeInHierarchy)
+                if (t != null)
                 {
                     return t.gameObject;
                 }
