@@ -1,6 +1,7 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
 using System.IO;
+using System.Reflection.Emit;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -26,7 +27,12 @@ namespace Tests
             {
                 if (type.TypeInitializer != null && !type.ContainsGenericParameters)
                 {
-                    type.TypeInitializer.Invoke(null, null);
+                    // ConstructorInfo.Invoke runs a type initializer only once a process; a call in IL runs it again
+                    DynamicMethod initializer = new DynamicMethod("cctor", null, Type.EmptyTypes, typeof(Game).Module, true);
+                    ILGenerator il = initializer.GetILGenerator();
+                    il.Emit(OpCodes.Call, type.TypeInitializer);
+                    il.Emit(OpCodes.Ret);
+                    initializer.Invoke(null, null);
                 }
             }
             Session = new Session(SaveFolder, online);
