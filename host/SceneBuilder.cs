@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using DalviRia;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityGameFramework.Runtime;
@@ -44,6 +45,10 @@ namespace Host
             canvas.worldCamera = uiCamera;
             GameObject uiInit = new GameObject("UIInit");
             uiInit.AddComponent<RectTransform>().SetParent(instances.transform, false);
+            // the start screen with its spine animation, shown until the first form hides it
+            GameObject initSpine = new GameObject("InitSpine");
+            initSpine.AddComponent<RectTransform>().SetParent(uiInit.transform, false);
+            uiInit.AddComponent<InitForm>().InitSpine = initSpine.AddComponent<SkeletonGraphic>();
             GameObject loadForm = new GameObject("LoadForm");
             loadForm.AddComponent<RectTransform>().SetParent(instances.transform, false);
             loadForm.IsPlaceholder = true;

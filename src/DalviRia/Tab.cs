@@ -59,6 +59,7 @@ namespace DalviRia {
                 if (toggle.isOn) {
                     if (currentSelectToggle == null) {
                         currentSelectToggle = toggle;
+                        currentSelectToggleIndex = i;
                     }
                     else {
                         toggle.isOn = false;
@@ -114,6 +115,7 @@ namespace DalviRia {
             if (toggle != null && !toggles.Contains(toggle)) {
                 toggle.isOn = false;
                 toggle.group = toggleGroup;
+                toggle.onValueChanged.AddListener(OnTabChange);
                 toggles.Add(toggle);
                 // The returned count is the added toggle's one-based position, e.g. 4 when three
                 // toggles were already present.
