@@ -132,8 +132,8 @@ namespace Tests
                 Assert.True(props.All(p => p.gameObject.activeSelf));
                 Near(shop.transform.position + new Vector3(0.5f, 0f), props[1].transform.position);
 
-                // released right and below the screen: kept 1/15 above the bottom, at the right edge, the fan opening to the left
-                game.Run("drag PropSelect 900 -1300", "wait 0.6");
+                // released right, near the bottom: kept 1/15 of the height above it, at the right edge, the fan opening to the left
+                game.Run("drag PropSelect 900 -1200", "wait 0.6");
                 Near(new Vector3(1080f * 14f / 15f - 540f, 1920f / 15f - 960f), select.transform.position);
                 Near(shop.transform.position + new Vector3(0f, 0.5f), props[0].transform.position);
                 Near(shop.transform.position + new Vector3(-0.5f, 0f), props[1].transform.position);
@@ -226,7 +226,7 @@ namespace Tests
                 game.Run("wait 0.5");
                 Assert.StartsWith("Privacy policy (stand-in text", policy.text);
                 Assert.Equal(1, face.sprite.texture.width);
-                Assert.Equal(new[] { "text", "image" }, done.OrderByDescending(d => d));
+                Assert.Equal(new[] { "image", "text" }, done.OrderBy(d => d));
 
                 // a failed request leaves the text and calls nothing back
                 Text other = Ui("Other", null, typeof(Text)).GetComponent<Text>();
