@@ -1,7 +1,7 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
 using System.IO;
-using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
 using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -29,12 +29,9 @@ namespace Tests
             {
                 if (type.TypeInitializer != null && !type.ContainsGenericParameters)
                 {
-                    // called as code: reflection's Invoke of a static constructor that already ran does nothing
-                    DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
-                    ILGenerator il = rerun.GetILGenerator();
-                    il.Emit(OpCodes.Call, type.TypeInitializer);
-                    il.Emit(OpCodes.Ret);
-                    ((Action)rerun.CreateDelegate(typeof(Action)))();
+                    // Invoke runs a type initializer only the first time; its code is called again directly
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
                 }
             }
             Session = new Session(SaveFolder, online);
