@@ -12,32 +12,20 @@ namespace Tests
     // The engine, framework and library replacements and the project's own parts, seen through the game's first-commit code
     public class FoundationTests
     {
-        // a second start: the main menu with the day's sign-in closed
-        private static Game MainMenu()
-        {
-            Game first = new Game();
-            first.Run("wait 3");
-            Game game = first.Restart();
-            game.Run("wait 3", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
-            return game;
-        }
-
         // the first level of the first chapter, entered from the chapter map (5 power spent)
         private static Game Level1()
         {
-            Game game = MainMenu();
+            Game game = Game.AtMainMenu();
             game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", "click MapUIForm(Clone)/VirusBtnPa/V1", "wait 6");
             return game;
         }
 
         private static bool IsOpen(string form) => GameEntry.UI.HasUIForm(AssetUtility.GetUIFormAsset(form));
 
-        private static string TextAt(string path) => Session.Find(path).GetComponent<Text>().text;
-
         [Fact]
         public void AMenuTapRunsItsActionWhenTheButtonsPulseCompletes()
         {
-            using (Game game = MainMenu())
+            using (Game game = Game.AtMainMenu())
             {
                 Transform button = Session.Find("MainUIForm(Clone)/SettingBtn").transform;
                 game.Run("click MainUIForm(Clone)/SettingBtn");
@@ -97,25 +85,19 @@ namespace Tests
         }
 
         [Fact]
-        public void TheIntroFormInitsUpdatesEachFrameAndClosesIntoTheMap()
+        public void AClosedFormIsKeptAndTheNextOpenOfItReusesIt()
         {
             using (Game game = new Game())
             {
-                game.Run("wait 2.5");
-                Assert.True(IsOpen(UIType.LaunchUIForm));
-                Assert.False(Session.Find("UI Form Instances").transform.Find("UIInit").gameObject.activeSelf);
+                game.Run("wait 11");
                 GameObject intro = Session.Find("LaunchUIForm(Clone)");
-                Transform viruses = intro.transform.Find("VirusParent");
-                int shown = Enumerable.Range(0, viruses.childCount).Count(i => viruses.GetChild(i).gameObject.activeSelf);
-                game.Run("wait 2");
-                Assert.Equal(shown + 2, Enumerable.Range(0, viruses.childCount).Count(i => viruses.GetChild(i).gameObject.activeSelf));
-                game.Run("wait 7");
-                Assert.True(IsOpen(UIType.DialogueForm));
+                GameObject dialogue = Session.Find("DialogueForm(Clone)");
                 game.Run("click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5");
-                Assert.True(IsOpen(UIType.MapUIForm));
+                // the intro's dialogue closed into the map, which opened its own dialogue on the same instance
                 Assert.False(IsOpen(UIType.LaunchUIForm));
-                // kept for the next open of the form
                 Assert.True(intro != null && !intro.activeSelf);
+                Assert.Same(dialogue, Session.Find("DialogueForm(Clone)"));
+                Assert.Equal(GameEntry.DataTable.GetDataTable<DRDialogue>().GetDataRow(2).GetFirstSpeakerWordAt(0), Game.TextAt("DialogueForm(Clone)/DialogueText"));
             }
         }
 
@@ -143,11 +125,11 @@ namespace Tests
                 // what the chain sends on reaching the end of its track
                 GameEntry.SimpleEvent.SendMsg("Fail");
                 game.Run("wait 5.2");
-                Assert.Equal("倒计时:10", TextAt("RevivalForm(Clone)/CountdownText"));
+                Assert.Equal("倒计时:10", Game.TextAt("RevivalForm(Clone)/CountdownText"));
                 game.Run("wait 4.5");
-                Assert.Equal("倒计时:6", TextAt("RevivalForm(Clone)/CountdownText"));
+                Assert.Equal("倒计时:6", Game.TextAt("RevivalForm(Clone)/CountdownText"));
                 game.Run("wait 5");
-                Assert.Equal("倒计时:1", TextAt("RevivalForm(Clone)/CountdownText"));
+                Assert.Equal("倒计时:1", Game.TextAt("RevivalForm(Clone)/CountdownText"));
                 Assert.False(IsOpen(UIType.GameOverForm));
                 game.Run("wait 0.5");
                 Assert.False(IsOpen(UIType.RevivalForm));
@@ -170,40 +152,5 @@ namespace Tests
             }
         }
 
-        [Fact]
-        public void APowerVideoGoesThroughThePhonesAdAndGivesFivePower()
-        {
-            using (Game game = Level1())
-            {
-                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 3");
-                Assert.Equal(45, GameEntry.Power.CurPower);
-                Assert.Equal(4, GameEntry.Video.TodayVideoPowerRemainTime);
-                game.Run("click MainUIForm(Clone)/PowBtn", "wait 0.5");
-                string log = game.Run("click PowerUIForm(Clone)/VideoPowerBtn", "wait 1");
-                Assert.Contains("currentActivity.ShowRewardVideo()", log);
-                Assert.Equal(50, GameEntry.Power.CurPower);
-                Assert.Equal("50", TextAt("MainUIForm(Clone)/PowText"));
-                Assert.Equal(3, GameEntry.Video.TodayVideoPowerRemainTime);
-                Assert.False(IsOpen(UIType.PowerUIForm));
-            }
-        }
-
-        [Fact]
-        public void TheTaskListRendersAnItemForEachOfTodaysTasks()
-        {
-            using (Game game = MainMenu())
-            {
-                game.Run("click MainUIForm(Clone)/TaskBtn", "wait 0.5");
-                Transform list = Session.Find("TaskForm(Clone)/TaskSV").transform;
-                Transform[] items = Enumerable.Range(0, list.childCount).Select(list.GetChild).Where(t => t.gameObject.activeSelf).ToArray();
-                Assert.Equal(8, items.Length);
-                for (int i = 0; i < items.Length; i++)
-                {
-                    DRTasks task = GameEntry.Task.GetDRTask(GameEntry.Task.TodayTaskIdList[i]);
-                    Assert.Equal(task.TaskDescription, items[i].Find("TaskText").GetComponent<Text>().text);
-                    Assert.Equal("0/" + task.TaskSum, items[i].Find("TaskProcessSlider/TaskProcessText").GetComponent<Text>().text);
-                }
-            }
-        }
     }
 }

@@ -1,9 +1,11 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
 using System.IO;
-using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -22,17 +24,14 @@ namespace Tests
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "dalviria-test-" + Guid.NewGuid().ToString("N"));
             Console.SetOut(m_Log);
-            // a new process for the game: its static state starts over (each static initialiser called again;
-            // reflection's Invoke of a type initialiser would not run it a second time)
+            // a new process for the game: its static state starts over
             foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
             {
-                if (type.TypeInitializer != null && !type.ContainsGenericParameters && !type.IsInterface)
+                if (type.TypeInitializer != null && !type.ContainsGenericParameters)
                 {
-                    DynamicMethod rerun = new DynamicMethod("Rerun", null, Type.EmptyTypes, type, true);
-                    ILGenerator il = rerun.GetILGenerator();
-                    il.Emit(OpCodes.Call, type.TypeInitializer);
-                    il.Emit(OpCodes.Ret);
-                    rerun.Invoke(null, null);
+                    // Invoke runs a type initializer only the first time; its code is called again directly
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
                 }
             }
             Session = new Session(SaveFolder, online);
@@ -54,6 +53,28 @@ namespace Tests
         }
 
         public string Log => m_Log.ToString();
+
+        // a later start of a fresh save: the main menu, its daily sign-in popup closed
+        public static Game AtMainMenu()
+        {
+            Game first = new Game();
+            first.Run("wait 2");
+            Game game = first.Restart();
+            game.Run("wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
+            return game;
+        }
+
+        // taps an object that a path cannot tell apart (an item of a list), then half a second of frames
+        public string Tap(Transform target)
+        {
+            int start = m_Log.GetStringBuilder().Length;
+            EventSystem.current.Tap(target.gameObject);
+            Session.Execute("wait 0.5");
+            return m_Log.ToString().Substring(start);
+        }
+
+        // the text at the path, e.g. "NormalTipForm(Clone)/text"
+        public static string TextAt(string path) => Session.Find(path).GetComponent<Text>().text;
 
         // the same save folder started again, as a player restarting the app
         public Game Restart()

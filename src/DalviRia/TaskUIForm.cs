@@ -184,7 +184,7 @@ namespace DalviRia
             if (isEnough)
             {
                 GameDate.GameId = 0;
-                GameEntry.UI.OpenUIForm(UIType.MapUIForm, false);
+                GameEntry.UI.OpenUIForm(UIType.MapUIForm, (object)false);
             }
             else
             {
@@ -199,6 +199,7 @@ namespace DalviRia
             bool isEnough = GameEntry.Power.IsCanEnterGame();
             if (isEnough)
             {
+                GameEntry.Power.UpdatePower(-5);
                 GameDate.GameId = 1;
                 int tempProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess());
                 GameEntry.Level.SetCurrProcess(tempProcess);

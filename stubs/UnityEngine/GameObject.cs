@@ -100,7 +100,7 @@ namespace UnityEngine
                 {
                     return go;
                 }
-                // as in Unity, a path below an active root finds its end even when that is inactive
+                // as Unity: the first name among active objects, the rest of the path walked whatever its activity
                 Transform t = go.m_Transform.FindChild(parts[1], false);
                 if (t != null)
                 {

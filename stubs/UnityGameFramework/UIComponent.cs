@@ -316,10 +316,9 @@ namespace UnityGameFramework.Runtime
             return OpenUIForm(uiFormAssetName, 0, false, userData);
         }
 
-        // the bool is handed on as the form's user data too: MapUIForm reads it as (bool)userData
         public int OpenUIForm(string uiFormAssetName, bool pauseCoveredUIForm)
         {
-            return OpenUIForm(uiFormAssetName, 0, pauseCoveredUIForm, pauseCoveredUIForm);
+            return OpenUIForm(uiFormAssetName, 0, pauseCoveredUIForm, null);
         }
 
         /// <summary>
@@ -604,29 +603,13 @@ namespace UnityGameFramework.Runtime
             uiForm.m_Paused = true;
             uiForm.m_Covered = true;
             uiForm.m_Group = group;
-            // as the framework's UIForm: an exception in the form's own OnInit or OnOpen is logged and the open goes on
-            try
+            if (isNewInstance)
             {
-                if (isNewInstance)
-                {
-                    uiForm.Logic.OnInit(userData);
-                }
-            }
-            catch (Exception exception)
-            {
-                Log.Error("UI form '[{0}]{1}' OnInit with exception '{2}'.", serialId, uiForm.UIFormAssetName, exception);
+                uiForm.Logic.OnInit(userData);
             }
 
             group.Forms.Insert(0, uiForm);
-            try
-            {
-                uiForm.Logic.OnOpen(userData);
-            }
-            catch (Exception exception)
-            {
-                Log.Error("UI form '[{0}]{1}' OnOpen with exception '{2}'.", serialId, uiForm.UIFormAssetName, exception);
-            }
-
+            uiForm.Logic.OnOpen(userData);
             group.Refresh();
             EventComponent eventComponent = GameEntry.GetComponent<EventComponent>();
             if (eventComponent != null)
