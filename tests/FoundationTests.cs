@@ -12,11 +12,14 @@ namespace Tests
     // The engine, framework and library replacements and the project's own parts, seen through the game's first-commit code
     public class FoundationTests
     {
-        // the first level of the first chapter, entered from the chapter map (5 power spent)
+        // the first level of the first chapter entered from the chapter map (5 power spent), past its loading
+        // (2-4 s at random), its start effect and the battery's coming
+        private const string EnterLevel1 = "click MapUIForm(Clone)/VirusBtnPa/V1";
+
         private static Game Level1()
         {
             Game game = Game.AtMainMenu();
-            game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", "click MapUIForm(Clone)/VirusBtnPa/V1", "wait 6");
+            game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", EnterLevel1, "wait 11");
             return game;
         }
 
@@ -110,7 +113,7 @@ namespace Tests
                 Assert.Equal(GameEntry.Entity.PreLoadDic["battery"], GameEntry.Entity.GetEntityGroupInstancePoolCount("battery"));
                 game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 3");
                 Assert.False(battery.activeSelf);
-                game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", "click MapUIForm(Clone)/VirusBtnPa/V1", "wait 10");
+                game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", EnterLevel1, "wait 11");
                 Assert.Same(battery, GameBulletinBord.FireManager.CurrBattery.gameObject);
                 Assert.True(battery.activeSelf);
                 Assert.Equal(GameEntry.Entity.PreLoadDic["battery"], GameEntry.Entity.GetEntityGroupInstancePoolCount("battery"));

@@ -99,7 +99,7 @@ namespace Tests
                 Assert.Equal(1, GameEntry.Level.CurProcess);
                 Assert.Equal("ProcedureGame", GameEntry.Procedure.CurrentProcedure.GetType().Name);
                 Assert.True(GameObject.Find("UI/UI Form Instances/LoadForm").activeSelf);
-                Assert.Contains("GameMainHall", game.Run("wait 6", "forms"));
+                Assert.Contains("GameMainHall", game.Run("wait 11", "forms"));
                 Assert.False(GameObject.Find("UI/UI Form Instances/LoadForm").activeSelf);
 
                 // back from the game to the menu
@@ -139,7 +139,7 @@ namespace Tests
                 Assert.Equal(45, GameEntry.Power.CurPower);
                 Assert.Equal(1, GameDate.GameId);
                 Assert.Equal("ProcedureGame", GameEntry.Procedure.CurrentProcedure.GetType().Name);
-                Assert.Contains("GameMainHall", game.Run("wait 6", "forms"));
+                Assert.Contains("GameMainHall", game.Run("wait 11", "forms"));
             }
         }
 

@@ -110,7 +110,7 @@ namespace Tests
             using (Game game = AtMainMenu())
             {
                 Send(game, ("p1", 3000000), ("p2", 2000000), ("p3", 1000000), ("p4", 1));
-                game.Run("click MainUIForm(Clone)/EndlessModeBtn", "wait 6", "key A", "wait 1");
+                game.Run("click MainUIForm(Clone)/EndlessModeBtn", "wait 11", "key A", "wait 1");
                 int best = GameEntry.Score.EndlessHighestScore;
                 Assert.True(best > 1);
                 // what the chain sends when it reaches the end of the track
