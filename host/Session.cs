@@ -17,11 +17,15 @@ namespace Host
     {
         private readonly RankServer m_Server;
 
-        public Session(string saveFolder, bool online = true)
+        public Session(string saveFolder, bool online = true, int? seed = null)
         {
             // the game parses its tables' decimals with the current culture, as on a phone set to English
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Engine.Reset(saveFolder);
+            if (seed.HasValue)
+            {
+                UnityEngine.Random.InitState(seed.Value);
+            }
             Engine.HostMap.Clear();
             string address = "127.0.0.1:9";
             if (online)

@@ -1,6 +1,7 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Host;
 using UnityEngine;
@@ -27,14 +28,25 @@ namespace Tests
             // a new process for the game: its static state starts over
             foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
             {
-                if (type.TypeInitializer != null && !type.ContainsGenericParameters)
+                if (type.ContainsGenericParameters)
+                {
+                    continue;
+                }
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                    {
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                    }
+                }
+                if (type.TypeInitializer != null)
                 {
                     // Invoke runs a type initializer only the first time; its code is called again directly
                     RuntimeHelpers.RunClassConstructor(type.TypeHandle);
                     unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
                 }
             }
-            Session = new Session(SaveFolder, online);
+            Session = new Session(SaveFolder, online, 1);
             if (consent && PlayerPrefs.GetString("privacy") == "")
             {
                 Run("wait 1", "click confirm");

@@ -99,7 +99,8 @@ namespace Tests
                 Assert.Equal(1, GameEntry.Level.CurProcess);
                 Assert.Equal("ProcedureGame", GameEntry.Procedure.CurrentProcedure.GetType().Name);
                 Assert.True(GameObject.Find("UI/UI Form Instances/LoadForm").activeSelf);
-                Assert.Contains("GameMainHall", game.Run("wait 6", "forms"));
+                // the load takes 2 to 4 s, then the level's dialogue opens 1.7 s after the start
+                Assert.Contains("DialogueForm", game.Run("wait 8", "forms"));
                 Assert.False(GameObject.Find("UI/UI Form Instances/LoadForm").activeSelf);
 
                 // back from the game to the menu

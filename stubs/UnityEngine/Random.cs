@@ -3,7 +3,9 @@ namespace UnityEngine
 {
     public static partial class Random
     {
-        private static readonly System.Random s_Random = new System.Random();
+        private static System.Random s_Random = new System.Random();
+
+        public static void InitState(int seed) => s_Random = new System.Random(seed);
 
         public static int Range(int min, int max) => max <= min ? min : s_Random.Next(min, max);
 
