@@ -25,8 +25,7 @@ namespace Tests
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "dalviria-test-" + Guid.NewGuid().ToString("N"));
             Console.SetOut(m_Log);
-            // a new process for the game: its static state starts over, each static field back to its default
-            // (a field without an initializer keeps its value through the initializer) and the initializer run again
+            // a new process for the game: its static state starts over
             foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
             {
                 if (type.ContainsGenericParameters)
@@ -47,7 +46,7 @@ namespace Tests
                     unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
                 }
             }
-            Session = new Session(SaveFolder, online);
+            Session = new Session(SaveFolder, online, 1);
             if (consent && PlayerPrefs.GetString("privacy") == "")
             {
                 Run("wait 1", "click confirm");
