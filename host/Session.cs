@@ -17,11 +17,15 @@ namespace Host
     {
         private readonly RankServer m_Server;
 
-        public Session(string saveFolder, bool online = true)
+        public Session(string saveFolder, bool online = true, int? seed = null)
         {
             // the game parses its tables' decimals with the current culture, as on a phone set to English
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Engine.Reset(saveFolder);
+            if (seed.HasValue)
+            {
+                UnityEngine.Random.InitState(seed.Value);
+            }
             Engine.HostMap.Clear();
             string address = "127.0.0.1:9";
             if (online)
@@ -70,7 +74,15 @@ namespace Host
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                     break;
                 case "type":
-                    Find(words[1]).GetComponent<InputField>().text = words.Length > 2 ? line.Substring(line.IndexOf(words[1]) + words[1].Length + 1) : "";
+                    string typed = words.Length > 2 ? line.Substring(line.IndexOf(words[1]) + words[1].Length + 1) : "";
+                    Dropdown dropdown = Get<Dropdown>(Find(words[1]).transform);
+                    if (dropdown != null)
+                    {
+                        // a dropdown: the option of that index picked
+                        dropdown.value = int.Parse(typed, CultureInfo.InvariantCulture);
+                        break;
+                    }
+                    Find(words[1]).GetComponent<InputField>().text = typed;
                     break;
                 case "send":
                     Engine.UnitySendMessage(words[1], words[2], words.Length > 3 ? words[3] : "");

@@ -1,12 +1,13 @@
 // Plays the game as the host does: a fresh save folder, the scene, the server stand-in, and the host's typed commands; the log is captured.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using DalviRia;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,7 +16,6 @@ namespace Tests
 {
     public sealed class Game : IDisposable
     {
-        private static Dictionary<FieldInfo, object> s_Start;
         private readonly TextWriter m_Console = Console.Out;
         private readonly StringWriter m_Log = new StringWriter();
         public readonly string SaveFolder;
@@ -26,33 +26,28 @@ namespace Tests
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "dalviria-test-" + Guid.NewGuid().ToString("N"));
             Console.SetOut(m_Log);
-            // a new process for the game: its static state back to where it started (a type initializer runs once a process)
-            if (s_Start == null)
+            // a new process for the game: its static state starts over
+            foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
             {
-                s_Start = new Dictionary<FieldInfo, object>();
-                foreach (Type type in typeof(DalviRia.GameEntry).Assembly.GetTypes())
+                if (type.ContainsGenericParameters)
                 {
-                    foreach (FieldInfo field in type.ContainsGenericParameters ? new FieldInfo[0] : type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    continue;
+                }
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly)
                     {
-                        if (!field.IsLiteral)
-                        {
-                            s_Start[field] = field.GetValue(null);
-                        }
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                     }
                 }
-            }
-            foreach (KeyValuePair<FieldInfo, object> start in s_Start)
-            {
-                if (!start.Key.IsInitOnly)
+                if (type.TypeInitializer != null)
                 {
-                    start.Key.SetValue(null, start.Value);
-                }
-                else if (start.Value is IList list && !(list is Array))
-                {
-                    list.Clear();
+                    // Invoke runs a type initializer only the first time; its code is called again directly
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    unsafe { ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
                 }
             }
-            Session = new Session(SaveFolder, online);
+            Session = new Session(SaveFolder, online, 1);
             if (consent && PlayerPrefs.GetString("privacy") == "")
             {
                 Run("wait 1", "click confirm");
@@ -104,6 +99,28 @@ namespace Tests
             string at = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0} {1:0}", p.x, p.y);
             return Run("down " + at, "up " + at);
         }
+
+        // a later start of a fresh save: the main menu, its daily sign-in popup closed
+        public static Game AtMainMenu()
+        {
+            Game first = new Game();
+            first.Run("wait 2");
+            Game game = first.Restart();
+            game.Run("wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
+            return game;
+        }
+
+        // taps an object that a path cannot tell apart (an item of a list), then half a second of frames
+        public string Tap(Transform target)
+        {
+            int start = m_Log.GetStringBuilder().Length;
+            EventSystem.current.Tap(target.gameObject);
+            Session.Execute("wait 0.5");
+            return m_Log.ToString().Substring(start);
+        }
+
+        // the text at the path, e.g. "NormalTipForm(Clone)/text"
+        public static string TextAt(string path) => Session.Find(path).GetComponent<Text>().text;
 
         // the same save folder started again, as a player restarting the app
         public Game Restart()

@@ -301,7 +301,7 @@ namespace Tests
 
                 NPC npc = Object.FindObjectsOfType<NPC>().Single();
                 Assert.Equal(new Vector3(-6.72f, 0, 12.97f), npc.CachedTransform.position);
-                Assert.Contains("S1", game.Run("show NPCForm(Clone)"));
+                Assert.Contains("Tag1", game.Run("show NPCForm(Clone)"));
             }
         }
 

@@ -86,7 +86,6 @@ namespace UnityEngine
             }
         }
 
-        // an active object of that name; below it, a path reaches inactive children too (the callers test activeInHierarchy after a path lookup)
         public static GameObject Find(string name)
         {
             bool rooted = name.StartsWith("/");
@@ -101,6 +100,7 @@ namespace UnityEngine
                 {
                     return go;
                 }
+                // as Unity: the first name among active objects, the rest of the path walked whatever its activity
                 Transform t = go.m_Transform.FindChild(parts[1], false);
                 if (t != null)
                 {

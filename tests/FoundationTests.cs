@@ -1,0 +1,159 @@
+using System.Linq;
+using DalviRia;
+using Host;
+using PathCreation;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using GameEntry = DalviRia.GameEntry;
+
+namespace Tests
+{
+    // The engine, framework and library replacements and the project's own parts, seen through the game's first-commit code
+    public class FoundationTests
+    {
+        // the first level of the first chapter entered from the chapter map (5 power spent), past its loading
+        // (2-4 s at random), its start effect and the battery's coming
+        private const string EnterLevel1 = "click MapUIForm(Clone)/VirusBtnPa/V1";
+
+        private static Game Level1()
+        {
+            Game game = Game.AtMainMenu();
+            game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", EnterLevel1, "wait 11");
+            return game;
+        }
+
+        private static bool IsOpen(string form) => GameEntry.UI.HasUIForm(AssetUtility.GetUIFormAsset(form));
+
+        [Fact]
+        public void AMenuTapRunsItsActionWhenTheButtonsPulseCompletes()
+        {
+            using (Game game = Game.AtMainMenu())
+            {
+                Transform button = Session.Find("MainUIForm(Clone)/SettingBtn").transform;
+                game.Run("click MainUIForm(Clone)/SettingBtn");
+                Assert.InRange(button.localScale.x, 0.8f, 0.99f);
+                Assert.False(IsOpen(UIType.MusicSettingForm));
+                game.Run("wait 0.07");
+                Assert.True(IsOpen(UIType.MusicSettingForm));
+                game.Run("wait 0.1");
+                Assert.Equal(1f, button.localScale.x, 3);
+            }
+        }
+
+        [Fact]
+        public void ThePowerTipRisesHoldsAndClosesItself()
+        {
+            Game first = new Game();
+            first.Run("wait 3");
+            using (Game game = first.Restart())
+            {
+                for (int i = 0; i < 60 && !IsOpen(UIType.NormalTipForm); i++)
+                {
+                    game.Run("wait 0.1");
+                }
+                Transform text = Session.Find("NormalTipForm(Clone)/text").transform;
+                Assert.Equal("体力恢复50点", text.GetComponent<Text>().text);
+                game.Run("wait 0.5");
+                Assert.InRange(text.localPosition.y, 501f, 599f);
+                game.Run("wait 0.7");
+                Assert.Equal(600f, text.localPosition.y, 2);
+                Assert.True(IsOpen(UIType.NormalTipForm));
+                game.Run("wait 0.4");
+                Assert.False(IsOpen(UIType.NormalTipForm));
+            }
+        }
+
+        [Fact]
+        public void ALevelsMapJoinsItsTrackPiecesIntoOnePath()
+        {
+            using (Game game = Level1())
+            {
+                Vector3[] points = new[] { "road1", "road2" }
+                    .Select(name => Session.Find("Level_101/mapCanva/Level1/" + name).GetComponent<PathCreator>())
+                    .SelectMany(piece => piece.points.Select(p => piece.transform.TransformPoint(p)))
+                    .ToArray();
+                float length = 0f;
+                for (int i = 1; i < points.Length; i++)
+                {
+                    length += Vector3.Distance(points[i - 1], points[i]);
+                }
+                Assert.Equal(length, GameEntry.Map.GetCurrLevelLength(0), 2);
+                Assert.Equal(points[0], GameEntry.Map.GetBornPos());
+                Assert.Equal(points[0], GameEntry.Map.GetCurrLevelPoint(-1f, 0));
+                Assert.Equal(points[points.Length - 1], GameEntry.Map.GetCurrLevelPoint(length + 1f, 0));
+                float half = Vector3.Distance(points[0], points[1]) / 2f;
+                Assert.True(Vector3.Distance((points[0] + points[1]) / 2f, GameEntry.Map.GetCurrLevelPoint(half, 0)) < 0.001f);
+            }
+        }
+
+        [Fact]
+        public void AClosedFormIsKeptAndTheNextOpenOfItReusesIt()
+        {
+            using (Game game = new Game())
+            {
+                game.Run("wait 11");
+                GameObject intro = Session.Find("LaunchUIForm(Clone)");
+                GameObject dialogue = Session.Find("DialogueForm(Clone)");
+                game.Run("click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5");
+                // the intro's dialogue closed into the map, which opened its own dialogue on the same instance
+                Assert.False(IsOpen(UIType.LaunchUIForm));
+                Assert.True(intro != null && !intro.activeSelf);
+                Assert.Same(dialogue, Session.Find("DialogueForm(Clone)"));
+                Assert.Equal(GameEntry.DataTable.GetDataTable<DRDialogue>().GetDataRow(2).GetFirstSpeakerWordAt(0), Game.TextAt("DialogueForm(Clone)/DialogueText"));
+            }
+        }
+
+        [Fact]
+        public void TheBatteryTheGamePreloadedIsShownAndAfterTheLevelReusedFromThePool()
+        {
+            using (Game game = Level1())
+            {
+                GameObject battery = GameBulletinBord.FireManager.CurrBattery.gameObject;
+                Assert.Equal(GameEntry.Entity.PreLoadDic["battery"], GameEntry.Entity.GetEntityGroupInstancePoolCount("battery"));
+                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 3");
+                Assert.False(battery.activeSelf);
+                game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", EnterLevel1, "wait 11");
+                Assert.Same(battery, GameBulletinBord.FireManager.CurrBattery.gameObject);
+                Assert.True(battery.activeSelf);
+                Assert.Equal(GameEntry.Entity.PreLoadDic["battery"], GameEntry.Entity.GetEntityGroupInstancePoolCount("battery"));
+            }
+        }
+
+        [Fact]
+        public void TheRevivalCountdownTicksEachSecondAndItsLastTickEndsTheGame()
+        {
+            using (Game game = Level1())
+            {
+                // what the chain sends on reaching the end of its track
+                GameEntry.SimpleEvent.SendMsg("Fail");
+                game.Run("wait 5.2");
+                Assert.Equal("倒计时:10", Game.TextAt("RevivalForm(Clone)/CountdownText"));
+                game.Run("wait 4.5");
+                Assert.Equal("倒计时:6", Game.TextAt("RevivalForm(Clone)/CountdownText"));
+                game.Run("wait 5");
+                Assert.Equal("倒计时:1", Game.TextAt("RevivalForm(Clone)/CountdownText"));
+                Assert.False(IsOpen(UIType.GameOverForm));
+                game.Run("wait 0.5");
+                Assert.False(IsOpen(UIType.RevivalForm));
+                Assert.True(IsOpen(UIType.GameOverForm));
+            }
+        }
+
+        [Fact]
+        public void LeavingALevelDuringThePauseCountdownCancelsItsWait()
+        {
+            using (Game game = Level1())
+            {
+                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/ContinueBtn", "wait 1");
+                Assert.True(IsOpen(UIType.CountDownForm));
+                string log = game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 4");
+                Assert.True(IsOpen(UIType.MainForm));
+                // the wait's continuation would close the countdown form that leaving the level has closed already
+                Assert.DoesNotContain("Can not find UI form", log);
+                Assert.DoesNotContain("Exception", log);
+            }
+        }
+
+    }
+}
