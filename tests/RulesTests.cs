@@ -314,5 +314,23 @@ namespace Tests
                 Assert.True(game.WaitFor(() => Balls.GameState == GameState.runningTime, 8));
             }
         }
+
+        [Fact]
+        public void ACapsuleChargedToHalfAgainWithANextPillOfItsColourBecomesAStrongPill()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                // a finger held to half charge and lifted on the battery keeps its capsule
+                game.Run("down 540 1400", "wait 3.5", "down 540 960", "up 540 960", "wait 0.5");
+                BallDate capsule = Pill().BallDate;
+                Assert.Equal(BallType.pillDoubleColor, capsule.BallType);
+                Battery battery = GameBulletinBord.FireManager.CurrBattery;
+                battery.NextTran.GetComponentInChildren<FireBall>().BallDate.ChangeBallColor(capsule.BallColor);
+                game.Run("down 540 1400", "wait 3.5");
+                Assert.Equal(BallType.pillStrong, Pill().BallDate.BallType);
+                Assert.NotSame(capsule, Pill().BallDate);
+            }
+        }
     }
 }

@@ -705,7 +705,6 @@ namespace DalviRia
                 return;
             }
 
-            BallDate rawBallData = fireBall.BallDate;
             switch (ballType)
             {
                 case BallType.pillStrong:
@@ -728,6 +727,7 @@ namespace DalviRia
                     break;
             }
             
+            BallDate rawBallData = fireBall.BallDate;
             rawBallData.ChangeBallType(ballType);
             if (ballType != BallType.pillDye)
             {
