@@ -58,10 +58,11 @@ namespace Tests
         }
 
         [Fact]
-        public void TouchFormJoystickFollowsTheFingerWithinItsRadiusAndRecentres()
+        public void TouchFormJoystickAimsTheBatteryAndFiresInAGame()
         {
-            using (Game game = Started())
+            using (Game game = new Game())
             {
+                game.Play(1, 2);
                 Open<UGuiForm>(game, UIType.TouchForm);
                 RectTransform knob = (RectTransform)Session.Find("TouchForm(Clone)/JoystickBg/Joystick").transform;
                 Transform dir = Session.Find("TouchForm(Clone)/JoystickBg/JoyDir").transform;
@@ -69,12 +70,14 @@ namespace Tests
                 // the joystick rests 600 pixels below the middle; the finger moves 100 to the right and 30 up
                 game.Run("down 540 360", "down 640 390");
                 Assert.Equal(54f, knob.anchoredPosition.magnitude, 3);
-                Assert.Equal(100f / 30f, knob.anchoredPosition.x / knob.anchoredPosition.y, 3);
                 Assert.True(Vector3.Distance(new Vector3(100f, 30f, 0f).normalized, dir.up) < 0.001f);
+                // the battery turns along the knob on the map plane
+                Assert.True(Vector3.Distance(new Vector3(100f, 0f, 30f).normalized, GameBulletinBord.FireManager.CurrBattery.CachedTransform.forward) < 0.01f);
                 game.Run("down 560 380");
                 Assert.Equal(new Vector2(20f, 20f), knob.anchoredPosition);
                 game.Run("up 560 380");
                 Assert.Equal(Vector2.zero, knob.anchoredPosition);
+                Assert.Single(GameBulletinBord.FireManager.GetActiveFireList());
             }
         }
 
