@@ -8,16 +8,10 @@ namespace UnityEngine
     {
         private readonly byte[] m_Bytes;
 
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text))
-        {
-        }
-
         internal TextAsset(byte[] bytes)
         {
             m_Bytes = bytes;
         }
-
-        public byte[] bytes => m_Bytes;
 
         // the text without a UTF-8 byte order mark
         public string text => new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF');
@@ -107,10 +101,7 @@ namespace UnityEngine
         public void SetVectorArray(string name, Vector4[] values) => m_Values[name] = values.Clone();
         public void SetTexture(string name, Texture value) => m_Values[name] = value;
         public float GetFloat(string name) => Get<float>(name);
-        public int GetInt(string name) => Get<int>(name);
-        public Color GetColor(string name) => Get<Color>(name);
         public Vector4 GetVector(string name) => Get<Vector4>(name);
-        public Texture GetTexture(string name) => Get<Texture>(name);
 
         internal override Object CloneAsset()
         {

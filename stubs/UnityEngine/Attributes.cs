@@ -27,26 +27,11 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed partial class RequireComponent : Attribute
     {
-        internal readonly Type m_Type0;
-        internal readonly Type m_Type1;
-        internal readonly Type m_Type2;
+        internal readonly Type m_Type;
 
         public RequireComponent(Type requiredComponent)
         {
-            m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
+            m_Type = requiredComponent;
         }
     }
 
@@ -65,7 +50,6 @@ namespace UnityEngine
 
     public partial interface ISerializationCallbackReceiver
     {
-        void OnBeforeSerialize();
         void OnAfterDeserialize();
     }
 }

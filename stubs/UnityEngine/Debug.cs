@@ -7,12 +7,9 @@ namespace UnityEngine
     public static partial class Debug
     {
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
 
         public static void LogException(Exception exception)
         {
@@ -28,8 +25,6 @@ namespace UnityEngine
             }
             Write("Exception: ", text);
         }
-
-        public static void LogException(Exception exception, Object context) => LogException(exception);
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color)
         {

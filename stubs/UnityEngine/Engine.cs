@@ -1,4 +1,4 @@
-// Stand-in only: the frame loop that plays Unity's player loop (clock, Start, FixedUpdate, Update, coroutines, await continuations, Invoke, LateUpdate, end of frame, destruction), and the world's registry of live objects.
+// Stand-in only: the frame loop that plays Unity's player loop (clock, Start, FixedUpdate, Update, coroutines, await continuations, LateUpdate, end of frame, destruction), and the world's registry of live objects.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,6 @@ namespace UnityEngine
         private static readonly List<GameObject> s_Objects = new List<GameObject>();
         private static readonly List<Component> s_Tickers = new List<Component>();
         internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> s_Invokes = new List<Invocation>();
         private static readonly List<Object> s_DestroyQueue = new List<Object>();
         private static readonly List<KeyValuePair<Object, float>> s_DelayedDestroys = new List<KeyValuePair<Object, float>>();
         private static readonly LoopContext s_Context = new LoopContext();
@@ -25,14 +24,6 @@ namespace UnityEngine
         // other parts of the stand-in clear their static state here, and act at the start of each frame
         internal static event Action Resetting;
         internal static event Action FrameStarting;
-
-        internal sealed class Invocation
-        {
-            public MonoBehaviour Owner;
-            public MethodInfo Method;
-            public float Time;
-            public float Rate;
-        }
 
         public static string ContentRoot
         {
@@ -97,7 +88,6 @@ namespace UnityEngine
             s_Objects.Clear();
             s_Tickers.Clear();
             s_Coroutines.Clear();
-            s_Invokes.Clear();
             s_DestroyQueue.Clear();
             s_DelayedDestroys.Clear();
             s_Context.Clear();
@@ -146,7 +136,6 @@ namespace UnityEngine
             Tick(m => m.Update);
             RunCoroutines(false);
             s_Context.Drain();
-            RunInvokes();
             Tick(m => m.LateUpdate);
             RunCoroutines(true);
 
@@ -160,7 +149,7 @@ namespace UnityEngine
             }
             for (int i = 0; i < s_DestroyQueue.Count; i++)
             {
-                DestroyNow(s_DestroyQueue[i], false);
+                DestroyNow(s_DestroyQueue[i]);
             }
             s_DestroyQueue.Clear();
             s_Objects.RemoveAll(go => go.m_Destroyed);
@@ -206,29 +195,6 @@ namespace UnityEngine
             }
         }
 
-        private static void RunInvokes()
-        {
-            foreach (Invocation inv in s_Invokes.ToArray())
-            {
-                if (inv.Time > Time.time || !s_Invokes.Contains(inv))
-                {
-                    continue;
-                }
-                if (inv.Owner.m_Destroyed || inv.Rate <= 0f)
-                {
-                    s_Invokes.Remove(inv);
-                }
-                else
-                {
-                    inv.Time += inv.Rate;
-                }
-                if (!inv.Owner.m_Destroyed)
-                {
-                    Lifecycle.Invoke(inv.Owner, inv.Method);
-                }
-            }
-        }
-
         internal static void QueueDestroy(Object obj, float t)
         {
             if (t > 0f)
@@ -241,7 +207,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void DestroyNow(Object obj, bool immediate)
+        private static void DestroyNow(Object obj)
         {
             if (obj.m_Destroyed)
             {
@@ -255,10 +221,6 @@ namespace UnityEngine
                 }
                 DestroyTree(go);
                 go.m_Transform.m_Parent?.m_Children.Remove(go.m_Transform);
-                if (immediate)
-                {
-                    s_Objects.Remove(go);
-                }
             }
             else if (obj is Transform)
             {

@@ -59,11 +59,8 @@ namespace UnityEngine
         }
 
         public Transform transform => m_Transform;
-        public GameObject gameObject => this;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_ActiveSelf && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
-
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -120,12 +117,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+                if (GetComponentNoPlaceholder(r.m_Type) == null)
                 {
-                    if (t != null && GetComponentNoPlaceholder(t) == null)
-                    {
-                        AddComponent(t);
-                    }
+                    AddComponent(r.m_Type);
                 }
             }
             if (typeof(RectTransform).IsAssignableFrom(type))
@@ -182,19 +176,6 @@ namespace UnityEngine
         {
             List<T> list = new List<T>();
             Collect(list, false, false);
-            return list.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-            {
-                if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                {
-                    list.Add(c);
-                }
-            }
             return list.ToArray();
         }
 
@@ -255,7 +236,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         A = 97,
         F = 102,
@@ -24,7 +23,6 @@ namespace UnityEngine
         private static readonly Queue<PointerEvent> s_Pointer = new Queue<PointerEvent>();
         private static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
         private static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-        private static HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
         private static bool s_Pressed;
         private static bool s_Down;
         private static bool s_Up;
@@ -46,9 +44,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && s_Pressed;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Down;
         public static bool GetMouseButtonUp(int button) => button == 0 && s_Up;
-        public static bool GetKey(KeyCode key) => s_KeysDown.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_KeysUp.Contains(key);
 
         internal static void BeginFrame()
         {
@@ -70,7 +66,6 @@ namespace UnityEngine
                 mousePosition = e.Position;
                 s_Pointer.Dequeue();
             }
-            s_KeysUp = s_KeysDown;
             s_KeysDown = new HashSet<KeyCode>(s_PendingKeys);
             s_PendingKeys.Clear();
         }
@@ -80,7 +75,6 @@ namespace UnityEngine
             s_Pointer.Clear();
             s_PendingKeys.Clear();
             s_KeysDown.Clear();
-            s_KeysUp.Clear();
             s_Pressed = false;
             s_Down = false;
             s_Up = false;

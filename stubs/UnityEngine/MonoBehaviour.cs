@@ -1,7 +1,6 @@
-// Stand-in of Unity's MonoBehaviour: coroutines and Invoke on the frame loop of Engine; the messages are called by name (see Component.cs).
+// Stand-in of Unity's MonoBehaviour: coroutines on the frame loop of Engine; the messages are called by name (see Component.cs).
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -29,17 +28,6 @@ namespace UnityEngine
             routine?.Stop();
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.s_Coroutines)
-            {
-                if (c.m_Owner == this && c.m_Root == routine)
-                {
-                    c.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in Engine.s_Coroutines)
@@ -50,31 +38,11 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            MethodInfo m = Lifecycle.Find(GetType(), methodName, null);
-            if (m == null)
-            {
-                Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
-                return;
-            }
-            Engine.s_Invokes.Add(new Engine.Invocation { Owner = this, Method = m, Time = Time.time + time, Rate = repeatRate });
-        }
-
-        public void CancelInvoke() => Engine.s_Invokes.RemoveAll(i => i.Owner == this);
-
-        public void CancelInvoke(string methodName) => Engine.s_Invokes.RemoveAll(i => i.Owner == this && i.Method.Name == methodName);
-
-        public bool IsInvoking(string methodName) => Engine.s_Invokes.Exists(i => i.Owner == this && i.Method.Name == methodName);
     }
 
     public partial class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Root;
         private readonly System.Collections.Generic.Stack<IEnumerator> m_Stack = new System.Collections.Generic.Stack<IEnumerator>();
         private object m_Wait;
         private float m_WakeTime;
@@ -85,7 +53,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Root = routine;
             m_Stack.Push(routine);
         }
 
@@ -210,29 +177,5 @@ namespace UnityEngine
         public void Reset()
         {
         }
-    }
-
-    public sealed partial class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting => !m_Predicate();
-    }
-
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting => m_Predicate();
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in of Unity's Object: names, instance ids, Instantiate (deep copy of a hierarchy with references remapped), Destroy and Unity's null semantics for destroyed objects.
+// Stand-in of Unity's Object: names, Instantiate (deep copy of a hierarchy with references remapped), Destroy and Unity's null semantics for destroyed objects.
 using System;
 using System.Collections.Generic;
 
@@ -7,21 +7,12 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
         HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
         HideAndDontSave = 61
     }
 
     public partial class Object
     {
-        private static int s_NextId;
-        private int m_InstanceID = ++s_NextId;
         internal string m_Name = "";
         internal bool m_Destroyed;
 
@@ -43,11 +34,10 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => m_InstanceID;
-
         public override string ToString() => name + " (" + GetType().FullName + ")";
+        // reference identity, as object's own; declared beside the == below
         public override bool Equals(object other) => ReferenceEquals(this, other);
-        public override int GetHashCode() => m_InstanceID;
+        public override int GetHashCode() => base.GetHashCode();
 
         public static bool operator ==(Object a, Object b)
         {
@@ -63,18 +53,14 @@ namespace UnityEngine
         internal virtual Object CloneAsset()
         {
             Object o = (Object)MemberwiseClone();
-            o.m_InstanceID = ++s_NextId;
             o.m_Name = m_Name + "(Clone)";
             return o;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent);
 
-        private static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
+        private static Object Clone(Object original, Transform parent)
         {
             if (original == null)
             {
@@ -91,18 +77,13 @@ namespace UnityEngine
             clone.m_Placeholder = source.IsPlaceholder;
             if (parent != null)
             {
-                clone.transform.SetParent(parent, worldPositionStays);
+                clone.transform.SetParent(parent, false);
             }
-            else if (!position.HasValue && source.transform.m_Parent != null)
+            else if (source.transform.m_Parent != null)
             {
                 clone.transform.position = source.transform.position;
                 clone.transform.rotation = source.transform.rotation;
                 clone.transform.localScale = source.transform.lossyScale;
-            }
-            if (position.HasValue)
-            {
-                clone.transform.position = position.Value;
-                clone.transform.rotation = rotation.Value;
             }
             clone.MakeLive();
             return map[original];
@@ -118,27 +99,8 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj != null)
-            {
-                Engine.DestroyNow(obj, true);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
-        }
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static Object FindObjectOfType(Type type)
-        {
-            foreach (Object o in FindAll(type))
-            {
-                return o;
-            }
-            return null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -55,8 +55,6 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
 
-        public static bool HasKey(string key) => s_Values.ContainsKey(key);
-
         public static void DeleteKey(string key)
         {
             if (s_Values.Remove(key))

@@ -1,4 +1,4 @@
-// Stand-in of Unity's Transform: the hierarchy (parent, children, sibling order, lookups by path) and local/world position, rotation and scale composed through the parents.
+// Stand-in of Unity's Transform: the hierarchy (parent, children in order, lookups by path) and local/world position, rotation and scale composed through the parents.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -27,7 +27,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root => m_Parent == null ? this : m_Parent.root;
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
@@ -77,22 +76,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null)
-            {
-                return;
-            }
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            list.Insert(System.Math.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string n) => FindChild(n, m_GameObject.IsPlaceholder);
 
@@ -255,7 +238,6 @@ namespace UnityEngine
         private static float Div(float a, float b) => b == 0f ? 0f : a / b;
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -273,17 +255,6 @@ namespace UnityEngine
         public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 1e-10f)
-            {
-                rotation = Quaternion.LookRotation(d, worldUp);
-            }
         }
     }
 }
