@@ -126,7 +126,7 @@ namespace Tests
                 // the handbook's pages: 24 viruses, 10 NPCs, 4 props from the type's first id
                 foreach ((IllustrateType type, int count) in new[] { (IllustrateType.Virus, 24), (IllustrateType.NPC, 10), (IllustrateType.Prop, 4) })
                 {
-                    Assert.All(Enumerable.Range((int)type, count), id => Assert.True(Table<DRIllustrate>().HasDataRow(id), "handbook " + id));
+                    Assert.All(Enumerable.Range((int)type, count), id => Assert.True(Table<DRIllustrate>().GetDataRow(id) != null, "handbook " + id));
                 }
                 // the talent list's 3 rows of 3
                 Assert.All(Enumerable.Range(101, 9), id => Assert.NotNull(GameEntry.Talent.GetTalent(id)));

@@ -13,8 +13,6 @@ namespace GameFramework.DataTable
     {
         int Count { get; }
 
-        bool HasDataRow(int id);
-
         T GetDataRow(int id);
 
         T[] GetAllDataRows();
@@ -61,11 +59,6 @@ namespace UnityGameFramework.Runtime
             return m_DataTables.TryGetValue(typeof(T), out dataTable) ? (IDataTable<T>)dataTable : null;
         }
 
-        public IDataTable<T> CreateDataTable<T>(string text) where T : DataRowBase, new()
-        {
-            return (IDataTable<T>)CreateDataTable(typeof(T), text);
-        }
-
         /// <summary>
         /// Makes the table of a row type from a text; a table made again replaces the old one.
         /// </summary>
@@ -93,11 +86,6 @@ namespace UnityGameFramework.Runtime
                 {
                     return m_Ordered.Count;
                 }
-            }
-
-            public bool HasDataRow(int id)
-            {
-                return m_DataRows.ContainsKey(id);
             }
 
             public T GetDataRow(int id)
