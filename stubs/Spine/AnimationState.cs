@@ -10,22 +10,10 @@ namespace Spine
 {
     public delegate void TrackEntryDelegate(TrackEntry trackEntry);
 
-    public partial class Animation
-    {
-        public Animation(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
-    }
-
     public partial class TrackEntry
     {
         internal bool m_Loop;
         internal float m_Time;
-
-        public Animation Animation { get; internal set; }
     }
 
     public partial class AnimationState
@@ -41,7 +29,7 @@ namespace Spine
             {
                 m_Tracks.Add(null);
             }
-            TrackEntry entry = new TrackEntry { Animation = new Animation(animationName), m_Loop = loop };
+            TrackEntry entry = new TrackEntry { m_Loop = loop };
             m_Tracks[trackIndex] = entry;
             return entry;
         }

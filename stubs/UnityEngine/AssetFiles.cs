@@ -53,7 +53,10 @@ namespace UnityEngine
                     }
                     else
                     {
-                        asset = ReadTexture(file, exists, name);
+                        // a texture of the file's size
+                        Texture2D texture = Texture2D.FromPng(exists ? File.ReadAllBytes(file) : null);
+                        texture.name = name;
+                        asset = texture;
                     }
                     break;
                 case ".mat":
@@ -73,26 +76,6 @@ namespace UnityEngine
                 s_Cache[key] = asset;
             }
             return asset;
-        }
-
-        // a texture of the file's size (read from a PNG header)
-        private static Texture2D ReadTexture(string file, bool exists, string name)
-        {
-            int w = 0;
-            int h = 0;
-            if (exists)
-            {
-                byte[] b = new byte[24];
-                using (FileStream s = File.OpenRead(file))
-                {
-                    if (s.Read(b, 0, 24) == 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
-                    {
-                        w = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
-                        h = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
-                    }
-                }
-            }
-            return new Texture2D(w, h) { name = name };
         }
 
         internal static void Clear()

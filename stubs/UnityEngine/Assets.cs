@@ -34,6 +34,13 @@ namespace UnityEngine
             m_Height = height;
         }
 
+        // stand-in only: not decoded; the size is read from a PNG header (else 0 x 0)
+        internal static Texture2D FromPng(byte[] b)
+        {
+            bool png = b != null && b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G';
+            return new Texture2D(png ? b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19] : 0, png ? b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23] : 0);
+        }
+
         public void ReadPixels(Rect source, int destX, int destY)
         {
         }

@@ -223,6 +223,34 @@ namespace UnityEngine
                 return found;
             }
             int best = int.MaxValue;
+            foreach (Type t in LoadedTypes())
+            {
+                if (t.FullName != name && t.Name != name)
+                {
+                    continue;
+                }
+                int rank = t.FullName == name && name.Contains(".") ? -1 : Array.IndexOf(s_Namespaces, t.Namespace);
+                rank = rank == -1 && t.FullName != name ? s_Namespaces.Length : rank;
+                if (!typeof(Component).IsAssignableFrom(t))
+                {
+                    rank += 100;
+                }
+                if (rank < best)
+                {
+                    best = rank;
+                    found = t;
+                }
+            }
+            if (found != null)
+            {
+                s_Types[name] = found;
+            }
+            return found;
+        }
+
+        // every type of the loaded assemblies
+        internal static IEnumerable<Type> LoadedTypes()
+        {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type[] types;
@@ -236,28 +264,12 @@ namespace UnityEngine
                 }
                 foreach (Type t in types)
                 {
-                    if (t == null || (t.FullName != name && t.Name != name))
+                    if (t != null)
                     {
-                        continue;
-                    }
-                    int rank = t.FullName == name && name.Contains(".") ? -1 : Array.IndexOf(s_Namespaces, t.Namespace);
-                    rank = rank == -1 && t.FullName != name ? s_Namespaces.Length : rank;
-                    if (!typeof(Component).IsAssignableFrom(t))
-                    {
-                        rank += 100;
-                    }
-                    if (rank < best)
-                    {
-                        best = rank;
-                        found = t;
+                        yield return t;
                     }
                 }
             }
-            if (found != null)
-            {
-                s_Types[name] = found;
-            }
-            return found;
         }
 
         // items separated by spaces; an item may hold a double-quoted part with spaces

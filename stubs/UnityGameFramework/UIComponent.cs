@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using GameFramework;
 using GameFramework.UI;
 using UnityEngine;
@@ -620,24 +619,11 @@ namespace UnityGameFramework.Runtime
 
         private static Type FindType(Predicate<Type> match)
         {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Type type in ViewFile.LoadedTypes())
             {
-                Type[] types;
-                try
+                if (match(type))
                 {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException exception)
-                {
-                    types = exception.Types;
-                }
-
-                foreach (Type type in types)
-                {
-                    if (type != null && match(type))
-                    {
-                        return type;
-                    }
+                    return type;
                 }
             }
 

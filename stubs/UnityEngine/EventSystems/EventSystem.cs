@@ -330,7 +330,7 @@ namespace UnityEngine.EventSystems
 
         private static bool Hits(Graphic g, Vector2 pos, Camera cam)
         {
-            if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, pos, cam) || !CanvasGroup.Allows(g.transform, true))
+            if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, pos, cam))
             {
                 return false;
             }
@@ -355,20 +355,10 @@ namespace UnityEngine.EventSystems
             }
         }
 
+        // an exception in the receiver is logged by SendMessage
         private static void SendMouse(GameObject go, string message)
         {
-            if (go == null)
-            {
-                return;
-            }
-            try
-            {
-                go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
+            go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Request.isDone;
         public string error => m_Request.error;
         public byte[] bytes => m_Request.downloadHandler.data ?? new byte[0];
-        public Texture2D texture => Networking.DownloadHandlerTexture.Make(bytes);
+        public Texture2D texture => Texture2D.FromPng(bytes);
     }
 
     // fields sent as application/x-www-form-urlencoded
@@ -208,7 +208,6 @@ namespace UnityEngine.Networking
     {
     }
 
-    // the texture is not decoded: it has the size in a PNG header (else 0 x 0)
     public partial class DownloadHandlerTexture : DownloadHandler
     {
         private Texture2D m_Texture;
@@ -217,12 +216,6 @@ namespace UnityEngine.Networking
         {
         }
 
-        public Texture2D texture => m_Texture ?? (m_Texture = Make(m_Data));
-
-        internal static Texture2D Make(byte[] b)
-        {
-            bool png = b != null && b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G';
-            return new Texture2D(png ? b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19] : 0, png ? b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23] : 0);
-        }
+        public Texture2D texture => m_Texture ?? (m_Texture = Texture2D.FromPng(m_Data));
     }
 }

@@ -1,20 +1,16 @@
 // Stand-in of Unity's colliders, Rigidbody and physics queries: no simulation; `Physics.Raycast` is plain geometry (ray against oriented boxes and spheres placed
-// by each collider's Transform) over the enabled colliders of active live objects, answering the nearest hit whose layer is in the mask. As in Unity,
-// a ray that starts inside a collider does not hit it, and triggers are hit too.
+// by each collider's Transform) over the colliders of active live objects, answering the nearest hit whose layer is in the mask. As in Unity,
+// a ray that starts inside a collider does not hit it.
 using System;
 
 namespace UnityEngine
 {
     public partial class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
-
         // where the ray enters this collider from outside, within maxDistance
-        internal virtual bool Cast(Ray ray, float maxDistance, out float distance, out Vector3 normal)
+        internal virtual bool Cast(Ray ray, float maxDistance, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             return false;
         }
     }
@@ -24,7 +20,7 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = new Vector3(1f, 1f, 1f);
 
-        internal override bool Cast(Ray ray, float maxDistance, out float distance, out Vector3 normal)
+        internal override bool Cast(Ray ray, float maxDistance, out float distance)
         {
             // slabs in the box's rotated frame, scaled by the transform
             Transform t = transform;
@@ -34,9 +30,7 @@ namespace UnityEngine
             Vector3 d = inv * ray.direction;
             float near = float.NegativeInfinity;
             float far = float.PositiveInfinity;
-            int axis = 0;
             distance = 0f;
-            normal = Vector3.zero;
             for (int i = 0; i < 3; i++)
             {
                 float half = Mathf.Abs(size[i] * s[i]) * 0.5f;
@@ -57,21 +51,14 @@ namespace UnityEngine
                     t1 = t2;
                     t2 = k;
                 }
-                if (t1 > near)
-                {
-                    near = t1;
-                    axis = i;
-                }
+                near = Mathf.Max(near, t1);
                 far = Mathf.Min(far, t2);
             }
             if (near > far || near < 0f || near > maxDistance)
             {
                 return false;
             }
-            Vector3 n = Vector3.zero;
-            n[axis] = d[axis] > 0f ? -1f : 1f;
             distance = near;
-            normal = t.rotation * n;
             return true;
         }
     }
@@ -81,7 +68,7 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
 
-        internal override bool Cast(Ray ray, float maxDistance, out float distance, out Vector3 normal)
+        internal override bool Cast(Ray ray, float maxDistance, out float distance)
         {
             Vector3 s = transform.lossyScale;
             float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
@@ -91,7 +78,6 @@ namespace UnityEngine
             float cc = Vector3.Dot(oc, oc) - r * r;
             float disc = b * b - cc;
             distance = cc > 0f && disc >= 0f ? -b - (float)Math.Sqrt(disc) : -1f;
-            normal = (ray.GetPoint(distance) - c).normalized;
             return distance >= 0f && distance <= maxDistance;
         }
     }
@@ -143,11 +129,8 @@ namespace UnityEngine
     public partial struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
-
-        public Transform transform => collider == null ? null : collider.transform;
     }
 
     public static partial class Physics
@@ -174,10 +157,9 @@ namespace UnityEngine
                 foreach (Component c in go.m_Components)
                 {
                     float d;
-                    Vector3 n;
-                    if (c is Collider col && col.enabled && col.Cast(ray, maxDistance, out d, out n) && d < hitInfo.distance)
+                    if (c is Collider col && col.Cast(ray, maxDistance, out d) && d < hitInfo.distance)
                     {
-                        hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = col };
+                        hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = col };
                     }
                 }
             }

@@ -1,19 +1,26 @@
-// Stand-in of Unity's Animator, RuntimeAnimatorController, AnimationClip, AnimationState and ParticleSystem: nothing animates or emits; parameters and play state are kept.
+// Stand-in of Unity's Animator, RuntimeAnimatorController, AnimationClip, AnimationState and ParticleSystem: nothing animates or emits; the particles' simulation speed is kept.
 // An animator has a controller whose clips "death" and "turn1" (the names AnimaCtrl looks up) last 1 s each.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public partial class Animator : Behaviour
     {
-        private Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
-
         public RuntimeAnimatorController runtimeAnimatorController = new RuntimeAnimatorController();
 
-        public void SetTrigger(string name) => m_Parameters[name] = true;
-        public void ResetTrigger(string name) => m_Parameters.Remove(name);
-        public void SetBool(string name, bool value) => m_Parameters[name] = value;
-        public void SetInteger(string name, int value) => m_Parameters[name] = value;
+        public void SetTrigger(string name)
+        {
+        }
+
+        public void ResetTrigger(string name)
+        {
+        }
+
+        public void SetBool(string name, bool value)
+        {
+        }
+
+        public void SetInteger(string name, int value)
+        {
+        }
     }
 
     public partial class RuntimeAnimatorController : Object
@@ -35,10 +42,11 @@ namespace UnityEngine
     {
         private float m_SimulationSpeed = 1f;
 
-        public bool isPlaying { get; private set; }
         public MainModule main => new MainModule(this);
 
-        public void Play() => isPlaying = true;
+        public void Play()
+        {
+        }
 
         public struct MainModule
         {

@@ -10,7 +10,6 @@ namespace UnityEngine
         [System.NonSerialized]
         private bool m_Own;
 
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
 
         public Material sharedMaterial
@@ -52,7 +51,6 @@ namespace UnityEngine
 
     public partial class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
     }
 

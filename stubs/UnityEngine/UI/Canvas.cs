@@ -1,6 +1,6 @@
 // Stand-in of Unity's Canvas, CanvasGroup and CanvasRenderer: nothing is drawn; they keep their
-// settings, which the EventSystem reads to order and filter raycasts (sorting order, render mode
-// and camera; blocksRaycasts and interactable). A root canvas on screen is sized to the screen.
+// settings, which the EventSystem reads to order raycasts (sorting order, render mode and
+// camera). A root canvas on screen is sized to the screen.
 namespace UnityEngine
 {
     public enum RenderMode
@@ -86,28 +86,8 @@ namespace UnityEngine
     public sealed partial class CanvasGroup : Behaviour
     {
         private float m_Alpha = 1f;
-        private bool m_Interactable = true;
-        private bool m_BlocksRaycasts = true;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
-
-        // False when an enabled group on the object or above it turns the flag off.
-        internal static bool Allows(Transform t, bool raycasts)
-        {
-            for (; t != null; t = t.parent)
-            {
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-                {
-                    if (g.enabled && !(raycasts ? g.m_BlocksRaycasts : g.m_Interactable))
-                    {
-                        return false;
-                    }
-                }
-            }
-            return true;
-        }
     }
 
     public sealed partial class CanvasRenderer : Component

@@ -24,7 +24,7 @@ namespace UnityEngine.UI
         [NonSerialized]
         private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public DropdownEvent onValueChanged => m_OnValueChanged;
 
         public int value
         {

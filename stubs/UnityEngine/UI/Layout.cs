@@ -21,12 +21,9 @@ namespace UnityEngine.UI
     {
         public enum FitMode
         {
-            Unconstrained = 0,
-            MinSize = 1,
             PreferredSize = 2
         }
 
-        public FitMode horizontalFit { get; set; }
         public FitMode verticalFit { get; set; }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in of Unity's ScrollRect: dragging moves the content along the allowed axes, kept inside
-// the viewport when it is larger; the normalized positions (0 at the left/bottom, 1 at the
-// right/top) are read and set from where the content lies in the viewport.
+// the viewport when it is larger (its normalized position, 0 at the left/bottom and 1 at the
+// right/top, clamped to 0..1).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -10,20 +10,10 @@ namespace UnityEngine.UI
         private RectTransform m_Content;
         private RectTransform m_Viewport;
         private bool m_Horizontal = true;
-        private bool m_Vertical = true;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
-        public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
-
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(GetNormalized(0), GetNormalized(1)); }
-            set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
-        }
 
         private RectTransform ViewRect => m_Viewport != null ? m_Viewport : transform as RectTransform;
 
@@ -79,7 +69,7 @@ namespace UnityEngine.UI
             Vector2 from, to;
             Vector3 step;
             RectTransform view = ViewRect;
-            if (m_Content == null || !IsActive() || eventData.button != PointerEventData.InputButton.Left
+            if (m_Content == null || !IsActive()
                 || !RectTransformUtility.ScreenPointToLocalPointInRectangle(view, eventData.position - eventData.delta, eventData.pressEventCamera, out from)
                 || !RectTransformUtility.ScreenPointToLocalPointInRectangle(view, eventData.position, eventData.pressEventCamera, out to))
             {
@@ -88,7 +78,7 @@ namespace UnityEngine.UI
             step = to - from;
             for (int axis = 0; axis < 2; axis++)
             {
-                if (axis == 0 ? !m_Horizontal : !m_Vertical)
+                if (axis == 0 && !m_Horizontal)
                 {
                     continue;
                 }

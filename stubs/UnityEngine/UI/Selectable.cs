@@ -1,6 +1,6 @@
 // Stand-in of Unity's Selectable and Button: a Selectable answers pointer down/up (so it is the
-// pressed object, as in Unity) and is interactable unless turned off on itself or by a
-// CanvasGroup above it; a Button invokes onClick on a left click when active and interactable.
+// pressed object, as in Unity) and is interactable unless turned off; a Button invokes onClick on
+// a click when active and interactable.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -15,7 +15,7 @@ namespace UnityEngine.UI
 
         public virtual bool IsInteractable()
         {
-            return m_Interactable && CanvasGroup.Allows(transform, false);
+            return m_Interactable;
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -26,10 +26,10 @@ namespace UnityEngine.UI
         {
         }
 
-        // Whether a left press or click may act on it.
+        // Whether a press or click may act on it.
         protected bool MayPress(PointerEventData eventData)
         {
-            return eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable();
+            return IsActive() && IsInteractable();
         }
     }
 
@@ -43,7 +43,7 @@ namespace UnityEngine.UI
         [NonSerialized]
         private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {

@@ -1,6 +1,6 @@
-// Stand-in of Unity's Slider: value kept between minValue and maxValue, onValueChanged on a
-// change; pressing or dragging sets the value from the pointer's place along the slider's rect
-// (left to right).
+// Stand-in of Unity's Slider: value kept between 0 and maxValue, onValueChanged on a change;
+// pressing or dragging sets the value from the pointer's place along the slider's rect (left to
+// right).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -14,21 +14,19 @@ namespace UnityEngine.UI
         {
         }
 
-        private float m_MinValue;
         private float m_MaxValue = 1f;
         private float m_Value;
 
         [NonSerialized]
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
+        public SliderEvent onValueChanged => m_OnValueChanged;
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
         public virtual float value { get { return m_Value; } set { Set(value); } }
 
         private void Set(float input)
         {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            float v = Mathf.Clamp(input, 0f, m_MaxValue);
             if (m_Value == v)
             {
                 return;
@@ -57,7 +55,7 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            Set(Mathf.Lerp(m_MinValue, m_MaxValue, (local.x - rt.rect.xMin) / rt.rect.width));
+            Set(Mathf.Lerp(0f, m_MaxValue, (local.x - rt.rect.xMin) / rt.rect.width));
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in of Unity's Toggle and ToggleGroup: a click flips isOn; a change of isOn calls
-// onValueChanged. Toggles of a group are exclusive: one turned on turns the others off, and
-// unless the group allows switching off, the last one on stays on.
+// onValueChanged. Toggles of a group are exclusive: one turned on turns the others off, and the
+// last one on stays on.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -21,7 +21,7 @@ namespace UnityEngine.UI
         [NonSerialized]
         private ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public ToggleEvent onValueChanged => m_OnValueChanged;
         public ToggleGroup group { get { return m_Group; } set { SetGroup(value, true); } }
         public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
 
@@ -68,7 +68,7 @@ namespace UnityEngine.UI
             }
             m_IsOn = value;
             if (m_Group != null && m_Group.isActiveAndEnabled && IsActive()
-                && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
+                && (m_IsOn || !m_Group.AnyTogglesOn()))
             {
                 m_IsOn = true;
                 m_Group.NotifyToggleOn(this, sendCallback);
@@ -90,14 +90,10 @@ namespace UnityEngine.UI
 
     public partial class ToggleGroup : UIBehaviour
     {
-        private bool m_AllowSwitchOff;
-
         [NonSerialized]
         internal List<Toggle> m_Toggles = new List<Toggle>();
 
-        public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
-
-        // As Unity does on start: one toggle on at most, and one at least unless switching off is allowed.
+        // As Unity does on start: one toggle on at most, and one at least.
         protected virtual void Start()
         {
             Toggle first = m_Toggles.Find(t => t.isOn);
@@ -105,7 +101,7 @@ namespace UnityEngine.UI
             {
                 NotifyToggleOn(first, true);
             }
-            else if (!m_AllowSwitchOff && m_Toggles.Count > 0)
+            else if (m_Toggles.Count > 0)
             {
                 m_Toggles[0].isOn = true;
             }
