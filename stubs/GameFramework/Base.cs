@@ -2,7 +2,6 @@
 // GameFrameworkSegment, ReferencePool, GameFrameworkEntry): written from the callers, not from the
 // framework's sources.
 using System;
-using System.Collections.Generic;
 using System.Text;
 using GameFramework.ObjectPool;
 
@@ -118,39 +117,13 @@ namespace GameFramework
     }
 
     /// <summary>
-    /// Objects that are cleared and kept for the next Acquire of their type.
+    /// Nothing is released into the pool, so an Acquire makes a new object.
     /// </summary>
     public static partial class ReferencePool
     {
-        private static readonly Dictionary<Type, Queue<IReference>> s_Pools = new Dictionary<Type, Queue<IReference>>();
-
         public static T Acquire<T>() where T : class, IReference, new()
         {
-            Queue<IReference> pool;
-            if (s_Pools.TryGetValue(typeof(T), out pool) && pool.Count > 0)
-            {
-                return (T)pool.Dequeue();
-            }
-
             return new T();
-        }
-
-        public static void Release(IReference reference)
-        {
-            if (reference == null)
-            {
-                throw new GameFrameworkException("Reference is invalid.");
-            }
-
-            reference.Clear();
-            Queue<IReference> pool;
-            if (!s_Pools.TryGetValue(reference.GetType(), out pool))
-            {
-                pool = new Queue<IReference>();
-                s_Pools.Add(reference.GetType(), pool);
-            }
-
-            pool.Enqueue(reference);
         }
     }
 

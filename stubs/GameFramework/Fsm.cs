@@ -12,17 +12,11 @@ namespace GameFramework
     /// </summary>
     public abstract partial class Variable
     {
-        public abstract object GetValue();
     }
 
     public abstract partial class Variable<T> : Variable
     {
         public T Value { get; set; }
-
-        public override object GetValue()
-        {
-            return Value;
-        }
 
         public override string ToString()
         {
@@ -35,13 +29,9 @@ namespace GameFramework.Fsm
 {
     public partial interface IFsm<T> where T : class
     {
-        T Owner { get; }
-
         FsmState<T> CurrentState { get; }
 
         TData GetData<TData>(string name) where TData : Variable;
-
-        void SetData<TData>(string name, TData data) where TData : Variable;
     }
 
     public abstract partial class FsmState<T> where T : class
@@ -83,14 +73,11 @@ namespace GameFramework.Fsm
     /// </summary>
     internal sealed partial class Fsm<T> : IFsm<T> where T : class
     {
-        private readonly T m_Owner;
         private readonly Dictionary<Type, FsmState<T>> m_States = new Dictionary<Type, FsmState<T>>();
-        private readonly Dictionary<string, Variable> m_Datas = new Dictionary<string, Variable>();
         private FsmState<T> m_CurrentState;
 
-        public Fsm(T owner, FsmState<T>[] states)
+        public Fsm(FsmState<T>[] states)
         {
-            m_Owner = owner;
             foreach (FsmState<T> state in states)
             {
                 if (state == null || m_States.ContainsKey(state.GetType()))
@@ -104,14 +91,6 @@ namespace GameFramework.Fsm
             foreach (FsmState<T> state in states)
             {
                 state.OnInit(this);
-            }
-        }
-
-        public T Owner
-        {
-            get
-            {
-                return m_Owner;
             }
         }
 
@@ -145,15 +124,10 @@ namespace GameFramework.Fsm
             m_CurrentState.OnEnter(this);
         }
 
+        // nothing sets data (only ProcedureChangeScene reads it, and nothing enters that procedure)
         public TData GetData<TData>(string name) where TData : Variable
         {
-            Variable data;
-            return m_Datas.TryGetValue(name, out data) ? (TData)data : null;
-        }
-
-        public void SetData<TData>(string name, TData data) where TData : Variable
-        {
-            m_Datas[name] = data;
+            return null;
         }
 
         private FsmState<T> GetState(Type stateType)

@@ -6,26 +6,17 @@ using System.Collections.Generic;
 namespace GameFramework.ObjectPool
 {
     /// <summary>
-    /// A pooled object: a name and the target it wraps.
+    /// A pooled object, found by its name.
     /// </summary>
     public abstract partial class ObjectBase : IReference
     {
         private string m_Name;
-        private object m_Target;
 
         public string Name
         {
             get
             {
                 return m_Name;
-            }
-        }
-
-        public object Target
-        {
-            get
-            {
-                return m_Target;
             }
         }
 
@@ -37,13 +28,11 @@ namespace GameFramework.ObjectPool
             }
 
             m_Name = name ?? string.Empty;
-            m_Target = target;
         }
 
         public virtual void Clear()
         {
             m_Name = null;
-            m_Target = null;
         }
 
         public virtual void OnSpawn()

@@ -34,14 +34,6 @@ namespace UnityGameFramework.Runtime
         public string EntityAssetName { get; internal set; }
 
         public EntityLogic Logic { get; internal set; }
-
-        public IEntityGroup EntityGroup
-        {
-            get
-            {
-                return m_Group;
-            }
-        }
     }
 
     public abstract partial class EntityLogic : MonoBehaviour
@@ -477,7 +469,7 @@ namespace UnityGameFramework.Runtime
             EventComponent eventComponent = GameEntry.GetComponent<EventComponent>();
             if (eventComponent != null)
             {
-                eventComponent.Fire(this, new ShowEntitySuccessEventArgs(entity, 0f, userData));
+                eventComponent.Fire(this, new ShowEntitySuccessEventArgs(entity));
             }
         }
 

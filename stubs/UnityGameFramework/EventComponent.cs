@@ -96,11 +96,9 @@ namespace UnityGameFramework.Runtime
     {
         public static readonly int EventId = typeof(OpenUIFormSuccessEventArgs).GetHashCode();
 
-        public OpenUIFormSuccessEventArgs(UIForm uiForm, float duration, object userData)
+        public OpenUIFormSuccessEventArgs(UIForm uiForm)
         {
             UIForm = uiForm;
-            Duration = duration;
-            UserData = userData;
         }
 
         public override int Id
@@ -112,22 +110,15 @@ namespace UnityGameFramework.Runtime
         }
 
         public UIForm UIForm { get; private set; }
-
-        public float Duration { get; private set; }
-
-        public object UserData { get; private set; }
     }
 
     public sealed partial class ShowEntitySuccessEventArgs : GameEventArgs
     {
         public static readonly int EventId = typeof(ShowEntitySuccessEventArgs).GetHashCode();
 
-        public ShowEntitySuccessEventArgs(Entity entity, float duration, object userData)
+        public ShowEntitySuccessEventArgs(Entity entity)
         {
             Entity = entity;
-            EntityLogicType = entity.Logic.GetType();
-            Duration = duration;
-            UserData = userData;
         }
 
         public override int Id
@@ -139,22 +130,15 @@ namespace UnityGameFramework.Runtime
         }
 
         public Entity Entity { get; private set; }
-
-        public Type EntityLogicType { get; private set; }
-
-        public float Duration { get; private set; }
-
-        public object UserData { get; private set; }
     }
 
     public sealed partial class LoadSceneSuccessEventArgs : GameEventArgs
     {
         public static readonly int EventId = typeof(LoadSceneSuccessEventArgs).GetHashCode();
 
-        public LoadSceneSuccessEventArgs(string sceneAssetName, float duration, object userData)
+        public LoadSceneSuccessEventArgs(string sceneAssetName, object userData)
         {
             SceneAssetName = sceneAssetName;
-            Duration = duration;
             UserData = userData;
         }
 
@@ -167,8 +151,6 @@ namespace UnityGameFramework.Runtime
         }
 
         public string SceneAssetName { get; private set; }
-
-        public float Duration { get; private set; }
 
         public object UserData { get; private set; }
     }
@@ -240,10 +222,8 @@ namespace UnityGameFramework.Runtime
 
         private readonly byte[] m_WebResponseBytes;
 
-        public WebRequestSuccessEventArgs(int serialId, string webRequestUri, byte[] webResponseBytes, object userData)
+        public WebRequestSuccessEventArgs(byte[] webResponseBytes, object userData)
         {
-            SerialId = serialId;
-            WebRequestUri = webRequestUri;
             m_WebResponseBytes = webResponseBytes;
             UserData = userData;
         }
@@ -255,10 +235,6 @@ namespace UnityGameFramework.Runtime
                 return EventId;
             }
         }
-
-        public int SerialId { get; private set; }
-
-        public string WebRequestUri { get; private set; }
 
         public object UserData { get; private set; }
 
@@ -272,11 +248,8 @@ namespace UnityGameFramework.Runtime
     {
         public static readonly int EventId = typeof(WebRequestFailureEventArgs).GetHashCode();
 
-        public WebRequestFailureEventArgs(int serialId, string webRequestUri, string errorMessage, object userData)
+        public WebRequestFailureEventArgs(object userData)
         {
-            SerialId = serialId;
-            WebRequestUri = webRequestUri;
-            ErrorMessage = errorMessage;
             UserData = userData;
         }
 
@@ -287,12 +260,6 @@ namespace UnityGameFramework.Runtime
                 return EventId;
             }
         }
-
-        public int SerialId { get; private set; }
-
-        public string WebRequestUri { get; private set; }
-
-        public string ErrorMessage { get; private set; }
 
         public object UserData { get; private set; }
     }

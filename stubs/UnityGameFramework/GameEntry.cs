@@ -61,11 +61,6 @@ namespace UnityGameFramework.Runtime
     /// </summary>
     public static partial class Log
     {
-        public static void Debug(string format, params object[] args)
-        {
-            UnityEngine.Debug.Log(Utility.Text.Format(format, args));
-        }
-
         public static void Info(string format, params object[] args)
         {
             UnityEngine.Debug.Log(Utility.Text.Format(format, args));
@@ -80,26 +75,10 @@ namespace UnityGameFramework.Runtime
         {
             UnityEngine.Debug.LogError(Utility.Text.Format(format, args));
         }
-
-        public static void Fatal(string format, params object[] args)
-        {
-            UnityEngine.Debug.LogError(Utility.Text.Format(format, args));
-        }
     }
 
     public sealed partial class VarInt : Variable<int>
     {
-        public static implicit operator VarInt(int value)
-        {
-            VarInt varValue = new VarInt();
-            varValue.Value = value;
-            return varValue;
-        }
-
-        public static implicit operator int(VarInt value)
-        {
-            return value.Value;
-        }
     }
 
     public static partial class UnityExtension

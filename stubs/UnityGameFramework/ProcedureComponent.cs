@@ -26,7 +26,7 @@ namespace UnityGameFramework.Runtime
         /// </summary>
         public void StartProcedures(Type entranceProcedureType, params ProcedureBase[] procedures)
         {
-            m_ProcedureFsm = new Fsm<IProcedureManager>(this, procedures);
+            m_ProcedureFsm = new Fsm<IProcedureManager>(procedures);
             m_ProcedureFsm.Start(entranceProcedureType);
         }
 

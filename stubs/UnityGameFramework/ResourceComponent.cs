@@ -12,7 +12,6 @@ namespace GameFramework.Resource
 {
     public enum LoadResourceStatus
     {
-        Success,
         NotExist,
     }
 
@@ -63,15 +62,13 @@ namespace GameFramework.Resource
 
     public sealed partial class UpdateVersionListCallbacks
     {
+        // UpdateVersionList always succeeds, so the failure callback is not kept
         public UpdateVersionListCallbacks(UpdateVersionListSuccessCallback updateVersionListSuccessCallback, UpdateVersionListFailureCallback updateVersionListFailureCallback = null)
         {
             UpdateVersionListSuccessCallback = updateVersionListSuccessCallback;
-            UpdateVersionListFailureCallback = updateVersionListFailureCallback;
         }
 
         public UpdateVersionListSuccessCallback UpdateVersionListSuccessCallback { get; private set; }
-
-        public UpdateVersionListFailureCallback UpdateVersionListFailureCallback { get; private set; }
     }
 }
 

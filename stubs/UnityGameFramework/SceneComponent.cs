@@ -23,7 +23,7 @@ namespace UnityGameFramework.Runtime
                 m_LoadedSceneAssetNames.Add(sceneAssetName);
             }
 
-            GameEntry.GetComponent<EventComponent>().Fire(this, new LoadSceneSuccessEventArgs(sceneAssetName, 0f, userData));
+            GameEntry.GetComponent<EventComponent>().Fire(this, new LoadSceneSuccessEventArgs(sceneAssetName, userData));
         }
 
         public void UnloadScene(string sceneAssetName)
@@ -36,8 +36,6 @@ namespace UnityGameFramework.Runtime
     {
         private sealed class WebRequestInfo
         {
-            public int SerialId;
-            public string Uri;
             public UnityWebRequest Request;
             public object UserData;
         }
@@ -51,13 +49,11 @@ namespace UnityGameFramework.Runtime
         public int AddWebRequest(string webRequestUri, object userData)
         {
             WebRequestInfo info = new WebRequestInfo();
-            info.SerialId = ++m_Serial;
-            info.Uri = webRequestUri;
             info.Request = UnityWebRequest.Get(webRequestUri);
             info.UserData = userData;
             info.Request.SendWebRequest();
             m_Requests.Add(info);
-            return info.SerialId;
+            return ++m_Serial;
         }
 
         private void Update()
@@ -74,11 +70,11 @@ namespace UnityGameFramework.Runtime
                 EventComponent eventComponent = GameEntry.GetComponent<EventComponent>();
                 if (request.isNetworkError || request.isHttpError)
                 {
-                    eventComponent.Fire(this, new WebRequestFailureEventArgs(info.SerialId, info.Uri, request.error, info.UserData));
+                    eventComponent.Fire(this, new WebRequestFailureEventArgs(info.UserData));
                 }
                 else
                 {
-                    eventComponent.Fire(this, new WebRequestSuccessEventArgs(info.SerialId, info.Uri, request.downloadHandler.data, info.UserData));
+                    eventComponent.Fire(this, new WebRequestSuccessEventArgs(request.downloadHandler.data, info.UserData));
                 }
 
                 request.Dispose();

@@ -1,7 +1,7 @@
 // Working replacement of UnityGameFramework's SoundComponent and LocalizationComponent and
 // GameFramework's ISoundGroup, PlaySoundParams and Language: written from the callers, not from the
 // framework's sources. Nothing is played: the component keeps what it is asked (looping sounds until
-// they are stopped, groups with their volume and mute, preloaded sounds).
+// they are stopped, groups with their volume).
 using System.Collections.Generic;
 using GameFramework;
 using GameFramework.Localization;
@@ -11,27 +11,16 @@ namespace GameFramework.Sound
 {
     public partial interface ISoundGroup
     {
-        string Name { get; }
-
         float Volume { get; set; }
-
-        bool Mute { get; set; }
     }
 
     public sealed partial class PlaySoundParams
     {
-        public PlaySoundParams()
-        {
-            VolumeInSoundGroup = 1f;
-        }
-
         public bool Loop { get; set; }
 
         public int Priority { get; set; }
 
         public float VolumeInSoundGroup { get; set; }
-
-        public float SpatialBlend { get; set; }
 
         public float FadeInSeconds { get; set; }
     }
@@ -41,9 +30,7 @@ namespace GameFramework.Localization
 {
     public enum Language
     {
-        Unspecified,
         ChineseSimplified,
-        English,
     }
 }
 
@@ -53,25 +40,11 @@ namespace UnityGameFramework.Runtime
     {
         private sealed class SoundGroup : ISoundGroup
         {
-            public string Name { get; set; }
-
             public float Volume { get; set; }
-
-            public bool Mute { get; set; }
-        }
-
-        private sealed class SoundInfo
-        {
-            public int SerialId;
-            public string SoundAssetName;
-            public string SoundGroupName;
-            public PlaySoundParams PlaySoundParams;
-            public object UserData;
         }
 
         private readonly Dictionary<string, SoundGroup> m_SoundGroups = new Dictionary<string, SoundGroup>();
-        private readonly Dictionary<int, SoundInfo> m_PlayingSounds = new Dictionary<int, SoundInfo>();
-        private readonly List<SoundInfo> m_PreLoadedSounds = new List<SoundInfo>();
+        private readonly HashSet<int> m_PlayingSounds = new HashSet<int>();
         private int m_Serial;
 
         /// <summary>
@@ -83,7 +56,6 @@ namespace UnityGameFramework.Runtime
             if (!m_SoundGroups.TryGetValue(soundGroupName, out soundGroup))
             {
                 soundGroup = new SoundGroup();
-                soundGroup.Name = soundGroupName;
                 soundGroup.Volume = 1f;
                 m_SoundGroups.Add(soundGroupName, soundGroup);
             }
@@ -91,30 +63,23 @@ namespace UnityGameFramework.Runtime
             return soundGroup;
         }
 
-        public int PlaySound(string soundAssetName, string soundGroupName, int priority = 0, PlaySoundParams playSoundParams = null, object userData = null)
-        {
-            return PlaySound(soundAssetName, soundGroupName, priority, playSoundParams, (Entity)null, userData);
-        }
-
         public int PlaySound(string soundAssetName, string soundGroupName, int priority, PlaySoundParams playSoundParams, Entity bindingEntity, object userData)
         {
-            SoundInfo soundInfo = CreateSoundInfo(soundAssetName, soundGroupName, playSoundParams ?? new PlaySoundParams(), userData);
-            if (soundInfo.PlaySoundParams.Loop)
+            int serialId = NextSerialId(soundGroupName);
+            if (playSoundParams != null && playSoundParams.Loop)
             {
-                m_PlayingSounds.Add(soundInfo.SerialId, soundInfo);
+                m_PlayingSounds.Add(serialId);
             }
 
-            return soundInfo.SerialId;
+            return serialId;
         }
 
         /// <summary>
-        /// Keeps the sound asked for and answers its serial id; nothing is loaded.
+        /// Answers a serial id for the sound; nothing is loaded.
         /// </summary>
         public int PreLoadSound(string soundAssetName, string soundGroupName)
         {
-            SoundInfo soundInfo = CreateSoundInfo(soundAssetName, soundGroupName, null, null);
-            m_PreLoadedSounds.Add(soundInfo);
-            return soundInfo.SerialId;
+            return NextSerialId(soundGroupName);
         }
 
         public bool StopSound(int serialId, float fadeOutSeconds = 0f)
@@ -131,16 +96,11 @@ namespace UnityGameFramework.Runtime
         {
         }
 
-        private SoundInfo CreateSoundInfo(string soundAssetName, string soundGroupName, PlaySoundParams playSoundParams, object userData)
+        // the group is made the first time it is named
+        private int NextSerialId(string soundGroupName)
         {
             GetSoundGroup(soundGroupName);
-            SoundInfo soundInfo = new SoundInfo();
-            soundInfo.SerialId = ++m_Serial;
-            soundInfo.SoundAssetName = soundAssetName;
-            soundInfo.SoundGroupName = soundGroupName;
-            soundInfo.PlaySoundParams = playSoundParams;
-            soundInfo.UserData = userData;
-            return soundInfo;
+            return ++m_Serial;
         }
     }
 

@@ -14,17 +14,10 @@ namespace GameFramework.UI
 {
     public partial interface IUIForm
     {
-        int SerialId { get; }
-
-        string UIFormAssetName { get; }
     }
 
     public partial interface IUIGroup
     {
-        string Name { get; }
-
-        int Depth { get; }
-
         bool HasUIForm(string uiFormAssetName);
 
         IUIForm GetUIForm(string uiFormAssetName);
@@ -51,14 +44,6 @@ namespace UnityGameFramework.Runtime
 
         public string UIFormAssetName { get; internal set; }
 
-        public IUIGroup UIGroup
-        {
-            get
-            {
-                return m_Group;
-            }
-        }
-
         public int DepthInUIGroup { get; internal set; }
 
         public bool PauseCoveredUIForm { get; internal set; }
@@ -69,7 +54,6 @@ namespace UnityGameFramework.Runtime
     public abstract partial class UIFormLogic : MonoBehaviour
     {
         private Transform m_CachedTransform;
-        private bool m_Visible;
 
         public UIForm UIForm { get; internal set; }
 
@@ -78,19 +62,6 @@ namespace UnityGameFramework.Runtime
             get
             {
                 return m_CachedTransform;
-            }
-        }
-
-        public bool Visible
-        {
-            get
-            {
-                return m_Visible;
-            }
-            set
-            {
-                m_Visible = value;
-                InternalSetVisible(value);
             }
         }
 
@@ -104,22 +75,22 @@ namespace UnityGameFramework.Runtime
 
         public virtual void OnOpen(object userData)
         {
-            Visible = true;
+            InternalSetVisible(true);
         }
 
         public virtual void OnClose(bool isShutdown, object userData)
         {
-            Visible = false;
+            InternalSetVisible(false);
         }
 
         public virtual void OnPause()
         {
-            Visible = false;
+            InternalSetVisible(false);
         }
 
         public virtual void OnResume()
         {
-            Visible = true;
+            InternalSetVisible(true);
         }
 
         public virtual void OnCover()
@@ -127,10 +98,6 @@ namespace UnityGameFramework.Runtime
         }
 
         public virtual void OnReveal()
-        {
-        }
-
-        public virtual void OnRefocus(object userData)
         {
         }
 
@@ -151,16 +118,6 @@ namespace UnityGameFramework.Runtime
     public sealed partial class UIComponent : GameFrameworkComponent
     {
         /// <summary>
-        /// A UI group as the inspector holds it.
-        /// </summary>
-        [Serializable]
-        public sealed partial class UIGroupSetting
-        {
-            public string Name;
-            public int Depth;
-        }
-
-        /// <summary>
         /// Forms of one group, the top one first.
         /// </summary>
         internal sealed partial class UIGroup : IUIGroup
@@ -168,8 +125,6 @@ namespace UnityGameFramework.Runtime
             public readonly List<UIForm> Forms = new List<UIForm>();
 
             public string Name { get; set; }
-
-            public int Depth { get; set; }
 
             public Transform Root { get; set; }
 
@@ -202,7 +157,7 @@ namespace UnityGameFramework.Runtime
                     if (uiForm.DepthInUIGroup != depth)
                     {
                         uiForm.DepthInUIGroup = depth;
-                        uiForm.Logic.OnDepthChanged(Depth, depth);
+                        uiForm.Logic.OnDepthChanged(0, depth);
                     }
 
                     depth--;
@@ -263,14 +218,8 @@ namespace UnityGameFramework.Runtime
 
         private static readonly Dictionary<string, Type> s_LogicTypes = new Dictionary<string, Type>();
 
-        public List<UIGroupSetting> UIGroups = new List<UIGroupSetting>();
-        public string UIGroupHelperTypeName = "DalviRia.UGuiGroupHelper";
-
         [SerializeField]
         private Transform m_InstanceRoot = null;
-
-        [SerializeField]
-        private float m_SpineScale = 1f;
 
         private List<UIGroup> m_Groups;
         private readonly List<OpenRequest> m_Loading = new List<OpenRequest>();
@@ -296,17 +245,13 @@ namespace UnityGameFramework.Runtime
         }
 
         /// <summary>
-        /// The scale the map's spine buttons take (1: the screen the views are made for).
+        /// The scale the map's spine buttons take: 1, the screen the views are made for.
         /// </summary>
         public float SpineScale
         {
             get
             {
-                return m_SpineScale;
-            }
-            set
-            {
-                m_SpineScale = value;
+                return 1f;
             }
         }
 
@@ -346,19 +291,13 @@ namespace UnityGameFramework.Runtime
 
         public UIForm OpenUIFormSynchronous(string uiFormAssetName, object userData = null)
         {
-            string assetName = GetAssetName(uiFormAssetName);
-            UIForm uiForm = SpawnFree(assetName);
-            bool isNewInstance = uiForm == null;
-            if (isNewInstance)
+            bool isNewInstance;
+            UIForm uiForm = SpawnOrCreate(GetAssetName(uiFormAssetName), out isNewInstance);
+            if (uiForm != null)
             {
-                uiForm = CreateUIForm(assetName);
-                if (uiForm == null)
-                {
-                    return null;
-                }
+                InternalOpenUIForm(uiForm, ++m_Serial, false, userData, isNewInstance);
             }
 
-            InternalOpenUIForm(uiForm, ++m_Serial, false, userData, isNewInstance);
             return uiForm;
         }
 
@@ -463,7 +402,7 @@ namespace UnityGameFramework.Runtime
         }
 
         /// <summary>
-        /// The open forms, the top one of each group first.
+        /// The open forms, the top one first.
         /// </summary>
         public UIForm[] GetAllLoadedUIForms()
         {
@@ -500,31 +439,23 @@ namespace UnityGameFramework.Runtime
             }
         }
 
+        /// <summary>
+        /// The one group the game has (nothing sets others up): "Default", depth 0, with the
+        /// project's group helper.
+        /// </summary>
         private void CreateUIGroups()
         {
-            m_Groups = new List<UIGroup>();
-            if (UIGroups.Count == 0)
+            GameObject root = new GameObject("UI Group - Default", typeof(RectTransform));
+            root.transform.SetParent(InstanceRoot);
+            root.transform.localScale = Vector3.one;
+            UIGroup group = new UIGroup();
+            group.Name = "Default";
+            group.Root = root.transform;
+            m_Groups = new List<UIGroup> { group };
+            Type helperType = FindType(t => t.FullName == "DalviRia.UGuiGroupHelper" && typeof(UIGroupHelperBase).IsAssignableFrom(t));
+            if (helperType != null)
             {
-                UIGroupSetting setting = new UIGroupSetting();
-                setting.Name = "Default";
-                UIGroups.Add(setting);
-            }
-
-            Type helperType = FindType(t => t.FullName == UIGroupHelperTypeName && typeof(UIGroupHelperBase).IsAssignableFrom(t));
-            foreach (UIGroupSetting setting in UIGroups)
-            {
-                GameObject root = new GameObject(Utility.Text.Format("UI Group - {0}", setting.Name), typeof(RectTransform));
-                root.transform.SetParent(InstanceRoot);
-                root.transform.localScale = Vector3.one;
-                UIGroup group = new UIGroup();
-                group.Name = setting.Name;
-                group.Depth = setting.Depth;
-                group.Root = root.transform;
-                m_Groups.Add(group);
-                if (helperType != null)
-                {
-                    ((UIGroupHelperBase)root.AddComponent(helperType)).SetDepth(setting.Depth);
-                }
+                ((UIGroupHelperBase)root.AddComponent(helperType)).SetDepth(0);
             }
         }
 
@@ -543,6 +474,14 @@ namespace UnityGameFramework.Runtime
             }
 
             return uiForm;
+        }
+
+        // a kept form of the asset, else a new instance (null when it cannot be made)
+        private UIForm SpawnOrCreate(string assetName, out bool isNewInstance)
+        {
+            UIForm uiForm = SpawnFree(assetName);
+            isNewInstance = uiForm == null;
+            return isNewInstance ? CreateUIForm(assetName) : uiForm;
         }
 
         /// <summary>
@@ -613,7 +552,7 @@ namespace UnityGameFramework.Runtime
             EventComponent eventComponent = GameEntry.GetComponent<EventComponent>();
             if (eventComponent != null)
             {
-                eventComponent.Fire(this, new OpenUIFormSuccessEventArgs(uiForm, 0f, userData));
+                eventComponent.Fire(this, new OpenUIFormSuccessEventArgs(uiForm));
             }
         }
 
@@ -638,18 +577,11 @@ namespace UnityGameFramework.Runtime
             {
                 try
                 {
-                    UIForm uiForm = SpawnFree(request.AssetName);
+                    bool isNewInstance;
+                    UIForm uiForm = SpawnOrCreate(request.AssetName, out isNewInstance);
                     if (uiForm != null)
                     {
-                        InternalOpenUIForm(uiForm, request.SerialId, request.PauseCoveredUIForm, request.UserData, false);
-                    }
-                    else
-                    {
-                        uiForm = CreateUIForm(request.AssetName);
-                        if (uiForm != null)
-                        {
-                            InternalOpenUIForm(uiForm, request.SerialId, request.PauseCoveredUIForm, request.UserData, true);
-                        }
+                        InternalOpenUIForm(uiForm, request.SerialId, request.PauseCoveredUIForm, request.UserData, isNewInstance);
                     }
                 }
                 catch (Exception exception)
