@@ -1,7 +1,5 @@
 // Data row of the BuffStore table (BuffStore.txt): one buff of the buff store.
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -30,23 +28,6 @@ namespace DalviRia
             BuffDescription = columnStrings[index++];
             BuffPrice = int.Parse(columnStrings[index++]);
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                BuffDescription = binaryReader.ReadString();
-                BuffPrice = binaryReader.ReadInt32();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

@@ -2,8 +2,6 @@
 // speakers come FirstSpeakerWordCount pairs of cells, the first speaker's line then the second
 // speaker's; "0" or an empty cell is no line.
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -65,37 +63,6 @@ namespace DalviRia
                 m_SecondSpeakerWords[i] = index < columnStrings.Length ? columnStrings[index++] : "";
             }
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                IsFirstTimeEnter = binaryReader.ReadBoolean();
-                IsNeedBg = binaryReader.ReadBoolean();
-                IsSoliloquy = binaryReader.ReadBoolean();
-                IsNeedHeadImg = binaryReader.ReadBoolean();
-                FirstSpeakerImgStr = binaryReader.ReadString();
-                FirstSpeakerName = binaryReader.ReadString();
-                SecondSpeakerImgStr = binaryReader.ReadString();
-                SecondSpeakerName = binaryReader.ReadString();
-                FirstSpeakerWordCount = binaryReader.ReadInt32();
-                m_FirstSpeakerWords = new string[FirstSpeakerWordCount];
-                m_SecondSpeakerWords = new string[FirstSpeakerWordCount];
-                for (int i = 0; i < FirstSpeakerWordCount; i++)
-                {
-                    m_FirstSpeakerWords[i] = binaryReader.ReadString();
-                    m_SecondSpeakerWords[i] = binaryReader.ReadString();
-                }
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

@@ -1,7 +1,5 @@
 // Data row of the EndlessInfo table (EndlessInfo.txt): one endless difficulty, id = Difficult value.
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -48,32 +46,6 @@ namespace DalviRia
             FourColorRatio = float.Parse(columnStrings[index++]);
             FiveColorRatio = float.Parse(columnStrings[index++]);
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                UpgradeCount = binaryReader.ReadInt32();
-                ColorSum = binaryReader.ReadInt32();
-                StrongerCondition = binaryReader.ReadInt32();
-                StrongerRatio = binaryReader.ReadSingle();
-                VariationCondition = binaryReader.ReadInt32();
-                VariationRatio = binaryReader.ReadSingle();
-                OneColorRatio = binaryReader.ReadSingle();
-                TwoColorRatio = binaryReader.ReadSingle();
-                ThreeColorRatio = binaryReader.ReadSingle();
-                FourColorRatio = binaryReader.ReadSingle();
-                FiveColorRatio = binaryReader.ReadSingle();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

@@ -1,7 +1,5 @@
 // Data row of the Illustrate table (Illustrate.txt): one handbook entry, id = IllustrateType + index.
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -32,24 +30,6 @@ namespace DalviRia
             Name = columnStrings[index++];
             Describe = columnStrings[index++];
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                AssestPath = binaryReader.ReadString();
-                Name = binaryReader.ReadString();
-                Describe = binaryReader.ReadString();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

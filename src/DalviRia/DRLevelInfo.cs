@@ -1,7 +1,5 @@
 // Data row of the LevelInfo table (LevelInfo.txt): one level, id = process * 100 + level (1000, 10000 in later chapters).
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -50,33 +48,6 @@ namespace DalviRia
             VariationRatio = float.Parse(columnStrings[index++]);
             IsBossLevel = bool.Parse(columnStrings[index++]);
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                ColorSum = binaryReader.ReadInt32();
-                CustomValue = binaryReader.ReadInt32();
-                OneColorRatio = binaryReader.ReadSingle();
-                TwoColorRatio = binaryReader.ReadSingle();
-                ThreeColorRatio = binaryReader.ReadSingle();
-                FourColorRatio = binaryReader.ReadSingle();
-                FiveColorRatio = binaryReader.ReadSingle();
-                StrongerCount = binaryReader.ReadInt32();
-                StrongerRatio = binaryReader.ReadSingle();
-                VariationCount = binaryReader.ReadInt32();
-                VariationRatio = binaryReader.ReadSingle();
-                IsBossLevel = binaryReader.ReadBoolean();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

@@ -1,7 +1,5 @@
 // Data row of the NovicePack table (NovicePack.txt): the novice gift pack.
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -40,28 +38,6 @@ namespace DalviRia
             GunCard = int.Parse(columnStrings[index++]);
             SameColorElimination = int.Parse(columnStrings[index++]);
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                Description = binaryReader.ReadString();
-                PackPrice = binaryReader.ReadInt32();
-                Coin = binaryReader.ReadInt32();
-                SpecificMedicine = binaryReader.ReadInt32();
-                TurntableCard = binaryReader.ReadInt32();
-                GunCard = binaryReader.ReadInt32();
-                SameColorElimination = binaryReader.ReadInt32();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

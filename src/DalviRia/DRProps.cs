@@ -1,7 +1,5 @@
 // Data row of the Props table (Props.txt): one prop, id = PropType value; PropsType is a PropType name.
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -34,25 +32,6 @@ namespace DalviRia
             PropsType = columnStrings[index++];
             SmallIconAssest = columnStrings[index++];
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                PropsName = binaryReader.ReadString();
-                PropsDescription = binaryReader.ReadString();
-                PropsType = binaryReader.ReadString();
-                SmallIconAssest = binaryReader.ReadString();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

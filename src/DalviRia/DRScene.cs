@@ -1,7 +1,5 @@
 // Data row of the Scene table (Scene.txt): a scene asset and its background music id (ProcedureChangeScene).
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -30,23 +28,6 @@ namespace DalviRia
             AssetName = columnStrings[index++];
             BackgroundMusicId = int.Parse(columnStrings[index++]);
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                AssetName = binaryReader.ReadString();
-                BackgroundMusicId = binaryReader.ReadInt32();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

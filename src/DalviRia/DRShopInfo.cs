@@ -1,7 +1,5 @@
 // Data row of the ShopInfo table (ShopInfo.txt): one shop item: 101+ diamonds for videos, 201+ coins, 301+ props.
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -34,25 +32,6 @@ namespace DalviRia
             CurrencyId = int.Parse(columnStrings[index++]);
             CurrencySum = float.Parse(columnStrings[index++]);
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                PropsId = binaryReader.ReadInt32();
-                PropsSum = binaryReader.ReadInt32();
-                CurrencyId = binaryReader.ReadInt32();
-                CurrencySum = binaryReader.ReadSingle();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }

@@ -1,8 +1,6 @@
 // Data row of the SignPack table (SignPack.txt): the reward of one sign-in day (1-7); PropsId and
 // PropsNum are comma lists of equal length ("103,102" and "100,5").
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -35,35 +33,6 @@ namespace DalviRia
             Description = columnStrings[index++];
             DoubleDescription = columnStrings[index++];
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                PropsId = ReadInt32Array(binaryReader);
-                PropsNum = ReadInt32Array(binaryReader);
-                Description = binaryReader.ReadString();
-                DoubleDescription = binaryReader.ReadString();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
-        }
-
-        private static int[] ReadInt32Array(BinaryReader binaryReader)
-        {
-            int[] result = new int[binaryReader.ReadInt32()];
-            for (int i = 0; i < result.Length; i++)
-            {
-                result[i] = binaryReader.ReadInt32();
-            }
-            return result;
         }
     }
 }

@@ -1,7 +1,5 @@
 // Data row of the Sound table (Sound.txt): one sound, preloaded and played by id (SoundId).
 using GameFramework;
-using System.IO;
-using System.Text;
 using UnityGameFramework.Runtime;
 
 namespace DalviRia
@@ -36,26 +34,6 @@ namespace DalviRia
             Loop = bool.Parse(columnStrings[index++]);
             Volume = float.Parse(columnStrings[index++]);
             return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<byte[]> dataRowSegment)
-        {
-            using (BinaryReader binaryReader = new BinaryReader(new MemoryStream(dataRowSegment.Source, dataRowSegment.Offset, dataRowSegment.Length, false), Encoding.UTF8))
-            {
-                m_Id = binaryReader.ReadInt32();
-                AssetName = binaryReader.ReadString();
-                SoundGroup = binaryReader.ReadString();
-                Priority = binaryReader.ReadInt32();
-                Loop = binaryReader.ReadBoolean();
-                Volume = binaryReader.ReadSingle();
-            }
-            return true;
-        }
-
-        public override bool ParseDataRow(GameFrameworkSegment<Stream> dataRowSegment)
-        {
-            Log.Warning("Not implemented ParseDataRow(GameFrameworkSegment<Stream>)");
-            return false;
         }
     }
 }
