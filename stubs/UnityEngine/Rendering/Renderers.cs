@@ -100,7 +100,5 @@ namespace UnityEngine.Rendering
     // the namespace exists because Ball, GuideComponent and EntityBase import it
     public enum ShadowCastingMode
     {
-        Off,
-        On
     }
 }
