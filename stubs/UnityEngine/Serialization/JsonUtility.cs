@@ -1,9 +1,7 @@
-// Stand-in of Unity's JsonUtility and Resources. JsonUtility.FromJson reads a JSON object into the public and [SerializeField] instance fields
-// (numbers, bools, strings, enums as numbers, arrays, List<T> and nested objects), through System.Text.Json.
+// Stand-in of Unity's JsonUtility and Resources. JsonUtility.FromJson reads a JSON object into the fields Unity would serialize
+// (numbers and strings: the game reads only Privacy and HightestScore), through System.Text.Json.
 // Resources.GetBuiltinResource answers a blank asset named as asked.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
@@ -24,60 +22,22 @@ namespace UnityEngine
             }
         }
 
-        private static IEnumerable<FieldInfo> Fields(Type type)
-        {
-            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false))
-                    {
-                        yield return f;
-                    }
-                }
-            }
-        }
-
         private static object Read(JsonElement e, Type t)
         {
             if (t == typeof(string))
             {
                 return e.ValueKind == JsonValueKind.String ? e.GetString() : "";
             }
-            if (t == typeof(bool))
-            {
-                return e.ValueKind == JsonValueKind.True;
-            }
-            if (t.IsEnum)
-            {
-                return Enum.ToObject(t, e.GetInt64());
-            }
             if (t.IsPrimitive)
             {
                 return Convert.ChangeType(double.Parse(e.GetRawText(), CultureInfo.InvariantCulture), t, CultureInfo.InvariantCulture);
-            }
-            if (e.ValueKind == JsonValueKind.Array)
-            {
-                Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(et));
-                foreach (JsonElement x in e.EnumerateArray())
-                {
-                    list.Add(Read(x, et));
-                }
-                if (!t.IsArray)
-                {
-                    return list;
-                }
-                Array a = Array.CreateInstance(et, list.Count);
-                list.CopyTo(a, 0);
-                return a;
             }
             if (e.ValueKind != JsonValueKind.Object)
             {
                 return null;
             }
             object o = Activator.CreateInstance(t, true);
-            foreach (FieldInfo f in Fields(t))
+            foreach (FieldInfo f in Cloner.SerializedFields(t, false))
             {
                 JsonElement v;
                 if (e.TryGetProperty(f.Name, out v) && v.ValueKind != JsonValueKind.Null)
