@@ -49,6 +49,26 @@ namespace UnityGameFramework.Runtime
         public bool PauseCoveredUIForm { get; internal set; }
 
         public UIFormLogic Logic { get; internal set; }
+
+        // covered (OnCover) unless it already is
+        internal void Cover()
+        {
+            if (!m_Covered)
+            {
+                m_Covered = true;
+                Logic.OnCover();
+            }
+        }
+
+        // paused (OnPause) unless it already is
+        internal void Pause()
+        {
+            if (!m_Paused)
+            {
+                m_Paused = true;
+                Logic.OnPause();
+            }
+        }
     }
 
     public abstract partial class UIFormLogic : MonoBehaviour
@@ -163,18 +183,8 @@ namespace UnityGameFramework.Runtime
                     depth--;
                     if (pause)
                     {
-                        if (!uiForm.m_Covered)
-                        {
-                            uiForm.m_Covered = true;
-                            uiForm.Logic.OnCover();
-                        }
-
-                        if (!uiForm.m_Paused)
-                        {
-                            uiForm.m_Paused = true;
-                            uiForm.Logic.OnPause();
-                        }
-
+                        uiForm.Cover();
+                        uiForm.Pause();
                         continue;
                     }
 
@@ -187,11 +197,7 @@ namespace UnityGameFramework.Runtime
                     pause = uiForm.PauseCoveredUIForm;
                     if (cover)
                     {
-                        if (!uiForm.m_Covered)
-                        {
-                            uiForm.m_Covered = true;
-                            uiForm.Logic.OnCover();
-                        }
+                        uiForm.Cover();
                     }
                     else
                     {
@@ -332,18 +338,8 @@ namespace UnityGameFramework.Runtime
             }
 
             UIGroup group = uiForm.m_Group;
-            if (!uiForm.m_Covered)
-            {
-                uiForm.m_Covered = true;
-                uiForm.Logic.OnCover();
-            }
-
-            if (!uiForm.m_Paused)
-            {
-                uiForm.m_Paused = true;
-                uiForm.Logic.OnPause();
-            }
-
+            uiForm.Cover();
+            uiForm.Pause();
             group.Forms.Remove(uiForm);
             uiForm.m_Group = null;
             m_FreeForms.Add(uiForm);
