@@ -75,14 +75,15 @@ namespace Host
                     break;
                 case "type":
                     string typed = words.Length > 2 ? line.Substring(line.IndexOf(words[1]) + words[1].Length + 1) : "";
-                    Dropdown dropdown = Get<Dropdown>(Find(words[1]).transform);
+                    GameObject field = Find(words[1]);
+                    Dropdown dropdown = Get<Dropdown>(field.transform);
                     if (dropdown != null)
                     {
                         // a dropdown: the option of that index picked
                         dropdown.value = int.Parse(typed, CultureInfo.InvariantCulture);
                         break;
                     }
-                    Find(words[1]).GetComponent<InputField>().text = typed;
+                    field.GetComponent<InputField>().text = typed;
                     break;
                 case "send":
                     Engine.UnitySendMessage(words[1], words[2], words.Length > 3 ? words[3] : "");
