@@ -16,7 +16,7 @@ namespace Stubs
 {
     public sealed class RankServer : IDisposable
     {
-        public const string TokenKey = "YOUR_TOKEN_KEY";
+        private const string TokenKey = "YOUR_TOKEN_KEY";
 
         private sealed class Player
         {
