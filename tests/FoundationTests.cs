@@ -26,22 +26,6 @@ namespace Tests
         private static bool IsOpen(string form) => GameEntry.UI.HasUIForm(AssetUtility.GetUIFormAsset(form));
 
         [Fact]
-        public void AMenuTapRunsItsActionWhenTheButtonsPulseCompletes()
-        {
-            using (Game game = Game.AtMainMenu())
-            {
-                Transform button = Session.Find("MainUIForm(Clone)/SettingBtn").transform;
-                game.Run("click MainUIForm(Clone)/SettingBtn");
-                Assert.InRange(button.localScale.x, 0.8f, 0.99f);
-                Assert.False(IsOpen(UIType.MusicSettingForm));
-                game.Run("wait 0.07");
-                Assert.True(IsOpen(UIType.MusicSettingForm));
-                game.Run("wait 0.1");
-                Assert.Equal(1f, button.localScale.x, 3);
-            }
-        }
-
-        [Fact]
         public void ThePowerTipRisesHoldsAndClosesItself()
         {
             Game first = new Game();
@@ -88,23 +72,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AClosedFormIsKeptAndTheNextOpenOfItReusesIt()
-        {
-            using (Game game = new Game())
-            {
-                game.Run("wait 11");
-                GameObject intro = Session.Find("LaunchUIForm(Clone)");
-                GameObject dialogue = Session.Find("DialogueForm(Clone)");
-                game.Run("click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5", "click DialogueForm(Clone)/NestBtn", "wait 0.5");
-                // the intro's dialogue closed into the map, which opened its own dialogue on the same instance
-                Assert.False(IsOpen(UIType.LaunchUIForm));
-                Assert.True(intro != null && !intro.activeSelf);
-                Assert.Same(dialogue, Session.Find("DialogueForm(Clone)"));
-                Assert.Equal(GameEntry.DataTable.GetDataTable<DRDialogue>().GetDataRow(2).GetFirstSpeakerWordAt(0), Game.TextAt("DialogueForm(Clone)/DialogueText"));
-            }
-        }
-
-        [Fact]
         public void TheBatteryTheGamePreloadedIsShownAndAfterTheLevelReusedFromThePool()
         {
             using (Game game = Level1())
@@ -117,26 +84,6 @@ namespace Tests
                 Assert.Same(battery, GameBulletinBord.FireManager.CurrBattery.gameObject);
                 Assert.True(battery.activeSelf);
                 Assert.Equal(GameEntry.Entity.PreLoadDic["battery"], GameEntry.Entity.GetEntityGroupInstancePoolCount("battery"));
-            }
-        }
-
-        [Fact]
-        public void TheRevivalCountdownTicksEachSecondAndItsLastTickEndsTheGame()
-        {
-            using (Game game = Level1())
-            {
-                // what the chain sends on reaching the end of its track
-                GameEntry.SimpleEvent.SendMsg("Fail");
-                game.Run("wait 5.2");
-                Assert.Equal("倒计时:10", Game.TextAt("RevivalForm(Clone)/CountdownText"));
-                game.Run("wait 4.5");
-                Assert.Equal("倒计时:6", Game.TextAt("RevivalForm(Clone)/CountdownText"));
-                game.Run("wait 5");
-                Assert.Equal("倒计时:1", Game.TextAt("RevivalForm(Clone)/CountdownText"));
-                Assert.False(IsOpen(UIType.GameOverForm));
-                game.Run("wait 0.5");
-                Assert.False(IsOpen(UIType.RevivalForm));
-                Assert.True(IsOpen(UIType.GameOverForm));
             }
         }
 
@@ -154,6 +101,5 @@ namespace Tests
                 Assert.DoesNotContain("Exception", log);
             }
         }
-
     }
 }

@@ -100,12 +100,13 @@ namespace Tests
             return Run("down " + at, "up " + at);
         }
 
-        // a later start of a fresh save: the main menu, its daily sign-in popup closed
-        public static Game AtMainMenu()
+        // a later start of a fresh save (online or not): the main menu, its daily sign-in popup closed
+        public static Game AtMainMenu(bool online = true)
         {
             Game first = new Game();
             first.Run("wait 2");
-            Game game = first.Restart();
+            first.Dispose();
+            Game game = new Game(true, online, first.SaveFolder);
             game.Run("wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
             return game;
         }

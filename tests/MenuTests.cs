@@ -9,26 +9,20 @@ namespace Tests
 {
     public class MenuTests
     {
-        // a later start: the menu, with its once-a-day sign-in popup closed
-        private static Game Menu()
-        {
-            Game game = new Game();
-            game.Run("wait 2");
-            GameEntry.Coin.AddCoin(120, false);
-            GameEntry.Diamond.UpdateDiamond(30);
-            game = game.Restart();
-            game.Run("wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
-            return game;
-        }
-
         // the newest open form
         private static string Top(Game game) => game.Run("forms").Split('\n')[0].Trim().Split(' ')[1];
 
         [Fact]
         public void TheMenuShowsTheCountersAndEveryButtonOpensItsScreen()
         {
-            using (Game game = Menu())
+            Game first = new Game();
+            first.Run("wait 2");
+            GameEntry.Coin.AddCoin(120, false);
+            GameEntry.Diamond.UpdateDiamond(30);
+            // a later start: the menu, with its once-a-day sign-in popup closed
+            using (Game game = first.Restart())
             {
+                game.Run("wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
                 string menu = game.Run("show MainUIForm(Clone)");
                 Assert.Contains("CoinText \"120\"", menu);
                 Assert.Contains("DiamondText \"30\"", menu);
@@ -65,7 +59,7 @@ namespace Tests
         [Fact]
         public void TheSignInPopsOnALaterStartUntilTodayIsSigned()
         {
-            Game game = Menu();
+            Game game = Game.AtMainMenu();
             try
             {
                 GameEntry.Setting.SetString(SettingKey.SignTimeStr, DateTime.Now.ToString());
@@ -86,7 +80,7 @@ namespace Tests
         [Fact]
         public void ClassicModeOpensTheMapWhoseChapterStartsItsLevelForFivePower()
         {
-            using (Game game = Menu())
+            using (Game game = Game.AtMainMenu())
             {
                 game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5");
                 Assert.Equal("MapUIForm", Top(game));
@@ -114,7 +108,7 @@ namespace Tests
         [Fact]
         public void TheMapUnlocksChaptersUpToTheProgressAndReturnsToTheMenu()
         {
-            using (Game game = Menu())
+            using (Game game = Game.AtMainMenu())
             {
                 GameEntry.Level.Process = 3;
                 game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5");
@@ -134,7 +128,7 @@ namespace Tests
         [Fact]
         public void EndlessModeTakesFivePowerAndStartsAnEndlessGame()
         {
-            using (Game game = Menu())
+            using (Game game = Game.AtMainMenu())
             {
                 game.Run("click MainUIForm(Clone)/EndlessModeBtn", "wait 0.5");
                 Assert.Equal(45, GameEntry.Power.CurPower);
@@ -147,7 +141,7 @@ namespace Tests
         [Fact]
         public void BothModesNeedFivePowerElseThePowerScreenOpens()
         {
-            using (Game game = Menu())
+            using (Game game = Game.AtMainMenu())
             {
                 GameEntry.Power.CurPower = 4;
                 foreach (string mode in new[] { "ClassicModeBtn", "EndlessModeBtn" })

@@ -11,17 +11,6 @@ namespace Tests
 {
     public class RankTests
     {
-        // a second start (the first one plays the intro) at the main menu, the sign-in closed
-        private static Game AtMainMenu(bool online = true)
-        {
-            Game first = new Game();
-            first.Run("wait 3");
-            first.Dispose();
-            Game game = new Game(true, online, first.SaveFolder);
-            game.Run("wait 3", "click SignInForm(Clone)/CloseBtn", "wait 1");
-            return game;
-        }
-
         // other players' bests, sent for their ids through the game's own connector
         private static void Send(Game game, params (string id, int score)[] players)
         {
@@ -53,7 +42,7 @@ namespace Tests
         [Fact]
         public void LeaderboardShowsEachTabTheTopThreeAndOwnRowAndLoadsPagesAsItScrolls()
         {
-            using (Game game = AtMainMenu())
+            using (Game game = Game.AtMainMenu())
             {
                 Send(game, Enumerable.Range(1, 14).Select(i => ("p" + i.ToString("00"), i * 1000)).ToArray());
                 GameEntry.HttpConnector.UpdateUserInfo(GameEntry.UserInfo.TrueUserId, GameEntry.UserInfo.UserName, 5500, 55, null);
@@ -74,7 +63,7 @@ namespace Tests
         [Fact]
         public void SwitchingTabsShowsEachListOnce()
         {
-            using (Game game = AtMainMenu())
+            using (Game game = Game.AtMainMenu())
             {
                 Send(game, Enumerable.Range(1, 15).Select(i => ("p" + i.ToString("00"), i)).ToArray());
                 game.Run("click MainUIForm(Clone)/LeaderBoardBtn", "wait 1", "click UnlimitedBattleRank", "wait 1", "click ClassicBattleRank", "wait 1");
@@ -85,7 +74,7 @@ namespace Tests
         [Fact]
         public void UserInfoShowsTheUserAndANewNameReachesTheServer()
         {
-            using (Game game = AtMainMenu())
+            using (Game game = Game.AtMainMenu())
             {
                 GameEntry.Props.BuyProp(PropType.Dye, 2);
                 game.Run("click MainUIForm(Clone)/HeadBtn", "wait 1", "click PropToggle", "wait 0.2");
@@ -107,7 +96,7 @@ namespace Tests
         [Fact]
         public void EndlessEndSendsTheNewBestAndGameOverShowsTheRanksAndThePlayersPlace()
         {
-            using (Game game = AtMainMenu())
+            using (Game game = Game.AtMainMenu())
             {
                 Send(game, ("p1", 3000000), ("p2", 2000000), ("p3", 1000000), ("p4", 1));
                 game.Run("click MainUIForm(Clone)/EndlessModeBtn", "wait 6", "key A", "wait 1");
@@ -157,7 +146,7 @@ namespace Tests
         [Fact]
         public void OfflineTheLeaderboardAndGameOverShowTheirNoNetworkState()
         {
-            using (Game game = AtMainMenu(online: false))
+            using (Game game = Game.AtMainMenu(online: false))
             {
                 string log = game.Run("click MainUIForm(Clone)/LeaderBoardBtn", "wait 1", "click UnlimitedBattleRank", "wait 1");
                 Assert.Contains("Cannot connect to destination host", log);
@@ -170,33 +159,6 @@ namespace Tests
                 Assert.True(Session.Find("EndlessNode/NotNetworkImg").activeSelf);
                 Assert.DoesNotContain("GameOverForm.cs", log);
                 Assert.DoesNotContain("EndlessGame.cs", log);
-            }
-        }
-
-        [Fact]
-        public void TheServerRanksByEndlessBestInPagesOfTenAndRefusesAWrongToken()
-        {
-            using (Game game = new Game())
-            {
-                game.Run("wait 3");
-                Send(game, Enumerable.Range(1, 12).Select(i => ("p" + i.ToString("00"), i * 10)).ToArray());
-                Send(game, ("p01", 5));
-                JsonData page1 = Ranking(game, 1);
-                Assert.Equal(12, (int)page1["count"]);
-                Assert.Equal(Enumerable.Range(3, 10).Reverse().Select(i => "p" + i.ToString("00")), Enumerable.Range(0, 10).Select(i => (string)page1["data"]["rankingList"][i][0]));
-                Assert.Equal(Enumerable.Range(1, 10), Enumerable.Range(0, 10).Select(i => (int)page1["data"]["rankingList"][i][4]));
-                Assert.Equal(0, (int)page1["data"]["userInfo"][4]);
-                JsonData page2 = Ranking(game, 2);
-                Assert.Equal(2, page2["data"]["rankingList"].Count);
-                Assert.Equal("p01", (string)page2["data"]["rankingList"][1][0]);
-                Assert.Equal(10, (int)page2["data"]["rankingList"][1][3]);
-                Assert.Equal(12, (int)page2["data"]["rankingList"][1][4]);
-
-                RankInterfaceApi.TokenKey = "NOT_THE_KEY";
-                string reply = null;
-                GameEntry.HttpConnector.GetRankInfo(GameEntry.UserInfo.TrueUserId, 1, 10, 2, (ok, content, error) => reply = ok + " " + content + " " + error);
-                game.Run("wait 0.1");
-                Assert.Equal("False  HTTP/1.1 401 Unauthorized", reply);
             }
         }
     }

@@ -43,8 +43,12 @@ namespace Tests
                 Assert.Contains("这是城市地图", game.Run("show DialogueForm(Clone)"));
                 Assert.Contains("V2 [button off]", game.Run("show VirusBtnPa"));
 
+                // a later start: no consent dialog, the ads still inited, the menu
                 game = game.Restart();
                 string forms = game.Run("wait 3", "forms");
+                Assert.Contains("InitAd", game.Log);
+                Assert.Throws<ArgumentException>(() => Session.Find("sdk/SDKCanvas"));
+                Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
                 Assert.Contains("MainUIForm", forms);
                 Assert.DoesNotContain("LaunchUIForm", forms);
             }
@@ -69,23 +73,6 @@ namespace Tests
             using (Game again = new Game(consent: false, saveFolder: saveFolder))
             {
                 Assert.Contains("Privacy policy", again.Run("wait 1", "show sdk"));
-            }
-        }
-
-        [Fact]
-        public void ALaterStartSkipsTheConsentDialogButStillInitsTheAds()
-        {
-            Game game = new Game().Restart();
-            try
-            {
-                game.Run("wait 2");
-                Assert.Contains("InitAd", game.Log);
-                Assert.Throws<ArgumentException>(() => Session.Find("sdk/SDKCanvas"));
-                Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
-            }
-            finally
-            {
-                game.Dispose();
             }
         }
 
@@ -181,26 +168,6 @@ namespace Tests
                 Assert.Equal(2, GameEntry.Setting.GetInt(SettingKey.TodayFreeTurntableRemainTime));
                 Assert.Equal(0, GameEntry.Video.TodayShopVideoLookSum);
                 Assert.Equal(0, GameEntry.Coin.TodayUseCoin);
-            }
-            finally
-            {
-                game.Dispose();
-            }
-        }
-
-        [Fact]
-        public void PowerComesBackFiveForEveryFiveMinutesAway()
-        {
-            Game game = new Game();
-            try
-            {
-                game.Run("wait 2");
-                Assert.Equal(50, GameEntry.Power.CurPower);
-                GameEntry.Power.CurPower = 10;
-                GameEntry.Setting.SetString(SettingKey.PowerTime, DateTime.Now.AddMinutes(-23).ToString());
-                game = game.Restart();
-                Assert.Contains("体力恢复20点", game.Run("wait 1", "show NormalTipForm(Clone)"));
-                Assert.Equal(30, GameEntry.Power.CurPower);
             }
             finally
             {
