@@ -21,7 +21,6 @@ namespace Host
 
         public static void Build()
         {
-            Screen.SetResolution(1080, 1920, true);
             // the map camera looks straight down: 1 screen pixel is 1/64 world unit on the map plane, screen centre is the world origin
             Camera modelCamera = NewCamera("ModelCamera", new Vector3(0f, 25.98f, 0f), new Vector3(90f, 0f, 0f), -1, ~((1 << 5) | (1 << 12)));
             // the red boss's wave effect, off until its skill turns it on

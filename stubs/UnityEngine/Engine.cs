@@ -280,7 +280,6 @@ namespace UnityEngine
                 }
             }
 
-            public override void Send(SendOrPostCallback d, object state) => d(state);
             public override SynchronizationContext CreateCopy() => this;
 
             internal void Clear()
