@@ -1,6 +1,6 @@
 // Working replacement of UnityGameFramework's UIComponent, UIForm, UIFormLogic, UIGroupHelperBase and
 // GameFramework's IUIGroup/IUIForm: written from the callers, not from the framework's sources.
-// Forms open by bare name ("ShopForm" -> "Assets/GameMain/Res/UI/ShopForm.prefab") in the first UI
+// Forms open by bare name ("ShopForm" -> "Assets/GameMain/Res/UI/ShopForm.prefab") in the one UI
 // group; a closed form is kept and reused by the next open of the same asset.
 using System;
 using System.Collections.Generic;

@@ -27,7 +27,7 @@ namespace UnityEngine.UI
         }
 
         // Whether a press or click may act on it.
-        protected bool MayPress(PointerEventData eventData)
+        protected bool MayPress()
         {
             return IsActive() && IsInteractable();
         }
@@ -47,7 +47,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (MayPress(eventData))
+            if (MayPress())
             {
                 m_OnClick.Invoke();
             }

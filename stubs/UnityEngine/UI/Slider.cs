@@ -50,7 +50,7 @@ namespace UnityEngine.UI
         {
             RectTransform rt = transform as RectTransform;
             Vector2 local;
-            if (!MayPress(eventData) || rt == null || rt.rect.width <= 0f
+            if (!MayPress() || rt == null || rt.rect.width <= 0f
                 || !RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, eventData.position, eventData.pressEventCamera, out local))
             {
                 return;

@@ -81,7 +81,7 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (MayPress(eventData))
+            if (MayPress())
             {
                 isOn = !isOn;
             }
