@@ -100,6 +100,13 @@ namespace Tests
             return Run("down " + at, "up " + at);
         }
 
+        // the pill in the battery, or the one after it
+        public static FireBall Pill(bool next = false)
+        {
+            Battery battery = GameBulletinBord.FireManager.CurrBattery;
+            return (next ? battery.NextTran : battery.FireTran).GetComponentInChildren<FireBall>();
+        }
+
         // a later start of a fresh save (online or not): the main menu, its daily sign-in popup closed
         public static Game AtMainMenu(bool online = true)
         {
@@ -112,12 +119,10 @@ namespace Tests
         }
 
         // taps an object that a path cannot tell apart (an item of a list), then half a second of frames
-        public string Tap(Transform target)
+        public void Tap(Transform target)
         {
-            int start = m_Log.GetStringBuilder().Length;
             EventSystem.current.Tap(target.gameObject);
-            Session.Execute("wait 0.5");
-            return m_Log.ToString().Substring(start);
+            Run("wait 0.5");
         }
 
         // the text at the path, e.g. "NormalTipForm(Clone)/text"

@@ -12,12 +12,6 @@ namespace Tests
     {
         private static BallManager Balls => GameBulletinBord.BallManager;
 
-        private static FireBall Pill(bool next = false)
-        {
-            Battery battery = GameBulletinBord.FireManager.CurrBattery;
-            return (next ? battery.NextTran : battery.FireTran).GetComponentInChildren<FireBall>();
-        }
-
         private static void ReadDialogue(Game game)
         {
             while (game.Run("forms").Contains("DialogueForm"))
@@ -87,12 +81,12 @@ namespace Tests
             {
                 // level 1: the chain comes along the top of the map, clear of the chests that swallow pills
                 game.Play(1, 1);
-                BallColor next = Pill(true).BallDate.BallColor;
+                BallColor next = Game.Pill(true).BallDate.BallColor;
                 game.Run("click battery(Clone)");
-                Assert.Equal(next, Pill().BallDate.BallColor);
+                Assert.Equal(next, Game.Pill().BallDate.BallColor);
 
                 // a colour the level does not have, so that nothing vanishes
-                Pill().BallDate.ChangeBallColor(BallColor.green);
+                Game.Pill().BallDate.ChangeBallColor(BallColor.green);
                 Ball tail = Balls.BallMoveCtrl[0].SnakeSegment[0].Tail;
                 Vector3 target = GameEntry.Map.GetCurrLevelPoint(tail.process + 1f, 0);
                 int count = Balls.GetAllBall().Count;
@@ -123,7 +117,7 @@ namespace Tests
                 Ball target = Balls.GetAllBall().First(b => b.Next != null && b.BallDate.BallColor == b.Next.BallDate.BallColor);
                 int run = target.TheSameColorQueue(out Ball head, out Ball tail);
                 tail.Next?.BallDate.ChangeBallColor(BallColor.green);
-                Pill().BallDate.ChangeBallColor(target.BallDate.BallColor);
+                Game.Pill().BallDate.ChangeBallColor(target.BallDate.BallColor);
                 Vector3 at = GameEntry.Map.GetCurrLevelPoint(target.process + 0.4f, 0);
                 game.Fire(GameEntry.Map.GetCurrLevelPoint(target.process + 0.4f + 0.9f * at.magnitude / 40, 0));
                 Assert.True(game.WaitFor(() => LevelDate.EliminateCount == run, 1));
@@ -147,13 +141,13 @@ namespace Tests
             using (Game game = new Game())
             {
                 game.Play(1, 2);
-                BallDate pill = Pill().BallDate;
-                BallColor next = Pill(true).BallDate.BallColor;
+                BallDate pill = Game.Pill().BallDate;
+                BallColor next = Game.Pill(true).BallDate.BallColor;
                 game.Run("down 540 1400", "wait 1");
                 Image bar = Session.Find("GameMainHall(Clone)/accumulateProcess").GetComponent<Image>();
                 Assert.InRange(bar.fillAmount, 0.2f, 0.3f);
                 game.Run("wait 2.5");
-                BallDate half = Pill().BallDate;
+                BallDate half = Game.Pill().BallDate;
                 if (next == pill.BallColor)
                 {
                     Assert.Equal(BallType.pillStrong, half.BallType);
@@ -164,8 +158,8 @@ namespace Tests
                     Assert.Equal(new[] { pill.BallColor, next }, half.DoubleColor);
                 }
                 game.Run("wait 3.5");
-                Assert.Equal(BallType.pillSpecial, Pill().BallDate.BallType);
-                Assert.True(Pill().BallDate.IsSpecial);
+                Assert.Equal(BallType.pillSpecial, Game.Pill().BallDate.BallType);
+                Assert.True(Game.Pill().BallDate.IsSpecial);
                 game.Run("up 540 1400");
                 Assert.Equal(0, bar.fillAmount);
             }
@@ -254,13 +248,13 @@ namespace Tests
                 game.Play(1, 1);
                 Assert.Contains("sum \"1\"", game.Run("show Props/Dye"));
                 game.Run("click Props/Dye", "wait 0.3");
-                Assert.Equal(BallType.pillDye, Pill().BallDate.BallType);
+                Assert.Equal(BallType.pillDye, Game.Pill().BallDate.BallType);
                 game.Run("click Props/Single", "wait 0.3");
-                Assert.Equal(BallType.pillSingle, Pill().BallDate.BallType);
+                Assert.Equal(BallType.pillSingle, Game.Pill().BallDate.BallType);
 
                 // the same-colour pill takes every virus of the colour it hits
                 game.Run("click Props/SameColorElimination", "wait 0.3");
-                Assert.Equal(BallType.pillSame, Pill().BallDate.BallType);
+                Assert.Equal(BallType.pillSame, Game.Pill().BallDate.BallType);
                 Ball target = Balls.BallMoveCtrl[0].SnakeSegment[0].Tail;
                 Ball[] same = Balls.GetAllBall().Where(b => b.BallDate.BallColor == target.BallDate.BallColor).ToArray();
                 Vector3 at = GameEntry.Map.GetCurrLevelPoint(target.process, 0);

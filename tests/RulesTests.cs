@@ -10,8 +10,6 @@ namespace Tests
     {
         private static BallManager Balls => GameBulletinBord.BallManager;
 
-        private static FireBall Pill() => GameBulletinBord.FireManager.CurrBattery.FireTran.GetComponentInChildren<FireBall>();
-
         // a ball of that kind off the track, shown as the game shows it
         private static T Show<T>(BallType type, BallColor colour = BallColor.red) where T : Ball
         {
@@ -40,7 +38,7 @@ namespace Tests
                 {
                     Ball segment = Balls.BallMoveCtrl[0].SnakeSegment[0];
                     Ball end = behind ? segment : segment.Tail;
-                    Pill().BallDate.ChangeBallColor(BallColor.green);
+                    Game.Pill().BallDate.ChangeBallColor(BallColor.green);
                     float process = end.process + (behind ? -0.6f : 0.6f);
                     // leading the chain by what it moves while the pill flies
                     Vector3 at = GameEntry.Map.GetCurrLevelPoint(process, 0);
@@ -186,7 +184,7 @@ namespace Tests
                 {
                     Balls.StartCombo(0);
                 }
-                Assert.Equal(BallType.pillSpecial, Pill().BallDate.BallType);
+                Assert.Equal(BallType.pillSpecial, Game.Pill().BallDate.BallType);
                 GameEntry.SimpleEvent.SendMsg("ComboEnd");
                 game.Run("wait 0.1");
                 Ball letter = Assert.Single(Balls.GetAllBall(), b => b.BallDate.IsLetter);
@@ -323,13 +321,12 @@ namespace Tests
                 game.Play(1, 2);
                 // a finger held to half charge and lifted on the battery keeps its capsule
                 game.Run("down 540 1400", "wait 3.5", "down 540 960", "up 540 960", "wait 0.5");
-                BallDate capsule = Pill().BallDate;
+                BallDate capsule = Game.Pill().BallDate;
                 Assert.Equal(BallType.pillDoubleColor, capsule.BallType);
-                Battery battery = GameBulletinBord.FireManager.CurrBattery;
-                battery.NextTran.GetComponentInChildren<FireBall>().BallDate.ChangeBallColor(capsule.BallColor);
+                Game.Pill(true).BallDate.ChangeBallColor(capsule.BallColor);
                 game.Run("down 540 1400", "wait 3.5");
-                Assert.Equal(BallType.pillStrong, Pill().BallDate.BallType);
-                Assert.NotSame(capsule, Pill().BallDate);
+                Assert.Equal(BallType.pillStrong, Game.Pill().BallDate.BallType);
+                Assert.NotSame(capsule, Game.Pill().BallDate);
             }
         }
     }
