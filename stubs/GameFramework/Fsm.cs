@@ -104,8 +104,7 @@ namespace GameFramework.Fsm
 
         public void Start(Type stateType)
         {
-            m_CurrentState = GetState(stateType);
-            m_CurrentState.OnEnter(this);
+            Enter(GetState(stateType));
         }
 
         public void Update(float elapseSeconds, float realElapseSeconds)
@@ -120,7 +119,14 @@ namespace GameFramework.Fsm
         {
             FsmState<T> state = GetState(stateType);
             m_CurrentState.OnLeave(this, false);
+            Enter(state);
+        }
+
+        // each state entered is logged, so a run shows the procedures it goes through
+        private void Enter(FsmState<T> state)
+        {
             m_CurrentState = state;
+            UnityGameFramework.Runtime.Log.Info("Enter {0}.", state.GetType().Name);
             m_CurrentState.OnEnter(this);
         }
 
