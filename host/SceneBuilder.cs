@@ -87,6 +87,8 @@ namespace Host
 
             GameObject manager = new GameObject("ProcedureManager");
             ProcedureManager procedureManager = manager.AddComponent<ProcedureManager>();
+            // the phone side sends the notch height here
+            manager.AddComponent<ScreenAdapation>();
             procedureManager.obj = obj;
             procedureManager.ADObj = adObj;
         }

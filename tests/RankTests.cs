@@ -148,6 +148,7 @@ namespace Tests
         {
             using (Game game = Game.AtMainMenu(online: false))
             {
+                Assert.Contains("Check version failure.", game.Log);
                 string log = game.Run("click MainUIForm(Clone)/LeaderBoardBtn", "wait 1", "click UnlimitedBattleRank", "wait 1");
                 Assert.Contains("Cannot connect to destination host", log);
                 Assert.DoesNotContain("Exception", log);

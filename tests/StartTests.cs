@@ -18,7 +18,8 @@ namespace Tests
                 Assert.Null(GameEntry.Procedure.CurrentProcedure);
                 string log = game.Run("click confirm", "wait 3");
                 Assert.Contains("InitAd", log);
-                Assert.Contains("Check version failure.", log);
+                Assert.Contains("Latest game version is '1.0', local game version is '1.0'.\nVersion list no need to update.", log);
+                Assert.Contains("check version complete.\nEnter ProcedurePreload.", log);
                 Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
                 Assert.Equal("1", PlayerPrefs.GetString("privacy"));
             }
@@ -93,6 +94,10 @@ namespace Tests
                 Assert.Contains("IndexOutOfRangeException", game.Run("send ProcedureManager AndroidCallBackEvenId 4_17_2"));
                 Assert.Contains("Banner回调", game.Run("send ProcedureManager AndroidCallBackEvenId 0_1_1_2", "wait 1"));
                 Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
+                // the notch height: a form opened afterwards moves its top down by as much
+                Assert.Contains("刘海屏的高度为90", game.Run("send ProcedureManager ScreenAdaptation 90"));
+                Assert.True(game.WaitFor(() => game.Run("forms").Contains("DialogueForm"), 10));
+                Assert.Equal(-90f, Session.Find("DialogueForm(Clone)/top").transform.localPosition.y, 3);
             }
         }
 

@@ -1,6 +1,6 @@
 // Stand-in of the game's leaderboard and content server (rank.example, cdn.example): a small HTTP server on loopback.
 // It keeps in memory what players send, ranks and pages it, checks the token header as HttpConnectorComponent builds it,
-// and serves the content files from the folder beside this file (cdn/).
+// and serves the files of the folder beside this file (cdn/: content files, version/version.txt) to any GET without a token.
 using System;
 using System.Collections.Generic;
 using System.IO;
