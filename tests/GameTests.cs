@@ -212,6 +212,30 @@ namespace Tests
         }
 
         [Fact]
+        public void PassingAChaptersLastLevelUnlocksTheNextOnTheMapInTheSameSession()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 3);
+                game.WaitFor(() => LevelDate.IsProductFinish(), 15);
+                // the boss loses 10 each time the fever letters clear the screen
+                game.Run("key A", "wait 1", "key A", "wait 1", "key A", "wait 6", "click PassLevelForm(Clone)/MainMenuBtn", "wait 1");
+                Assert.Equal(2, GameEntry.Level.Process);
+                while (game.Run("forms").Contains("DialogueForm"))
+                {
+                    game.Run("click NestBtn", "wait 0.5");
+                }
+                game.Run("wait 2");
+                string map = game.Run("show VirusBtnPa");
+                Assert.Contains("V2 [button]", map);
+                Assert.Contains("V3 [button off]", map);
+                game.Run("click VirusBtnPa/V2", "wait 1");
+                Assert.IsNotType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
+                Assert.Equal(2, GameEntry.Level.CurProcess);
+            }
+        }
+
+        [Fact]
         public void ChainAtTheEndLosesThenRevivalCountsTenAndGameOverRestarts()
         {
             using (Game game = new Game())

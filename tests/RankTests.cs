@@ -83,12 +83,16 @@ namespace Tests
                 Assert.Equal("已拥有:2", Text("PropsInfo/Dye/PropNum"));
                 Assert.Equal("已拥有:0", Text("PropsInfo/Revival/PropNum"));
 
-                game.Run("click ChangeNameBtn", "wait 1", "type NameInputField Alice", "click ChangeNameForm(Clone)/CloseBtn", "wait 1");
-                Assert.Equal("昵称:Alice", Text("UserInfoForm(Clone)/NameText"));
-                Assert.Equal("Alice", (string)Ranking(game, 1)["data"]["userInfo"][1]);
+                game.Run("click ChangeNameBtn", "wait 1", "type NameInputField Alpha Beta", "click ChangeNameForm(Clone)/CloseBtn", "wait 1");
+                Assert.Equal("昵称:Alpha Beta", Text("UserInfoForm(Clone)/NameText"));
+                Assert.Equal("Alpha Beta", (string)Ranking(game, 1)["data"]["userInfo"][1]);
+                // closed with the field empty: the name stays
+                game.Run("click ChangeNameBtn", "wait 1", "click ChangeNameForm(Clone)/CloseBtn", "wait 1");
+                Assert.Equal("Alpha Beta", GameEntry.UserInfo.UserName);
+                Assert.Equal("昵称:Alpha Beta", Text("UserInfoForm(Clone)/NameText"));
 
                 game.Run("click RandomNameBtn", "wait 0.2");
-                Assert.NotEqual("Alice", GameEntry.UserInfo.UserName);
+                Assert.NotEqual("Alpha Beta", GameEntry.UserInfo.UserName);
                 Assert.Equal("昵称:" + GameEntry.UserInfo.UserName, Text("UserInfoForm(Clone)/NameText"));
             }
         }

@@ -33,9 +33,11 @@ namespace DalviRia
 
         private void OnCloseBtnClick()
         {
-            
-            GameEntry.UserInfo.UserName=NameInputField.text;
-            GameEntry.SimpleEvent.SendMsg("ChangeName");
+            if (NameInputField.text != "")
+            {
+                GameEntry.UserInfo.UserName=NameInputField.text;
+                GameEntry.SimpleEvent.SendMsg("ChangeName");
+            }
             GameEntry.UI.CloseUIForm(UIForm);
         }
     }

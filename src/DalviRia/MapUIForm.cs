@@ -143,6 +143,7 @@ namespace DalviRia
         private void OnBrokenComplete(TrackEntry trackEntry)
         {
             virusBtnArr[GameEntry.Level.Process - 1].transform.Find("LockSkeletonGraphic").gameObject.SetActive(false);
+            virusBtnArr[GameEntry.Level.Process - 1].enabled = true;
             GetSkeletonGraphic(GameEntry.Level.Process - 1).AnimationState.Complete -= OnBrokenComplete;
         }
         private SkeletonGraphic GetSkeletonGraphic(int index)
