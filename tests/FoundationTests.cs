@@ -38,6 +38,12 @@ namespace Tests
                 }
                 Transform text = Session.Find("NormalTipForm(Clone)/text").transform;
                 Assert.Equal("体力恢复50点", text.GetComponent<Text>().text);
+                // the UIForm table finds a form by its id
+                Assert.Same(text.parent.GetComponent<NormalTipForm>(), GameEntry.UI.GetUIForm(UIFormId.NormalTipForm));
+                Assert.True(GameEntry.UI.HasUIForm(902));
+                Assert.False(GameEntry.UI.HasUIForm(UIFormId.ChoseTipForm));
+                Assert.False(GameEntry.UI.HasUIForm(UIFormId.StartForm));
+                Assert.Null(GameEntry.UI.GetUIForm(UIFormId.StartForm));
                 game.Run("wait 0.5");
                 Assert.InRange(text.localPosition.y, 501f, 599f);
                 game.Run("wait 0.7");
@@ -45,6 +51,8 @@ namespace Tests
                 Assert.True(IsOpen(UIType.NormalTipForm));
                 game.Run("wait 0.4");
                 Assert.False(IsOpen(UIType.NormalTipForm));
+                Assert.False(GameEntry.UI.HasUIForm(902));
+                Assert.Null(GameEntry.UI.GetUIForm(UIFormId.NormalTipForm));
             }
         }
 

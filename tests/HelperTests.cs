@@ -14,23 +14,52 @@ namespace Tests
     public class HelperTests
     {
         [Fact]
-        public void TimeHelperReadsEpochTimesGroupsMessagesByAgeAndWritesCountdowns()
+        public void TimeHelperReadsTheClockAndWritesCountdowns()
         {
             Assert.InRange(TimeHelper.ClientNow() - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), -100, 0);
             Assert.InRange(TimeHelper.ClientNowSeconds() - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -1, 0);
-            Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(90061).LocalDateTime, TimeHelper.GetDateTime(90061L));
-            Assert.Equal(TimeHelper.GetDateTime(90061L), TimeHelper.GetDateTime(90061));
-
-            DateTime anHourAgo = DateTime.UtcNow.AddHours(-1);
-            DateTime yesterday = DateTime.UtcNow.AddHours(-30);
-            Assert.Equal(anHourAgo.ToShortTimeString(), TimeHelper.GetMessageTime(anHourAgo));
-            Assert.Equal("昨天", TimeHelper.GetMessageTime(yesterday));
-            Assert.Equal(anHourAgo.ToShortTimeString(), TimeHelper.GetChatMessageTime(anHourAgo));
-            Assert.Equal("昨天 " + yesterday.ToShortTimeString(), TimeHelper.GetChatMessageTime(yesterday));
-
             Assert.Equal("01:02:05", TimeHelper.SecondToHourMinSec(3725));
             Assert.Equal("02:05", TimeHelper.SecondToHourMinSec(125));
             Assert.Equal("00:45", TimeHelper.SecondToHourMinSec(45));
+        }
+
+        // 2024-07-01 12:00Z in the zone's wall-clock hours; messages of an hour, 30 hours and 3 days ago
+        [Theory]
+        [InlineData("Asia/Shanghai", 20)]
+        [InlineData("Europe/Berlin", 14)]
+        [InlineData("UTC", 12)]
+        public void TimeHelperGivesLocalDatesAndGroupsMessagesByAgeInEachZone(string zone, int hour)
+        {
+            string saved = Environment.GetEnvironmentVariable("TZ");
+            SetZone(zone);
+            try
+            {
+                Assert.Equal(new DateTime(2024, 7, 1, hour, 0, 0), TimeHelper.GetDateTime(1719835200L));
+                Assert.Equal(new DateTime(2024, 7, 1, hour, 0, 0), TimeHelper.GetDateTime(1719835200));
+
+                long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                string anHourAgo = TimeHelper.GetDateTime(now - 3600).ToShortTimeString();
+                Assert.Equal(anHourAgo, TimeHelper.GetMessageTime(now - 3600));
+                Assert.Equal(anHourAgo, TimeHelper.GetChatMessageTime(now - 3600));
+                Assert.Equal("昨天", TimeHelper.GetMessageTime(now - 30 * 3600));
+                Assert.Equal("昨天 " + TimeHelper.GetDateTime(now - 30 * 3600).ToShortTimeString(), TimeHelper.GetChatMessageTime(now - 30 * 3600));
+                string older = TimeHelper.GetChatMessageTime(now - 3 * 24 * 3600);
+                Assert.DoesNotContain("昨天", older);
+                Assert.NotEqual(TimeHelper.GetDateTime(now - 3 * 24 * 3600).ToShortTimeString(), older);
+                Assert.Equal("", TimeHelper.GetMessageTime(DateTime.Now.AddDays(-3)));
+            }
+            finally
+            {
+                SetZone(saved);
+            }
+        }
+
+        // the process's zone read again, as at a start in that zone (TimeZone.CurrentTimeZone keeps its own copy)
+        private static void SetZone(string zone)
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+            typeof(TimeZone).GetField("currentTimeZone", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
         }
 
         [Fact]

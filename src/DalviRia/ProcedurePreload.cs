@@ -16,6 +16,7 @@ namespace DalviRia
             typeof(DRTalent), typeof(DRTasks), typeof(DRTurntable), typeof(DRSound), typeof(DRSignPack),
             typeof(DREndlessInfo), typeof(DRLevelInfo), typeof(DRBigLevelInfo), typeof(DRNovicePack),
             typeof(DRIllustrate), typeof(DRProps), typeof(DRShopInfo), typeof(DRBuffStore), typeof(DRDialogue),
+            typeof(DRUIForm),
         };
 
         //每日免费转盘次数

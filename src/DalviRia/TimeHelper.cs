@@ -48,15 +48,15 @@ namespace DalviRia
         /// <returns></returns>
         public static DateTime GetDateTime(int curSeconds)
         {
-            // The epoch is shifted into the local zone first and then the seconds are added, so
-            // the result is local wall-clock time.
-            DateTime targetTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(curSeconds);
+            // The seconds are added to the epoch first and then the sum is shifted into the local
+            // zone, so the result is local wall-clock time.
+            DateTime targetTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddSeconds(curSeconds));
             return targetTime;
         }
 
         public static DateTime GetDateTime(long curSeconds)
         {
-            DateTime targetTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(curSeconds);
+            DateTime targetTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddSeconds(curSeconds));
             return targetTime;
         }
 
@@ -69,7 +69,7 @@ namespace DalviRia
         {
             // Under one day of age shows the clock time, and under two days shows the word for
             // yesterday.
-            TimeSpan sp = DateTime.UtcNow.Subtract(time);
+            TimeSpan sp = DateTime.UtcNow.Subtract(time.ToUniversalTime());
             string messageTime = string.Empty;
             if (sp.TotalDays < 1)//当天
             {
@@ -100,7 +100,7 @@ namespace DalviRia
         {
             // Same age buckets as GetMessageTime, but the older buckets also append the short
             // clock time.
-            TimeSpan sp = DateTime.UtcNow.Subtract(time);
+            TimeSpan sp = DateTime.UtcNow.Subtract(time.ToUniversalTime());
             string messageTime = string.Empty;
             if (sp.TotalDays < 1)//当天
             {
