@@ -102,9 +102,19 @@ namespace Tests
                 Near(sliding.GetPosXYByAngle(-50f), At(0));
                 Near(sliding.GetPosXYByAngle(10f), At(1));
 
+                // back down to the start, and slots up and down again: the ring stays on its slots
+                game.Run("drag Ring 0 -60");
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.Equal(0f, sliding.CurrentAngle);
+                    Near(new Vector3(0f, 0.5f), At(0));
+                    Near(new Vector3(0f, -0.5f), At(3));
+                    game.Run("drag Ring 0 70", "drag Ring 0 -70");
+                }
+
                 // the right-hand ring is the mirror image
                 sliding.IsRight(true);
-                Near(sliding.GetPosXYByAngle(50f), At(0));
+                Near(sliding.GetPosXYByAngle(-60f), At(1));
             }
         }
 

@@ -38,7 +38,7 @@ namespace DalviRia
         /// <summary>
         /// These are threshold multipliers, and both start at 0. An upward step brings in a new
         /// tail once currentAngle ≥ upIndex*60; a downward step brings back a head once
-        /// currentAngle ≤ −downIndex*60.
+        /// currentAngle &lt; −downIndex*60.
         /// </summary>
         private int upIndex;
         private int downIndex;
@@ -265,10 +265,10 @@ namespace DalviRia
             else//如果往下面滑
             {
                 currentAngle -= SlidingSpeed;
-                // With downIndex 0, any step to or below 0 triggers this branch. Stepping down
-                // from 0 gives −10; the top-retired button returns at the head and 60 is added, so
-                // the angle becomes 50 and that button is drawn at −50, just past the top slot.
-                if (currentAngle <= downIndex * -60)
+                // With downIndex 0, any step below 0 triggers this branch. Stepping down from 0
+                // gives −10; the top-retired button returns at the head and 60 is added, so the
+                // angle becomes 50 and that button is drawn at −50, just past the top slot.
+                if (currentAngle < downIndex * -60)
                 {
                     if (leftUpBtnStack.Count > 0)//如果左上方栈有按钮，就把按钮放到前面
                     {
