@@ -138,15 +138,13 @@ namespace Tests
                 ChosenProp[] slots = form.ChosenPropFather.GetComponentsInChildren<ChosenProp>();
                 Assert.Equal(slots.Select(s => s.PropType), GameEntry.Props.ChosenPropList);
                 Assert.All(slots, s => Assert.Equal(GameEntry.Props.GetPropsName(s.PropType), s.ChosenPropName.text));
-                string shown = game.Run("show PropChoseForm(Clone)");
-                foreach (string row in new[] { "染色:0", "同色消除:0", "全屏消除:0", "乾坤一掷:0", "复活:0" })
-                {
-                    Assert.Contains(row, shown);
-                }
+                Assert.Equal(4, GameEntry.Props.ChosenPropList.Distinct().Count());
+                Assert.All(GameEntry.Props.ChosenPropList, p => Assert.InRange(p, PropType.Dye, PropType.Revival));
+                Assert.Equal(new[] { "染色:0", "同色消除:0", "全屏消除:0", "乾坤一掷:0", "复活:0" }, form.ToBeChoseScrollView.GetComponentsInChildren<PropSolt>().Select(p => p.transform.Find("PropNameAndNum").GetComponent<Text>().text));
+                Assert.DoesNotContain("Exception", game.Log);
 
                 // a prop not chosen yet, dropped on the first slot, takes its place; dropped on another slot it is refused
-                PropSolt free = form.ToBeChoseScrollView.GetComponentsInChildren<PropSolt>()
-                    .First(s => s.PropType >= PropType.Dye && s.PropType <= PropType.Revival && !GameEntry.Props.ChosenPropList.Contains(s.PropType));
+                PropSolt free = form.ToBeChoseScrollView.GetComponentsInChildren<PropSolt>().Single(s => !GameEntry.Props.ChosenPropList.Contains(s.PropType));
                 PropType second = slots[1].PropType;
                 Drop(free, slots[0]);
                 Assert.Equal(free.PropType, slots[0].PropType);
@@ -162,13 +160,10 @@ namespace Tests
             }
         }
 
-        // the finger takes the prop from the list and lets it go over the slot
+        // the finger takes the prop from the list and lets it go over the slot (UI units are screen pixels)
         private static void Drop(PropSolt solt, ChosenProp slot)
         {
-            PointerEventData data = new PointerEventData(EventSystem.current) { position = new Vector2(540f, 960f), pointerEnter = slot.gameObject };
-            solt.OnBeginDrag(data);
-            solt.OnDrag(data);
-            solt.OnEndDrag(data);
+            EventSystem.current.Drag(solt.gameObject, slot.transform.position - solt.transform.position);
         }
 
         [Fact]

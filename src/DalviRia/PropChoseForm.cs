@@ -29,7 +29,7 @@ namespace DalviRia
             base.OnOpen(userData);
             ToBeChoseScrollView.onItemRender.AddListener(ChoseItemRender);
             OkBtn.AddClickListener(OkBtnClick);
-            ToBeChoseScrollView.numItems = 11;
+            ToBeChoseScrollView.numItems = 5;
             FloatImg.gameObject.SetActive(false);
 
             //预选道具
@@ -58,7 +58,7 @@ namespace DalviRia
         /// </summary>
         private void RandomProps()
         {
-            List<int> list = GetRandomNumberList(1001, 1011, 4);
+            List<int> list = GetRandomNumberList(1001, 1005, 4);
             for (int i = 0; i < list.Count; i++)
             {
                 PropType type = GameEntry.Props.GetPropsType(list[i]);
