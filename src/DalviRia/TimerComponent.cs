@@ -11,7 +11,7 @@ namespace DalviRia
     {
         private class Waiter
         {
-            public float LeftTime;
+            public double LeftTime;
             public TaskCompletionSource<bool> Source;
             public CancellationTokenRegistration Registration;
         }

@@ -103,7 +103,7 @@ namespace UnityEngine
 
         public static void Run(float seconds)
         {
-            for (float t = 0f; t < seconds - 1e-4f; t += FrameTime)
+            for (double t = 0; t < seconds - 1e-4; t += FrameTime)
             {
                 Step();
             }
