@@ -78,6 +78,7 @@ namespace DalviRia
         public void SetMaterial()
         {
             Material material = GameBulletinBord.GetFireBall(date);
+            Destroy(mat);
             skinnedMeshRenderer.material = material;
             mat = skinnedMeshRenderer.material;
             SetRenderQueue(3500);

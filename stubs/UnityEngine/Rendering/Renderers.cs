@@ -1,5 +1,5 @@
 // Stand-in of Unity's renderers (Renderer, MeshRenderer, SkinnedMeshRenderer, SpriteRenderer, LineRenderer) and ColorUtility: nothing is drawn, each keeps what is set on it.
-// Reading `material` gives the renderer its own copy of the shared material once, as Unity does; a renderer with no material answers a blank one.
+// Reading `material` gives the renderer its own copy of the material it holds unless that is the copy it made, as Unity does (assigning `material` makes no copy); a renderer with no material answers a blank one.
 using System.Globalization;
 
 namespace UnityEngine
@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         private Material m_Material;
         [System.NonSerialized]
-        private bool m_Own;
+        private Material m_Instance;
 
         public int sortingOrder { get; set; }
 
@@ -18,7 +18,6 @@ namespace UnityEngine
             set
             {
                 m_Material = value;
-                m_Own = false;
             }
         }
 
@@ -26,17 +25,16 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_Own)
+                if (m_Material == null || !ReferenceEquals(m_Material, m_Instance))
                 {
                     m_Material = m_Material == null ? new Material((Shader)null) { name = "Default-Material" } : new Material(m_Material) { name = m_Material.name + " (Instance)" };
-                    m_Own = true;
+                    m_Instance = m_Material;
                 }
                 return m_Material;
             }
             set
             {
                 m_Material = value;
-                m_Own = true;
             }
         }
     }
