@@ -109,5 +109,20 @@ namespace Tests
                 Assert.DoesNotContain("Exception", log);
             }
         }
+
+        [Fact]
+        public void ASecondBatteryShownHalfClearLeavesTheFirstOpaque()
+        {
+            using (Game game = Level1())
+            {
+                Battery first = GameBulletinBord.FireManager.CurrBattery;
+                int id = EntityExtension.GenerateSerialId(GameEntry.Entity);
+                object data = System.Activator.CreateInstance(typeof(Battery).Assembly.GetType("DalviRia.BatteryDate"), id, 1);
+                Battery second = (Battery)GameEntry.Entity.ShowEntitySynchronous(id, typeof(Battery), AssetUtility.GetBatteryAsset(), "battery", data).Logic;
+                Assert.Equal(-1f, second.Mat.GetFloat("_AlphaFlag"));
+                Assert.Equal(1f, first.Mat.GetFloat("_AlphaFlag"));
+                Assert.Equal(0f, first.Mat.GetFloat("_AlphaReduceValue"));
+            }
+        }
     }
 }

@@ -52,7 +52,7 @@ namespace DalviRia
             FireTran = transform.Find("firePos");
             NextTran = transform.Find("Bone02/Bone11");
             nurse = transform.Find("nurse").gameObject;
-            mat = transform.Find("pao").GetComponent<SkinnedMeshRenderer>().sharedMaterial;
+            mat = transform.Find("pao").GetComponent<SkinnedMeshRenderer>().material;
             nurseMat = transform.Find("nurse").GetComponent<SkinnedMeshRenderer>().sharedMaterial;
             animationCtrl = new BatteryAnimationCtrl(CachedTransform.GetComponent<Animator>());
             attackEffect = transform.Find("Bone02/Bone006/pao_attack").GetComponent<ParticleSystem>();
