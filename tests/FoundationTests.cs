@@ -124,5 +124,26 @@ namespace Tests
                 Assert.Equal(0f, first.Mat.GetFloat("_AlphaReduceValue"));
             }
         }
+
+        [Fact]
+        public void TwoFollowersHealthBarsShowTheirOwnHealth()
+        {
+            using (Game game = new Game())
+            {
+                game.Run("wait 2");
+                GameObject a = new GameObject("a");
+                GameObject b = new GameObject("b");
+                b.transform.position = new Vector3(5f, 0f, 0f);
+                GameEntry.Hp.ProductHp(a);
+                GameEntry.Hp.ProductHp(b);
+                game.Run("wait 0.5");
+                GameEntry.Hp.ReduceHp(a, 10, 30);
+                // each bar floats 2 units above its follower
+                Material Bar(GameObject follower) => Object.FindObjectsOfType<MeshRenderer>()
+                    .Single(r => r.name == "Hp(Clone)" && Vector3.Distance(r.transform.position, follower.transform.position + new Vector3(0f, 2f, 0f)) < 0.01f).sharedMaterial;
+                Assert.Equal(1f / 3f, Bar(a).GetFloat("_CurrValue"), 3);
+                Assert.Equal(1f, Bar(b).GetFloat("_CurrValue"), 3);
+            }
+        }
     }
 }

@@ -127,6 +127,7 @@ namespace DalviRia
             //重复释放血条
             if (FollowerDic.ContainsKey(follower))
             {
+                HpPool.Unspawn(FollowerDic[follower]);
                 FollowerDic.Remove(follower);
             }
             FollowerDic.Add(follower, hpInstance);

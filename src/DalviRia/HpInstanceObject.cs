@@ -35,14 +35,15 @@ namespace DalviRia
             HpInstanceObject instanceObject = GameFramework.ReferencePool.Acquire<HpInstanceObject>();
             instanceObject.Initialize(assestName, hp);
             instanceObject.hp = hp;
-            instanceObject.hpMat = hp.GetComponent<MeshRenderer>().sharedMaterial;
+            instanceObject.hpMat = hp.GetComponent<MeshRenderer>().material;
             return instanceObject;
         }
 
         //释放对象
         public override void Release(bool isShutdown)
         {
-
+            UnityEngine.Object.Destroy(hpMat);
+            UnityEngine.Object.Destroy(hp);
         }
 
         public override void OnSpawn()
