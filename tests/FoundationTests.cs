@@ -145,5 +145,30 @@ namespace Tests
                 Assert.Equal(1f, Bar(b).GetFloat("_CurrValue"), 3);
             }
         }
+
+        [Fact]
+        public void AMoveGoesItsWholeWayAlongItsTurnedUpEachTimeItIsEnabled()
+        {
+            using (Game game = new Game())
+            {
+                game.Run("wait 2");
+                GameObject mover = new GameObject("mover");
+                mover.SetActive(false);
+                mover.transform.localEulerAngles = new Vector3(0f, 0f, 90f);
+                Behaviour move = (Behaviour)mover.AddComponent(typeof(Battery).Assembly.GetType("DalviRia.Move"));
+                move.GetType().GetField("AllTime").SetValue(move, 1f);
+                mover.SetActive(true);
+                float height = GameEntry.Map.Rect.height;
+                // Dir Top: the map's height in a second along the object's up, world -x when it is turned 90 degrees about z
+                game.Run("wait 1.5");
+                Assert.False(move.enabled);
+                Assert.True(Vector3.Distance(new Vector3(-height, 0f, 0f), mover.transform.position) < height / 30f);
+                move.enabled = true;
+                game.Run("wait 0.5");
+                Assert.True(move.enabled);
+                game.Run("wait 1");
+                Assert.True(Vector3.Distance(new Vector3(-2f * height, 0f, 0f), mover.transform.position) < height / 15f);
+            }
+        }
     }
 }

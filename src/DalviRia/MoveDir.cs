@@ -36,13 +36,14 @@ namespace DalviRia
                     break;
             }
 
+            moveDis = 0;
             speed = Dis * 1f / AllTime;
         }
 
         private float moveDis;
         public void Update()
         {
-            transform.Translate(moveDir * speed * Time.deltaTime);
+            transform.Translate(moveDir * speed * Time.deltaTime, Space.World);
 
             moveDis += speed * Time.deltaTime;
 
