@@ -170,5 +170,30 @@ namespace Tests
                 Assert.True(Vector3.Distance(new Vector3(-2f * height, 0f, 0f), mover.transform.position) < height / 15f);
             }
         }
+
+        [Fact]
+        public void AnEffectThatStepsPastItsEndOnALongFrameStillArrives()
+        {
+            using (Game game = Level1())
+            {
+                bool arrived = false;
+                int id = EntityExtension.GenerateSerialId(GameEntry.Entity);
+                // 10 units a second on frames of 0.15 s: steps of 1.5 that land 0.75 before and 0.75 past the end
+                TailEffectData data = new TailEffectData(id, Vector3.zero, new Vector3(5.25f, 0f, 0f), Vector3.right, 10, 0.2f, () => arrived = true);
+                float frame = Engine.FrameTime;
+                Engine.FrameTime = 0.15f;
+                try
+                {
+                    GameEntry.Entity.ShowEntitySynchronous(id, typeof(TailEffect), AssetUtility.GetEffectAssest("tailEffect_fever"), "effect", data);
+                    game.Run("wait 1.5");
+                }
+                finally
+                {
+                    Engine.FrameTime = frame;
+                }
+                Assert.True(arrived);
+                Assert.Null(GameEntry.Entity.GetEntity(id));
+            }
+        }
     }
 }

@@ -116,7 +116,7 @@ namespace DalviRia
         private void UpdatePosition()
         {
             CachedTransform.position += tailEffectData.DirPos * tailEffectData.MoveSpeed * Time.deltaTime;
-            if (Vector3.Distance(CachedTransform.position, tailEffectData.EndPos) <= 0.6f)
+            if (Vector3.Distance(CachedTransform.position, tailEffectData.EndPos) <= 0.6f || Vector3.Dot(tailEffectData.EndPos - CachedTransform.position, tailEffectData.DirPos) < 0)
             {
                 isArrive = true;
             }
