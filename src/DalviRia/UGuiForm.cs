@@ -86,7 +86,11 @@ namespace DalviRia
 
             gameObject.GetOrAddComponent<GraphicRaycaster>();
             
-            dimMat = rectTransform.Find("bg")?.GetComponent<Image>()?.material;
+            Image bg = rectTransform.Find("bg")?.GetComponent<Image>();
+            if (bg != null)
+            {
+                bg.material = dimMat = Instantiate(bg.material);
+            }
             if (GameDate.CutOutRatio != 0 && CachedTransform.Find("top") != null)
             {
                var t = GameEntry.UI.InstanceRoot.GetComponent<RectTransform>().rect.height * GameDate.CutOutRatio;
