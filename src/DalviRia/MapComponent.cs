@@ -119,6 +119,10 @@ namespace DalviRia
                 return;
             };
             LoadInfo info = await ResourcesUtiliy.LoadResourceAsync(AssetUtility.GetLevelMapAsset(GameEntry.Level.GetLevelName(level)), 90, null);
+            if (mapList == null)
+            {
+                return;
+            }
 
             if (info is LoadInfoSuccess)
             {
@@ -149,6 +153,10 @@ namespace DalviRia
                 return; ;
             }
             LoadInfo info = await ResourcesUtiliy.LoadResourceAsync(AssetUtility.GetLevelMapAsset(GameEntry.Level.GetCurrLevelName()), 90, null);
+            if (mapList == null)
+            {
+                return;
+            }
             if (info is LoadInfoSuccess)
             {
                 GameObject levelConfigObj = (info as LoadInfoSuccess).Asset as GameObject;
@@ -345,6 +353,11 @@ namespace DalviRia
             }        
             currLevelPath = LevelPathList[level].vertexPath;
             currPathInfo = levelPathList[level];
+            npcTransform.Clear();
+            if (currPathInfo.npcList != null)
+            {
+                npcTransform.AddRange(currPathInfo.npcList);
+            }
             lineMat.renderQueue = GetCrossNum() * 100 + 3600;
         }
 
