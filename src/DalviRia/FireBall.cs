@@ -169,6 +169,7 @@ namespace DalviRia
         public void SetMaterial(BallDate date)
         {
             Material mat = GameBulletinBord.GetFireBall(date);
+            Destroy(this.mat);
             skinnedMeshRenderer.material = mat;
             this.mat = skinnedMeshRenderer.material;
             if(date.BallType == BallType.pillDoubleColor)
