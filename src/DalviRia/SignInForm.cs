@@ -304,8 +304,8 @@ namespace DalviRia
         /// <returns></returns>
         private bool NeedClean()
         {
-            TimeSpan t1 = new TimeSpan(today.Ticks);
-            TimeSpan t2 = new TimeSpan(signTime.Ticks);
+            TimeSpan t1 = new TimeSpan(today.Date.Ticks);
+            TimeSpan t2 = new TimeSpan(signTime.Date.Ticks);
             TimeSpan t3 = t1.Subtract(t2).Duration();
             signNum = GetSignNum();
             if (signNum >= 7 || t3.Days > 1)
