@@ -231,9 +231,9 @@ namespace DalviRia
             {
                 GameEntry.Power.UpdatePower(-5);
                 GameDate.GameId = 1;
-                int curProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess());
+                int curProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess() + 1);
                 GameEntry.Level.SetCurrProcess(curProcess);
-                int levelId = UnityEngine.Random.Range(1, GameEntry.Level.GetCurrProcessLevelSum());
+                int levelId = UnityEngine.Random.Range(1, GameEntry.Level.GetCurrProcessLevelSum() + 1);
                 GameEntry.Level.SetEndlessLevel(levelId);
                 (GameEntry.Procedure.CurrentProcedure as ProcedureMain).StartGame();
             }

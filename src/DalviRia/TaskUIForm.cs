@@ -201,9 +201,9 @@ namespace DalviRia
             {
                 GameEntry.Power.UpdatePower(-5);
                 GameDate.GameId = 1;
-                int tempProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess());
+                int tempProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess() + 1);
                 GameEntry.Level.SetCurrProcess(tempProcess);
-                int tempLevel = UnityEngine.Random.Range(1, GameEntry.Level.GetCurrProcessLevelSum());
+                int tempLevel = UnityEngine.Random.Range(1, GameEntry.Level.GetCurrProcessLevelSum() + 1);
                 GameEntry.Level.SetEndlessLevel(tempLevel);
                 (GameEntry.Procedure.CurrentProcedure as ProcedureMain).StartGame();
             }
