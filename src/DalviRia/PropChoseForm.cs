@@ -45,6 +45,7 @@ namespace DalviRia
         {
             base.OnClose(isShutdown, userData);
             OkBtn.onClick.RemoveAllListeners();
+            ToBeChoseScrollView.onItemRender.RemoveListener(ChoseItemRender);
         }
 
         private void OkBtnClick()

@@ -64,6 +64,9 @@ namespace DalviRia
         {
             base.OnClose(isShutdown, userData);
             UnRegisterBtn();
+            svList[1].onItemRender.RemoveListener(DiamondItemRender);
+            svList[2].onItemRender.RemoveListener(CoinItemRender);
+            svList[3].onItemRender.RemoveListener(PropItemRender);
         }
 
         #region 按钮注册

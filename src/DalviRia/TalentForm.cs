@@ -54,6 +54,7 @@ namespace DalviRia
         {
             base.OnClose(isShutdown, userData);
             UnRegisterBtn();
+            TalentSV.onItemRender.RemoveListener(OnItemRender);
             isCanUpgrade = false;
             HideDescribe();
         }

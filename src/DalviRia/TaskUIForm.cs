@@ -19,6 +19,7 @@ namespace DalviRia
         {
             base.OnClose(isShutdown, userData);
             UnRegisterBtn();
+            TaskSV.onItemRender.RemoveListener(TaskItemRender);
         }
 
         private void InitUI()
