@@ -19,8 +19,8 @@ namespace Tests
                 Assert.Equal("Level_1", firstRow.Find("T1/Level").GetComponent<Text>().text);
                 Assert.Equal("500", Game.TextAt("TalentForm(Clone)/CoinSumText"));
                 game.Run("click TalentForm(Clone)/UpgradeBtn", "wait 0.5");
-                // the component's tip, at once replaced by the form's when a tip form was open before
-                Assert.Contains(Game.TextAt("NormalTipForm(Clone)/text"), new[] { "金币不足！", "暂无可升级天赋！" });
+                // the component's tip
+                Assert.Equal("金币不足！", Game.TextAt("NormalTipForm(Clone)/text"));
                 Assert.Equal(0, GameEntry.Talent.UpgradeTime);
                 Assert.Equal(1, GameEntry.Talent.GetTalentItem(101).Level);
 

@@ -183,7 +183,7 @@ namespace DalviRia
                     SelectedTran.gameObject.SetActive(true);
                     GameEntry.CD.AddCDer(4000, UpgradeAni, talentId,400);
                 }
-                else
+                else if (GameEntry.Talent.CanUpgradeTalentIdList.Count == 0)
                 {
                     GameEntry.UI.OpenNormalTip("暂无可升级天赋！");
                 }
