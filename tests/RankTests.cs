@@ -69,6 +69,10 @@ namespace Tests
                 game.Run("click MainUIForm(Clone)/LeaderBoardBtn", "wait 1", "click UnlimitedBattleRank", "wait 1", "click ClassicBattleRank", "wait 1");
                 game.Run("drag StoryScrollView 0 900", "wait 1");
                 Assert.Equal(new[] { "10 Namep10", "11 Namep11", "12 Namep12", "13 Namep13", "14 Namep14", "15 Namep15" }, Rows("RankForm(Clone)/StoryScrollView"));
+
+                // closed on the endless tab and opened again on the story list: a tap on the endless tab shows the endless list
+                game.Run("click UnlimitedBattleRank", "wait 1", "click RankForm(Clone)/CloseBtn", "wait 0.5", "click MainUIForm(Clone)/LeaderBoardBtn", "wait 1", "click UnlimitedBattleRank", "wait 1");
+                Assert.Equal(new[] { "Rank1 Namep15", "Rank2 Namep14", "Rank3 Namep13", "4 Namep12", "5 Namep11", "6 Namep10" }, Rows("RankForm(Clone)/UnlimitedScrollView"));
             }
         }
         [Fact]

@@ -48,9 +48,11 @@ namespace DalviRia
         {
             base.OnClose(isShutdown, userData);
             StoryScrollView.numItems = 0;
+            UnlimitedScrollView.numItems = 0;
             StoryScrollView.onItemRender.RemoveAllListeners();
             UnlimitedScrollView.onItemRender.RemoveAllListeners();
             RankTab.RemoveAllSelectedListeners();
+            RankTab.SetSelectedName("ClassicBattleRank");
             CloseBtn.onClick.RemoveAllListeners();
             StopAllCoroutines();
             classicBattleRankList.Clear();
@@ -104,6 +106,7 @@ namespace DalviRia
                     rankData.RankChange = rankData.OldRanking - rankData.CurrentRanking;
                     classicBattleRankList.Add(rankData);
                 }
+                classicBattleRankList.Sort((a, b) => a.CurrentRanking.CompareTo(b.CurrentRanking));
                 StoryScrollView.numItems = (uint)num;
                 var playRankText = StoryPlayBgImg.transform.Find("PlayRankText").GetComponent<Text>();
                 var playHeadImg = StoryPlayBgImg.transform.Find("PlayHeadImg/PlayHeadImg").GetComponent<Image>();
@@ -135,6 +138,7 @@ namespace DalviRia
                     rankData.RankChange = rankData.OldRanking - rankData.CurrentRanking;
                     unlimitedBattleRankList.Add(rankData);
                 }
+                unlimitedBattleRankList.Sort((a, b) => a.CurrentRanking.CompareTo(b.CurrentRanking));
                 UnlimitedScrollView.numItems = (uint)num;
                 var playRankText = UnlimitedPlayBgImg.transform.Find("PlayRankText").GetComponent<Text>();
                 var playHeadImg = UnlimitedPlayBgImg.transform.Find("PlayHeadImg/PlayHeadImg").GetComponent<Image>();
