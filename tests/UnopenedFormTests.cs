@@ -157,6 +157,10 @@ namespace Tests
                 game.Run("click PropChoseForm(Clone)/OkBtn", "wait 0.3");
                 Assert.Null(GameEntry.UI.GetUIForm("PropChoseForm"));
                 Assert.NotNull(GameEntry.UI.GetUIForm(UIType.MapUIForm));
+
+                // opened again: the chosen list holds this opening's four picks only
+                form = Open<PropChoseForm>(game, "PropChoseForm");
+                Assert.Equal(form.ChosenPropFather.GetComponentsInChildren<ChosenProp>().Select(s => s.PropType), GameEntry.Props.ChosenPropList);
             }
         }
 

@@ -60,6 +60,7 @@ namespace DalviRia
         private void RandomProps()
         {
             List<int> list = GetRandomNumberList(1001, 1005, 4);
+            GameEntry.Props.ChosenPropList.Clear();
             for (int i = 0; i < list.Count; i++)
             {
                 PropType type = GameEntry.Props.GetPropsType(list[i]);
