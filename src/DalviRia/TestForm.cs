@@ -235,15 +235,16 @@ namespace DalviRia
                     datePanel.SetActive(b);
                     if (b == false)
                     {
-                        GameDate.MoveSpeed = float.Parse(inputSpeed.text);
-                        GameDate.PillMaxDis = float.Parse(inputPillMaxDis.text);
-                        GameDate.ReduceTime = float.Parse(inputReduceTime.text);
-                        GameDate.ReduceRate = float.Parse(inputReduceRate.text);
-                        GameDate.StopTime = float.Parse(inputStopTime.text);
-                        GameDate.FailDiscoTime = float.Parse(inputDiscoime.text); ;
-                        GameDate.EnterSpeed = float.Parse(inputEnterSpeed.text);
-                        GameDate.EnterTime = float.Parse(inputEnterTime.text);
-                        GameDate.MusicFadeTime = float.Parse(musicFadeTime.text);
+                        float value;
+                        GameDate.MoveSpeed = float.TryParse(inputSpeed.text, out value) ? value : GameDate.MoveSpeed;
+                        GameDate.PillMaxDis = float.TryParse(inputPillMaxDis.text, out value) ? value : GameDate.PillMaxDis;
+                        GameDate.ReduceTime = float.TryParse(inputReduceTime.text, out value) ? value : GameDate.ReduceTime;
+                        GameDate.ReduceRate = float.TryParse(inputReduceRate.text, out value) ? value : GameDate.ReduceRate;
+                        GameDate.StopTime = float.TryParse(inputStopTime.text, out value) ? value : GameDate.StopTime;
+                        GameDate.FailDiscoTime = float.TryParse(inputDiscoime.text, out value) ? value : GameDate.FailDiscoTime; ;
+                        GameDate.EnterSpeed = float.TryParse(inputEnterSpeed.text, out value) ? value : GameDate.EnterSpeed;
+                        GameDate.EnterTime = float.TryParse(inputEnterTime.text, out value) ? value : GameDate.EnterTime;
+                        GameDate.MusicFadeTime = float.TryParse(musicFadeTime.text, out value) ? value : GameDate.MusicFadeTime;
 
                        for(int i = 0; i < GameEntry.Map.GetVertexCount();i++)
                         {
@@ -300,7 +301,8 @@ namespace DalviRia
                             modelList.Add((int)BallColor.white);
                         }
                         GameDate.IsSwitch = toggleMsic.isOn;
-                        GameDate.AccumulateTime = float.Parse(accumulateTime.text);
+                        float value;
+                        GameDate.AccumulateTime = float.TryParse(accumulateTime.text, out value) ? value : GameDate.AccumulateTime;
 
                     }
                     else
