@@ -70,9 +70,17 @@ namespace Tests
                 string secret = EncryptionTool.EncryptString("关卡 12, coins 3400", "caller key");
                 Assert.NotEqual("关卡 12, coins 3400", secret);
                 Assert.Equal("关卡 12, coins 3400", EncryptionTool.DecryptString(secret, "caller key"));
+                // a text of two equal blocks: no two blocks of its cipher are equal
+                byte[] blocks = Convert.FromBase64String(EncryptionTool.EncryptString("12345678" + "12345678", "caller key"));
+                HashSet<string> seen = new HashSet<string>();
+                for (int i = 0; i < blocks.Length; i += 8)
+                {
+                    Assert.True(seen.Add(Convert.ToBase64String(blocks, i, 8)));
+                }
 
                 int start = game.Log.Length;
-                Assert.Equal("", EncryptionTool.DecryptString(secret, "another key"));
+                // a string once encrypted with the caller's key (its IV in front)
+                Assert.Equal("", EncryptionTool.DecryptString("1EbWMnVGMbC/ADzRZdCcW/JDnvhCupup5ym/cHDoUPQ=", "another key"));
                 Assert.Equal("", EncryptionTool.DecryptString("not base64!", "caller key"));
                 Assert.Equal(2, game.Log.Substring(start).Split("Error: DecryptString failed. return empty string.").Length - 1);
             }

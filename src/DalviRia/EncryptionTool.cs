@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using SysDebug = System.Diagnostics.Debug;
@@ -17,13 +18,13 @@ namespace DalviRia
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             byte[] keyArray = md5.ComputeHash(utf8.GetBytes(key));
             des.Key = keyArray;
-            des.Mode = CipherMode.ECB;  //加密使用模式
+            des.Mode = CipherMode.CBC;  //加密使用模式，每次随机的IV放在密文前
             des.Padding = PaddingMode.PKCS7;
             byte[] dataArray = utf8.GetBytes(str);
             byte[] resultArray;
             try
             {
-                resultArray = des.CreateEncryptor().TransformFinalBlock(dataArray, 0, dataArray.Length);
+                resultArray = des.IV.Concat(des.CreateEncryptor().TransformFinalBlock(dataArray, 0, dataArray.Length)).ToArray();
             }
             finally
             {
@@ -41,7 +42,7 @@ namespace DalviRia
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             byte[] keyArray = md5.ComputeHash(utf8.GetBytes(key));
             des.Key = keyArray;
-            des.Mode = CipherMode.ECB;  //加密使用模式
+            des.Mode = CipherMode.CBC;  //加密使用模式，IV从密文前取出
             des.Padding = PaddingMode.PKCS7;
 
             byte[] dataArray;
@@ -49,7 +50,8 @@ namespace DalviRia
             try
             {
                 dataArray = Convert.FromBase64String(str);
-                dataArray = des.CreateDecryptor().TransformFinalBlock(dataArray, 0, dataArray.Length);
+                des.IV = dataArray.Take(8).ToArray();
+                dataArray = des.CreateDecryptor().TransformFinalBlock(dataArray, 8, dataArray.Length - 8);
             }
             catch (Exception e)
             {
