@@ -63,9 +63,9 @@ public class ADSDK
         }
         else
         {
+            VIVO.Instance().InitAd();
             if (callback != null)
             {
-                VIVO.Instance().InitAd();
                 callback.Invoke();
             }
         }

@@ -52,6 +52,10 @@ namespace Tests
                 Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
                 Assert.Contains("MainUIForm", forms);
                 Assert.DoesNotContain("LaunchUIForm", forms);
+                // Init without a callback on a later start inits the ads too
+                int start = game.Log.Length;
+                ADSDK.Instance().Init();
+                Assert.Contains("InitAd", game.Log.Substring(start));
             }
             finally
             {
