@@ -96,6 +96,7 @@ namespace Tests
             Assert.Equal("3_14_15", ConversionUtility.ListToString(new List<int> { 3, 14, 15 }));
             Assert.Equal("7", ConversionUtility.ListToString(new List<int> { 7 }));
             Assert.Equal(new List<int> { 3, 14, 15 }, ConversionUtility.StringToList("3_14_15"));
+            Assert.Empty(ConversionUtility.StringToList(ConversionUtility.ListToString(new List<int>())));
         }
 
         public class Player

@@ -48,7 +48,7 @@ namespace DalviRia
         /// </summary>
         public static List<int> StringToList(string str)
         {
-            var strArray = str.Split('_');
+            var strArray = str.Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
             List<int> list = new List<int>();
             for (int i = 0; i < strArray.Length; i++)
             {
