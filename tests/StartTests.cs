@@ -25,6 +25,24 @@ namespace Tests
             }
         }
 
+        [Theory]
+        [InlineData("")]
+        [InlineData("<html>portal</html>")]
+        public void AVersionReplyThatIsNoVersionInfoEndsTheCheckAndTheStartGoesOn(string reply)
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dalviria-version-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "version"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "version", "version.txt"), reply);
+            using (Stubs.RankServer server = new Stubs.RankServer(folder))
+            using (Game game = new Game(consent: false))
+            {
+                Engine.HostMap["127.0.0.1"] = server.Address;
+                string log = game.Run("wait 1", "click confirm", "wait 3");
+                Assert.Contains("Parse VersionInfo failure.", log);
+                Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
+            }
+        }
+
         [Fact]
         public void FirstStartPlaysTheIntroIntoTheMapAndALaterStartOpensTheMenu()
         {

@@ -61,10 +61,18 @@ namespace DalviRia
                 return;
             }
             byte[] webData = ne.GetWebResponseBytes();
-            var jsonData = GameFramework.Utility.Json.ToObject<VersionInfo>(GameFramework.Utility.Converter.GetString(webData));
+            VersionInfo jsonData = null;
+            try
+            {
+                jsonData = GameFramework.Utility.Json.ToObject<VersionInfo>(GameFramework.Utility.Converter.GetString(webData));
+            }
+            catch (System.Exception)
+            {
+            }
             if (jsonData==null)
             {
                 Log.Error("Parse VersionInfo failure.");
+                CheckVersionComplete();
                 return;
             }
             Log.Info("Latest game version is '{0}', local game version is '{1}'.", jsonData.LatestGameVersion, GameFramework.Version.GameVersion);
