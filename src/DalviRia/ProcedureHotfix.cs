@@ -49,6 +49,7 @@ namespace DalviRia
                 HotfixComplete();
                 return;
             }
+            HotfixComplete();
         }
 
         private void LoadAssetFailureCallback(string assetName, LoadResourceStatus status, string errorMessage, object userData)
