@@ -218,6 +218,8 @@ namespace DalviRia
 			}
 
             webRequest.Dispose();
+            allRequestCoroutine.Remove(httpRequest);
+            allRequestWWW.Remove(httpRequest);
 		}
         /// <summary>
         /// 字符串加密
