@@ -116,6 +116,7 @@ namespace Tests
         public class Badge
         {
             public string Rank { get; set; }
+            public string Level { get; set; }
         }
 
         [Fact]
@@ -125,8 +126,10 @@ namespace Tests
             Assert.Equal("Nurse", view.Name);
             Assert.Equal(7, view.Level);
             Assert.Equal("fixed", view.Title);
-            // every writable property of the target must exist on the source
-            Assert.Throws<TypeInitializationException>(() => TransExpV2<Player, Badge>.Trans(new Player()));
+            // a property the source lacks, or has with another type, is left as it is
+            Badge badge = TransExpV2<Player, Badge>.Trans(new Player { Name = "Nurse", Level = 7 });
+            Assert.Null(badge.Rank);
+            Assert.Null(badge.Level);
         }
 
         [Fact]

@@ -31,10 +31,11 @@ namespace DalviRia{
 
             foreach (var item in typeof(TOut).GetProperties())
             {
-                if (!item.CanWrite)
+                var source = typeof(TIn).GetProperty(item.Name);
+                if (!item.CanWrite || source == null || source.PropertyType != item.PropertyType)
                     continue;
 
-                MemberExpression property = Expression.Property(parameterExpression, typeof(TIn).GetProperty(item.Name));
+                MemberExpression property = Expression.Property(parameterExpression, source);
                 MemberBinding memberBinding = Expression.Bind(item, property);
                 memberBindingList.Add(memberBinding);
             }
