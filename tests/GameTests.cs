@@ -52,6 +52,37 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterTheClosingWordsALevelsConversationNamesItsSpeakersAndShowsEveryLine()
+        {
+            using (Game game = Game.AtMainMenu())
+            {
+                // every chapter passed: the map plays the narrator's closing words, which name no speaker
+                GameEntry.Level.SetCurrProcess(7);
+                game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5");
+                Assert.Contains("所有的病毒都被消灭了。", game.Run("show DialogueForm(Clone)"));
+                Assert.DoesNotContain("SpeakerText", game.Run("show DialogueForm(Clone)"));
+                ReadDialogue(game);
+
+                // level 1's conversation, where the citizen has two lines more than the nurse
+                string row = "\t3\tlevel 1\tFalse\tFalse\tFalse\tTrue\tNPC\t市民\tNurse\t护士\t3\tA1\tB1\tA2\t0\tA3";
+                GameEntry.DataTable.GetDataTable<DRDialogue>().GetDataRow(3).ParseDataRow(new GameFramework.GameFrameworkSegment<string>(row, 0, row.Length));
+                GameEntry.Setting.SetBool(SettingKey.IsFinishGuide, true);
+                GameEntry.Level.CurLevel = 1;
+                ((ProcedureMain)GameEntry.Procedure.CurrentProcedure).StartGame();
+                Assert.True(game.WaitFor(() => game.Run("forms").Contains("DialogueForm"), 15));
+                string shown = "";
+                while (game.Run("forms").Contains("DialogueForm"))
+                {
+                    string form = game.Run("show DialogueForm(Clone)");
+                    Assert.Contains("SpeakerText", form);
+                    shown += form.Split("DialogueText \"")[1][0..2];
+                    game.Run("click NestBtn", "wait 0.3");
+                }
+                Assert.Equal("A1B1A2A3", shown);
+            }
+        }
+
+        [Fact]
         public void ChainComesOutPushesOnSlowsNearTheEndAndRaisesTheAlarm()
         {
             using (Game game = new Game())

@@ -139,6 +139,7 @@ namespace DalviRia
             totleRound = 0;
 
             Bg.gameObject.SetActive(true);
+            SpeakerText.gameObject.SetActive(true);
             FirstTimeEnter.gameObject.SetActive(false);
         }
 
@@ -351,10 +352,10 @@ namespace DalviRia
         /// </summary>
         private void SecondSpeakerRound()
         {
-            // An empty second queue returns without flipping the flag, so the next click tries the
-            // second speaker again.
+            // An empty second queue hands the turn to the first speaker, whose lines may remain.
             if (secondSpeakerWordQueue.Count <= 0)
             {
+                FirstSpeakerRound();
                 return;
             }
             FirstSpeakerImage.gameObject.SetActive(false);
