@@ -54,6 +54,29 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void HandbookFromALevelOpensOnTheTippedVirusAndStepsOnFromIt()
+        {
+            using (Game game = new Game())
+            {
+                // the boss level tips the blue strong virus; the handbook opens on it and steps on to the next virus
+                game.Play(1, 3);
+                game.Run("click GameMainHall(Clone)/illustrate", "wait 0.5");
+                Assert.Equal("蓝色强壮病毒", Game.TextAt("IllustrateForm(Clone)/NameText"));
+                game.Run("click IllustrateForm(Clone)/RightBtn", "wait 0.5");
+                Assert.Equal("蓝色变异病毒", Game.TextAt("IllustrateForm(Clone)/NameText"));
+
+                // left on the props, which have no model, it opens again from the menu
+                game.Run("click IllustrateForm(Clone)/Tabs/Prop", "wait 0.5", "click IllustrateForm(Clone)/CloseBtn", "wait 0.5");
+                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.5", "click PauseForm(Clone)/MainMenuBtn", "wait 2", "click SignInForm(Clone)/CloseBtn", "wait 0.5");
+                Assert.IsType<ProcedureMain>(GameEntry.Procedure.CurrentProcedure);
+                string log = game.Run("click MainUIForm(Clone)/HandleBookBtn", "wait 0.5");
+                Assert.DoesNotContain("Exception", log);
+                Assert.Equal("染色", Game.TextAt("IllustrateForm(Clone)/NameText"));
+                Assert.Null(Model());
+            }
+        }
+
         // the class of the entity the handbook shows (on layer 12), if any
         private static string Model()
         {

@@ -54,6 +54,7 @@ namespace DalviRia
                 toggleList[0].isOn = true;
                 ChangeType(true, IllustrateType.Virus);
                 Debug.Log($"{data.Type}   {data.ItemId}");
+                currentIndex = data.ItemId;
                 UpdateModelInfo(data.Type, data.ItemId);
             }else
             {
@@ -65,6 +66,10 @@ namespace DalviRia
         {
             base.OnDepthChanged(uiGroupDepth, depthInUIGroup);
             orderLayer = GetComponent<Canvas>().sortingOrder + 1;
+            if (currentModel == null)
+            {
+                return;
+            }
             if (currentModel.Logic is Virus)
             {
                 (currentModel.Logic as Virus).ShowCircleShader(orderLayer);
