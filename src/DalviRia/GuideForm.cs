@@ -40,7 +40,16 @@ namespace DalviRia
         public override void OnClose(bool isShutdown, object userData)
         {
             base.OnClose(isShutdown, userData);
-            DOTween.KillAll(false);
+            DOTween.Kill(Arrow);
+            DOTween.Kill(bgMat);
+            for (int i = 0; i < virusArray.Length; i++)
+            {
+                DOTween.Kill(virusArray[i]);
+            }
+            for (int i = 0; i < batteryArray.Length; i++)
+            {
+                DOTween.Kill(batteryArray[i]);
+            }
         }
 
         void InitMaterialData()

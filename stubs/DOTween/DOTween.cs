@@ -27,6 +27,17 @@ namespace DG.Tweening
             }
         }
 
+        public static void Kill(object targetOrId)
+        {
+            foreach (Tween tween in s_Tweens.ToArray())
+            {
+                if ((object)tween.m_Target == targetOrId)
+                {
+                    tween.Kill();
+                }
+            }
+        }
+
         internal static T Add<T>(T tween) where T : Tween
         {
             if (s_Runner == null)
