@@ -186,11 +186,11 @@ namespace DalviRia
 
         void OnCoinBtnClick()
         {
-            GameEntry.UI.OpenUIForm(UIType.Shop, 2);
+            shopFormId = GameEntry.UI.OpenUIForm(UIType.Shop, 2);
         }
         void OnDiamondBtnClick()
         {
-            GameEntry.UI.OpenUIForm(UIType.Shop, 1);
+            shopFormId = GameEntry.UI.OpenUIForm(UIType.Shop, 1);
         }
         void BtnCanUse(object obj)
         {
@@ -279,7 +279,7 @@ namespace DalviRia
         }
         void OnShopBtnClick()
         {
-            GameEntry.UI.OpenUIForm(UIType.Shop, 1);
+            shopFormId = GameEntry.UI.OpenUIForm(UIType.Shop, 1);
         }
         void OpenIllustrate()
         {

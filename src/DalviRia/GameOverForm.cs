@@ -199,6 +199,9 @@ namespace DalviRia
 
         void SetRankImg(int rank, Transform tran)
         {
+            tran.Find("RankImg/Rank1").GetComponent<Image>().gameObject.SetActive(false);
+            tran.Find("RankImg/Rank2").GetComponent<Image>().gameObject.SetActive(false);
+            tran.Find("RankImg/Rank3").GetComponent<Image>().gameObject.SetActive(false);
             switch (rank)
             {
                 case 1:

@@ -159,16 +159,16 @@ namespace DalviRia
                 {
                     if (i == GameEntry.Level.Process - 1)
                     {
-                        virusBtnArr[i].transform.localScale = new Vector3(0.84f, 0.84f, 0.84f);
+                        virusBtnArr[i].transform.localScale = new Vector3(0.84f, 0.84f, 0.84f) * GameEntry.UI.SpineScale;
                     }
                     else
                     {
-                        virusBtnArr[i].transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
+                        virusBtnArr[i].transform.localScale = new Vector3(0.7f, 0.7f, 0.7f) * GameEntry.UI.SpineScale;
                     }
                 }
                 for (int i = GameEntry.Level.Process; i < virusBtnArr.Length; i++)
                 {
-                    virusBtnArr[i].transform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
+                    virusBtnArr[i].transform.localScale = new Vector3(0.7f, 0.7f, 0.7f) * GameEntry.UI.SpineScale;
                 }
             }
         }

@@ -61,7 +61,7 @@ namespace DalviRia
                 GameEntry.UI.CloseUIForm(UIForm);
                 OpenGameOverForm();
             }
-            if (CountdownTime >= 1)
+            else if (CountdownTime >= 1)
             {
                 SoundExtension.PlaySound(GameEntry.Sound, SoundId.Countdown);
             }
