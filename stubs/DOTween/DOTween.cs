@@ -19,14 +19,6 @@ namespace DG.Tweening
             return Add(new Sequence());
         }
 
-        public static void KillAll(bool complete = false)
-        {
-            foreach (Tween tween in s_Tweens.ToArray())
-            {
-                tween.Kill(complete);
-            }
-        }
-
         public static void Kill(object targetOrId)
         {
             foreach (Tween tween in s_Tweens.ToArray())

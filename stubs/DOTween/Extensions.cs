@@ -170,16 +170,11 @@ namespace DG.Tweening
 
     public static partial class TweenExtensions
     {
-        // Kill(true) first completes a tween that ends (OnComplete is called).
-        public static void Kill(this Tween t, bool complete = false)
+        public static void Kill(this Tween t)
         {
             if (t == null || !t.m_Active)
             {
                 return;
-            }
-            if (complete && t.m_Loops >= 0)
-            {
-                t.Complete();
             }
             t.m_Active = false;
         }
