@@ -88,6 +88,12 @@ namespace Tests
                 Near(new Vector3(0f, -0.5f), At(3));
                 Assert.False(buttons[4].gameObject.activeSelf);
 
+                // two steps up and two back down: the ring is at its start again
+                game.Run("drag Ring 0 30", "drag Ring 0 -30");
+                Assert.Equal(0f, sliding.CurrentAngle);
+                Near(new Vector3(0f, 0.5f), At(0));
+                Near(new Vector3(0f, -0.5f), At(3));
+
                 // each drag event up turns it 10°; after 60° the top button leaves and the next comes in at the bottom
                 game.Run("drag Ring 0 70");
                 Assert.Equal(0f, sliding.CurrentAngle);

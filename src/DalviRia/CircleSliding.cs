@@ -302,10 +302,11 @@ namespace DalviRia
                     }
                 }
 
-                if (needClear)
+                if (needClear && downIndex > 0)
                 {
                     // Unlike the upward case, the tail is retired in the same step as the head is
-                    // restored, which keeps the visible count unchanged.
+                    // restored, which keeps the visible count unchanged; a clear left by an upward
+                    // step stays for the head it is owed.
                     needClear = false;
                     currentShowBtnList[currentShowBtnList.Count - 1].transform.position = CenterPos.transform.position + GetPosXYByAngle(180 / (showNum - 1) * showNum);
                     currentShowBtnList[currentShowBtnList.Count - 1].gameObject.SetActive(false);
