@@ -35,8 +35,10 @@ public class UIPolygon : Image
 
     public override bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
     {
-        // The point is converted through eventCamera into world space, where the collider's points
-        // live.
-        return polygon.OverlapPoint(eventCamera.ScreenToWorldPoint(screenPoint));
+        // The point is converted through eventCamera (none on an overlay canvas) onto this rect in
+        // world space, where the collider's points live.
+        Vector3 worldPoint;
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(rectTransform, screenPoint, eventCamera, out worldPoint);
+        return polygon.OverlapPoint(worldPoint);
     }
 }

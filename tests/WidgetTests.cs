@@ -225,6 +225,12 @@ namespace Tests
                 Assert.Equal(1, taps);
                 game.Run("down 570 990", "up 570 990", "down 700 960", "up 700 960");
                 Assert.Equal(1, taps);
+
+                // on an overlay canvas, which has no event camera
+                GameObject overlay = new GameObject("Overlay", typeof(RectTransform), typeof(Canvas));
+                shape.transform.SetParent(overlay.transform, false);
+                game.Run("down 520 940", "up 520 940", "down 570 990", "up 570 990");
+                Assert.Equal(2, taps);
             }
         }
 
