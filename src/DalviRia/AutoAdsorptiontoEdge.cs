@@ -68,6 +68,8 @@ namespace DalviRia
             // A drag whose pointer lies outside the screen rectangle is ignored, and the edge
             // limits from the previous drag stay in place.
             if (!new Rect(0, 0, Screen.width, Screen.height).Contains(Input.mousePosition)) return;
+            // A slide to the edge still running stops here, without its completion.
+            rectTransform.DOKill();
             for (int i = 0; i < PropButtons.Length; i++)
             {
                 PropButtons[i].gameObject.SetActive(false);

@@ -2,7 +2,7 @@
  * Working replacement of DOTween's shortcut and settings extension methods, written from the
  * project's callers: moves, scales, rotations (RotateMode.Fast takes the short way on each axis,
  * FastBeyond360 turns through the whole given angle), UI fades and material properties, plus
- * OnComplete, SetLoops, the Sequence appends and Kill.
+ * OnComplete, SetLoops, the Sequence appends, Kill and DOKill.
  */
 using System;
 using UnityEngine;
@@ -80,6 +80,11 @@ namespace DG.Tweening
         public static Tweener DOVector(this Material target, Vector4 endValue, string property, float duration)
         {
             return To(target, duration, () => target.GetVector(property), v => target.SetVector(property, v), endValue);
+        }
+
+        public static void DOKill(this Component target)
+        {
+            DOTween.Kill(target);
         }
 
         private static Tweener Rotate(Transform target, Vector3 endValue, float duration, RotateMode mode, bool local)
