@@ -106,6 +106,7 @@ public class UnityWebRequestAsync : MonoBehaviour
 
         if (requestDic.ContainsKey(id))
         {
+            requestDic[id].Dispose();
             requestDic.Remove(id);
         }
 
