@@ -195,5 +195,23 @@ namespace Tests
                 Assert.Null(GameEntry.Entity.GetEntity(id));
             }
         }
+
+        [Fact]
+        public void LeavingAFirstLevelDuringItsIntroWaitOpensNoDialogueAfterwards()
+        {
+            using (Game game = Game.AtMainMenu())
+            {
+                game.Run("click MainUIForm(Clone)/ClassicModeBtn", "wait 0.5", EnterLevel1);
+                // the pause button answers once the chain runs, a moment before the intro's dialogue
+                for (int i = 0; i < 900 && GameBulletinBord.BallManager?.GameState != GameState.runningTime; i++)
+                {
+                    game.Run("wait 0.016");
+                }
+                game.Run("click GameMainHall(Clone)/btn_stop", "wait 0.06", "click PauseForm(Clone)/MainMenuBtn", "wait 0.1");
+                Assert.True(game.WaitFor(() => IsOpen(UIType.MainForm), 5));
+                game.Run("wait 2");
+                Assert.False(IsOpen(UIType.DialogueForm));
+            }
+        }
     }
 }

@@ -243,6 +243,24 @@ namespace Tests
         }
 
         [Fact]
+        public void LeavingInTheFiveSecondsAfterAWinOpensNoPassLevelFormLater()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                game.WaitFor(() => LevelDate.IsProductFinish(), 15);
+                // paused while the last viruses die: the win comes, then the player leaves from the pause
+                game.Run("key A", "click GameMainHall(Clone)/btn_stop", "wait 1");
+                Assert.Equal(GameState.beginEnvirment, Balls.GameState);
+                game.Run("click PauseForm(Clone)/MainMenuBtn", "wait 6");
+                string forms = game.Run("forms");
+                Assert.Contains("MainUIForm", forms);
+                Assert.DoesNotContain("PassLevelForm", forms);
+                Assert.Equal(2, GameEntry.Level.CurLevel);
+            }
+        }
+
+        [Fact]
         public void PassingAChaptersLastLevelUnlocksTheNextOnTheMapInTheSameSession()
         {
             using (Game game = new Game())
@@ -448,6 +466,20 @@ namespace Tests
                 Assert.Single(Balls.GetAllBall(), b => b.BallDate.BallType == BallType.virusStop);
                 // game: victory
                 game.Run("click btn_testProcedure", "wait 0.2", "click btn_victory", "wait 0.2", "click btn_closeProcedure", "wait 0.5");
+                Assert.Equal(GameState.victory, Balls.GameState);
+            }
+        }
+
+        [Fact]
+        public void TestPanelsVictoryEndsAnEndlessGameThatHasNoNPCs()
+        {
+            using (Game game = Game.AtMainMenu())
+            {
+                game.Run("click EndlessModeBtn");
+                Assert.True(game.WaitFor(() => Balls?.GameState == GameState.runningTime, 15));
+                GameEntry.UI.OpenUIForm(UIType.TestForm, false);
+                string log = game.Run("wait 0.2", "click btn_testProcedure", "wait 0.2", "click btn_victory", "click btn_closeProcedure", "wait 0.5");
+                Assert.DoesNotContain("Exception", log);
                 Assert.Equal(GameState.victory, Balls.GameState);
             }
         }

@@ -40,7 +40,10 @@ namespace DalviRia
         {
             ballManager.Victory();
             fireManager.Victory();
-            npcManager.Victory();
+            if (npcManager != null)
+            {
+                npcManager.Victory();
+            }
             rewardManager.Victory();
             isGaming = false;
             GameEntry.Sound.StopMusic();
@@ -160,6 +163,7 @@ namespace DalviRia
             if (cts != null)
             {
                 cts.Cancel();
+                cts.Dispose();
                 cts = null;
             }
         }

@@ -18,7 +18,7 @@ namespace DalviRia
             {
                 if (GameEntry.Level.CurProcess != 6)
                 {
-                    await GameEntry.Timer.WaitAsync((long) (GameDate.EnterTime*1000 + 200));
+                    await GameEntry.Timer.WaitAsync((long) (GameDate.EnterTime*1000 + 200), cts.Token);
                     fireManager.Enter();
                     Stop();
                     var formType = GameEntry.Level.CurLevel == 1 ? 3 : 4;
@@ -146,7 +146,7 @@ namespace DalviRia
         public override async void Victory()
         {
             base.Victory();
-            await GameEntry.Timer.WaitAsync(5000);
+            await GameEntry.Timer.WaitAsync(5000, cts.Token);
             AfterVictory();
         }
 
