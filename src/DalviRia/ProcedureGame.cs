@@ -73,6 +73,7 @@ namespace DalviRia
             isInitMapConfigSuccessful = false;
             if (game != null)
                 game.Exit();
+            game = null;
             
         }
 
