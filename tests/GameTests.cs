@@ -106,6 +106,31 @@ namespace Tests
         }
 
         [Fact]
+        public void ARoadSlowsNearItsEndWhileTheOtherRoadIsHeldByABreakVirus()
+        {
+            using (Game game = new Game())
+            {
+                // level 3-2 has two tracks
+                game.Play(3, 2);
+                game.WaitFor(() => LevelDate.IsProductFinish(), 30);
+                game.Run("wait 1");
+                BallMoveCtrl second = Balls.BallMoveCtrl[1];
+                Assert.Single(second.SnakeSegment);
+                // the first road stopped by a break virus, the second's chain at 75% of its track
+                Balls.AddBreak(0, (int)BallType.virusStop);
+                Ball tail = second.SnakeSegment[0].Tail;
+                float shift = 0.75f * GameEntry.Map.GetCurrLevelLength(1) - tail.process;
+                for (Ball ball = tail; ball != null; ball = ball.Pre)
+                {
+                    ball.process += shift;
+                }
+                game.Run("wait 0.1");
+                Assert.True(Balls.ComboCtrl[0].IsBreaking);
+                Assert.True(second.MoveSpeed < GameDate.MoveSpeed);
+            }
+        }
+
+        [Fact]
         public void AimTurnsTheBatteryDrawsTheLineAndThePillGoesInWhereItHits()
         {
             using (Game game = new Game())

@@ -169,7 +169,7 @@ namespace DalviRia
 
                 if (comboCtrl[i].IsBreaking || ballMoveCtrl[i].SnakeSegment == null || ballMoveCtrl[i].SnakeSegment.Count == 0)
                 {
-                    break;
+                    continue;
                 }
 
                 if (BallMoveCtrl[i].SnakeSegment.Count == 1 && BallMoveCtrl[i].IsArriveReduceArea)
