@@ -202,6 +202,32 @@ namespace Tests
         }
 
         [Fact]
+        public void ABallAloneInItsPartLeavesAtTheStartWhenTheChainIsSentBack()
+        {
+            using (Game game = new Game())
+            {
+                game.Play(1, 2);
+                game.Run("wait 1");
+                BallMoveCtrl road = Balls.BallMoveCtrl[0];
+                // the chain's first ball on its own, the rest two units ahead of it
+                Ball first = road.SnakeSegment[0];
+                Ball rest = first.Next;
+                first.SetNext(null);
+                rest.SetPre(null);
+                road.SnakeSegment.Insert(1, rest);
+                for (Ball ball = rest; ball != null; ball = ball.Next)
+                {
+                    ball.process += 2;
+                }
+                // sent back at three times the speed: the lone ball leaves before the rest comes near it
+                Balls.BreakingBall(0, BreakBallType.Back);
+                Assert.True(game.WaitFor(() => !Balls.GetAllBall().Contains(first), 0.4f));
+                Assert.DoesNotContain(first, road.SnakeSegment);
+                Assert.Same(rest, road.SnakeSegment[0]);
+            }
+        }
+
+        [Fact]
         public void WinNeedsTheQuotaKilledAndNoBallLeftLossNeedsTheChainAtTheEnd()
         {
             using (Game game = new Game())

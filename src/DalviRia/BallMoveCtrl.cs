@@ -369,6 +369,12 @@ namespace DalviRia
                         ball = ball.Pre;
                     }
                 }
+                else if (ball.process < 0) //单球小组滑出
+                {
+                    m_SnakeSegment.RemoveAt(n);
+                    ballManager.AddOutBall(RoadIndex, ball);
+                    ballManager.HideBall(ball);
+                }
             }
             if (ballManager.GetAllBall().Count <= 1)
             {
@@ -415,6 +421,11 @@ namespace DalviRia
                             }
                             else
                             {
+                                if (isInsert)
+                                {
+                                    Debug.Log("之前的插入数据没处理完");
+                                    AfterInsert();
+                                }
                                 SoundExtension.PlaySound(GameEntry.Sound, SoundId.PillsEnter, null, null);
                                 float cross = 0;
                                 if (firstBall.GetType() == typeof(Pills))
@@ -446,11 +457,6 @@ namespace DalviRia
                                 Vector3 toward = queue[queueInx].CachedTransform.position - position;
                                 float angle = Vector3.Angle(forward, toward);
                                 queue[queueInx].MoveToOrbital(angle, toward, position, dir);
-                            }
-                            if (isInsert)
-                            {
-                                Debug.Log("之前的插入数据没处理完");
-                                AfterInsert();
                             }
                             isInsert = true;
                             insertBall = firstBall;
@@ -542,8 +548,13 @@ namespace DalviRia
             Ball lastSegment = SnakeSegment[n - 1];
             if (lastSegment.Tail.IsArriveFailurePoint())
             {
-                lastSegment.Tail.Pre.SetNext(null);
                 ballManager.HideBall(lastSegment.Tail);
+                if (lastSegment.Tail.Pre != null)
+                {
+                    lastSegment.Tail.Pre.SetNext(null);
+                    return;
+                }
+                m_SnakeSegment.Remove(lastSegment);
             }
         }
 
