@@ -98,6 +98,30 @@ namespace Tests
         }
 
         [Fact]
+        public void AVirusMadeInAGivenColourIsOfThatColourAndCountedUnderIt()
+        {
+            using (Game game = new Game())
+            {
+                // level 1 has blue, red and yellow viruses only
+                game.Play(1, 1);
+                Ball ball = Balls.BallProductCtrl.CreateBall(0, BallColor.green);
+                Assert.Equal(BallColor.green, ball.BallDate.BallColor);
+                Assert.Contains(BallColor.green, Balls.GetExistColor());
+                Balls.HideBall(ball);
+                Assert.DoesNotContain(BallColor.green, Balls.GetExistColor());
+            }
+            using (Game game = Game.AtMainMenu())
+            {
+                game.Run("click EndlessModeBtn");
+                Assert.True(game.WaitFor(() => Balls?.GameState == GameState.runningTime, 15));
+                Ball ball = Balls.BallProductCtrl.CreateEndLessBall(0, BallColor.green);
+                Assert.Equal(BallColor.green, ball.BallDate.BallColor);
+                Balls.HideBall(ball);
+                Assert.DoesNotContain(BallColor.green, Balls.GetExistColor());
+            }
+        }
+
+        [Fact]
         public void EachVirusKindTakesItsOwnHitsToDie()
         {
             using (Game game = new Game())

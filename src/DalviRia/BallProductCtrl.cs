@@ -194,6 +194,7 @@ namespace DalviRia
                     ball = ShowBall(id, BallType.normal, currColor, ballDate);
                 }else
                 {
+                    ballDate.ChangeBallColor(ballColor);
                     ball = ShowBall(id, BallType.normal, ballColor, ballDate);
                 }
                 index++;
@@ -587,6 +588,7 @@ namespace DalviRia
                 }
                 else
                 {
+                    ballDate.ChangeBallColor(ballColor);
                     ball = ShowEndLessBall(id, BallType.normal, ballColor, ballDate);
                 }
                 index++;
