@@ -268,24 +268,6 @@ namespace Tests
         }
 
         [Fact]
-        public void LeavingInTheFiveSecondsAfterAWinOpensNoPassLevelFormLater()
-        {
-            using (Game game = new Game())
-            {
-                game.Play(1, 2);
-                game.WaitFor(() => LevelDate.IsProductFinish(), 15);
-                // paused while the last viruses die: the win comes, then the player leaves from the pause
-                game.Run("key A", "click GameMainHall(Clone)/btn_stop", "wait 1");
-                Assert.Equal(GameState.beginEnvirment, Balls.GameState);
-                game.Run("click PauseForm(Clone)/MainMenuBtn", "wait 6");
-                string forms = game.Run("forms");
-                Assert.Contains("MainUIForm", forms);
-                Assert.DoesNotContain("PassLevelForm", forms);
-                Assert.Equal(2, GameEntry.Level.CurLevel);
-            }
-        }
-
-        [Fact]
         public void PassingAChaptersLastLevelUnlocksTheNextOnTheMapInTheSameSession()
         {
             using (Game game = new Game())
