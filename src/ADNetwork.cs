@@ -39,22 +39,22 @@ public class ADNetwork : MonoBehaviour
                 GetRemoteImage(url, gameObject, call);
                 break;
             case RemoteType.Text:
-                GetReomteText(url, gameObject, call);
+                GetRemoteText(url, gameObject, call);
                 break;
         }
     }
 
 
-    private async void GetReomteText(string uri, GameObject gameObject, Action call = null)
+    private async void GetRemoteText(string uri, GameObject gameObject, Action call = null)
     {
         // AddTaskId must come before DownloadAsync, because DownloadAsync files its request under
         // the most recently issued id.
         int id = webRequestAsync.AddTaskId();
         await webRequestAsync.DownloadAsync(uri);
-        var context = webRequestAsync.requestDic[id].downloadHandler.text;
+        var json = webRequestAsync.requestDic[id].downloadHandler.text;
 
         // JsonUtility maps the JSON field named content onto Privacy.content.
-        Privacy privacy = JsonUtility.FromJson<Privacy>(context);
+        Privacy privacy = JsonUtility.FromJson<Privacy>(json);
 
         if (webRequestAsync.requestDic[id].isNetworkError)
         {
@@ -76,9 +76,9 @@ public class ADNetwork : MonoBehaviour
         var downloadTexture = new DownloadHandlerTexture(true);
         await webRequestAsync.DownloadAsync(uri, downloadTexture);
 
-        var td = downloadTexture.texture;
+        var texture = downloadTexture.texture;
         // The sprite covers the whole texture, with its pivot at the bottom-left corner.
-        Sprite sprite = Sprite.Create(td, new Rect(0, 0, td.width, td.height), Vector2.zero);
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         gameObject.GetComponent<Image>().sprite = sprite;
         if (call != null)
         {
