@@ -40,10 +40,10 @@ public class ADSDK
         unityAndroid.transform.SetParent(this.sdk.transform);
 
         // Needs sdk and aDNetwork, which are assigned above, because the privacy panel uses both.
-        CallBack(callback);
+        InitAdsAfterConsent(callback);
     }
 
-    void CallBack(Action callback)
+    void InitAdsAfterConsent(Action callback)
     {
 
         // An empty stored value means consent has never been given. The confirm button writes "1",
