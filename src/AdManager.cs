@@ -67,11 +67,11 @@ public class AdManager : MonoBehaviour
         // A message such as "4_7_1_0" gives type 4 (RewardVideo), id "7", times 1 and state 0.
         // With fewer than four parts, indexing throws IndexOutOfRangeException, and a non-numeric
         // field throws FormatException.
-        string[] arrs = message.Split('_');
-        string type = arrs[0];
-        string id = arrs[1];
-        string timesStr = arrs[2];
-        string stateStr = arrs[3];
+        string[] parts = message.Split('_');
+        string type = parts[0];
+        string id = parts[1];
+        string timesStr = parts[2];
+        string stateStr = parts[3];
         Debug.Log("type: " + type);
         Debug.Log("id: " + id);
         Debug.Log("times: " + timesStr);
