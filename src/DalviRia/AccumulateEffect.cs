@@ -13,7 +13,7 @@ namespace DalviRia
 {
     public class AccumulateEffect : Effect
     {
-        private float                               rotateSpeed;
+        private float                               speedUpRate;
         private ParticleSystem                      particleSystem;
 
         public override void OnShow(object userData)
@@ -21,7 +21,7 @@ namespace DalviRia
             base.OnShow(userData);
 
             // With DurationTime 2, the rate is 0.5 per second.
-            rotateSpeed = 1f / effectData.DurationTime;
+            speedUpRate = 1f / effectData.DurationTime;
 
             particleSystem =CachedTransform.GetComponent<ParticleSystem>();
             var main = particleSystem.main;
@@ -33,7 +33,7 @@ namespace DalviRia
             base.OnUpdate(elapseSeconds, realElapseSeconds);
             var main = particleSystem.main;
             // This uses Time.deltaTime, not the elapseSeconds argument.
-            main.simulationSpeed += rotateSpeed * Time.deltaTime;
+            main.simulationSpeed += speedUpRate * Time.deltaTime;
         }
 
 
