@@ -43,7 +43,7 @@ namespace DalviRia
             base.OnOpen(userData);
 
            
-            ChangeType(0);
+            ChangeType(GuideType.Combo);
         }
 
         public override void OnDepthChanged(int uiGroupDepth, int depthInUIGroup)
