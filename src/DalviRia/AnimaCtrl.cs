@@ -156,15 +156,15 @@ namespace DalviRia
                     animator.SetBool(isTrappedOver, true);
                     break;
                 case JsAnimaState.Skill:
-                    int num;
+                    int skillNumber;
                     // Process 6 picks a random skill clip: Random.Range with ints excludes the
                     // upper bound, giving 1 to 5. Other processes use their own number, e.g.
                     // process 2 fires skill_2.
                     if (GameEntry.Level.CurProcess == 6)
-                        num = Random.Range(1, 6);
+                        skillNumber = Random.Range(1, 6);
                     else
-                        num = GameEntry.Level.CurProcess;
-                    animator.SetTrigger($"{skill}_{num}");
+                        skillNumber = GameEntry.Level.CurProcess;
+                    animator.SetTrigger($"{skill}_{skillNumber}");
                     break;
                 default:
                     break;
