@@ -130,16 +130,16 @@ namespace DalviRia
                 // only in OnComplete, so the props stay hidden during the slide.
                 rectTransform.DOMove(new Vector3(RightAdsorptiontoX, rectTransform.position.y), 0.4f).OnComplete(() =>
                 {
-                    int x = PropButtons.Length;
+                    int propIndex = PropButtons.Length;
                     for (int i = 0; i < PropButtons.Length; i++)
                     {
-                        x--;
-                        PropButtons[x].gameObject.SetActive(true);
+                        propIndex--;
+                        PropButtons[propIndex].gameObject.SetActive(true);
                         // On the right, the offsets are subtracted and the index runs backwards.
                         // With three props, i=0 puts PropButtons[2] at (0,-0.5) below ShopBtn and
                         // i=2 puts PropButtons[0] at (0,0.5) above, so index 0 stays on top while
                         // the fan opens to the left.
-                        PropButtons[x].transform.position = ShopBtn.transform.position - GetPosXYByAngle(180 / (PropButtons.Length - 1) * i);
+                        PropButtons[propIndex].transform.position = ShopBtn.transform.position - GetPosXYByAngle(180 / (PropButtons.Length - 1) * i);
                     }
                 });
             }
