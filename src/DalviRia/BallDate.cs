@@ -167,7 +167,7 @@ namespace DalviRia {
 
             mColor = ballColor;
         }
-        public void SetDoubleColor(BallColor name1 , BallColor name2)
+        public void SetDoubleColor(BallColor color1 , BallColor color2)
         {
             // The array is created on the first call and reused after that, so later calls
             // overwrite both slots in place.
@@ -175,8 +175,8 @@ namespace DalviRia {
             {
                 doubleColor = new BallColor[2];
             }
-            doubleColor[0] = name1;
-            doubleColor[1] = name2;
+            doubleColor[0] = color1;
+            doubleColor[1] = color2;
         }
         
         public void SetRoadIndex(int index){
@@ -186,9 +186,9 @@ namespace DalviRia {
         {
             bossLevel = level;
         }
-        public void SetDisplay(bool b = true)
+        public void SetDisplay(bool isDisplay = true)
         {
-            isDisplay = b;
+            this.isDisplay = isDisplay;
         }
         /// <summary>
         /// Clears the display flag and sets the boss level back to 0. All other fields are left as
