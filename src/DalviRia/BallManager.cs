@@ -466,7 +466,7 @@ namespace DalviRia
         private void SingleBall(FireBall fireBall, Ball virus)
         {
             SoundExtension.PlaySound(GameEntry.Sound, SoundId.Single);
-            GameEntry.Task.CompleteTask(121);
+            GameEntry.Task.CompleteTask((int)TaskType.SinglePill);
             virus.IsNextDelete = virus.IsCanEliminate(fireBall);
             for (int i = 0; i < GameEntry.Map.GetVertexCount(); i++)
             {
@@ -509,9 +509,9 @@ namespace DalviRia
             comboCtrl[index].StartCombo();
         }
 
-        public void AddBreak(int index, int i)
+        public void AddBreak(int roadIndex, int breakType)
         {
-            comboCtrl[index].AddBreak(i);
+            comboCtrl[roadIndex].AddBreak(breakType);
         }
 
         public void AddEliminateBall(int index, int count)
@@ -581,7 +581,7 @@ namespace DalviRia
             return ballProductCtrl.InsertBall(ballDate);
         }
 
-        public void SetCoverActive(bool b)
+        public void SetCoverActive(bool isActive)
         {
             if (ballProductCtrl.AllBalls == null)
             {
@@ -591,7 +591,7 @@ namespace DalviRia
             {
                 if (!(ballProductCtrl.AllBalls[i] is VirusBoss) && ballProductCtrl.AllBalls[i] is Virus && ballProductCtrl.AllBalls[i].BallDate.BallColor == BallColor.yellow)
                 {
-                    (ballProductCtrl.AllBalls[i] as Virus).SetCoverActive(b);
+                    (ballProductCtrl.AllBalls[i] as Virus).SetCoverActive(isActive);
                 }
             }
         }
