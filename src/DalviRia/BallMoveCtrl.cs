@@ -29,7 +29,7 @@ namespace DalviRia
         private List<Ball> FallbackQueue;
         private List<float> FallbackDis;//之前球距离前方球的距离
 
-        private int moveState = 1;
+        private int moveState = GameEntryExtension.MoveState.forward;
         public int MoveState
         { get { return moveState; } }
 
@@ -156,8 +156,8 @@ namespace DalviRia
                 Ball head;
                 Ball tail;
                 //获取相同颜色球队列中的头球和尾球
-                int num = EliminateList[n].TheSameColorQueue(out head, out tail);
-                if (num >= 3)//先消除3个球，返回这组小队的数量
+                int sameColorCount = EliminateList[n].TheSameColorQueue(out head, out tail);
+                if (sameColorCount >= 3)//先消除3个球，返回这组小队的数量
                 {
                     find = true;
                     tail.IsNextDelete = tail.IsCanEliminate(EliminateList[n]);
@@ -427,18 +427,18 @@ namespace DalviRia
                                     AfterInsert();
                                 }
                                 SoundExtension.PlaySound(GameEntry.Sound, SoundId.PillsEnter, null, null);
-                                float cross = 0;
+                                float signedAngle = 0;
                                 if (firstBall.GetType() == typeof(Pills))
                                 {
-                                    cross = Vector3.SignedAngle((firstBall as Pills).moveDir.up, firstBall.CachedTransform.position - queue[queueInx].CachedTransform.position, Vector3.up);
+                                    signedAngle = Vector3.SignedAngle((firstBall as Pills).moveDir.up, firstBall.CachedTransform.position - queue[queueInx].CachedTransform.position, Vector3.up);
                                 }
                                 else
                                 {
-                                    cross = Vector3.SignedAngle(firstBall.CachedTransform.up, firstBall.CachedTransform.position - queue[queueInx].CachedTransform.position, Vector3.up);
+                                    signedAngle = Vector3.SignedAngle(firstBall.CachedTransform.up, firstBall.CachedTransform.position - queue[queueInx].CachedTransform.position, Vector3.up);
                                 }
                                 float process;
                                 Vector3 position;
-                                if (cross >= 0)
+                                if (signedAngle >= 0)
                                 {
                                     insertState = 1;
                                     process = firstBall.process + GameDate.MinDistance;
@@ -452,7 +452,7 @@ namespace DalviRia
                                     position = GameEntry.Map.GetCurrLevelPoint(process - GameDate.MinDistance, roadIndex);
                                 }
 
-                                int dir = Mathf.Abs(cross) > 90 ? -1 : 1;
+                                int dir = Mathf.Abs(signedAngle) > 90 ? -1 : 1;
                                 Vector3 forward = GameEntry.Map.GetCurrLevelPoint(process, roadIndex) - position;
                                 Vector3 toward = queue[queueInx].CachedTransform.position - position;
                                 float angle = Vector3.Angle(forward, toward);
@@ -719,11 +719,11 @@ namespace DalviRia
         public void SetBackToBornSpeed()
         {
             if (backToBornSpeed != 0) return;
-            float tail = SnakeSegment[SnakeSegment.Count - 1].Tail.process;
-            float back = tail + GameDate.MinDistance;
-            backToBornSpeed = back / GameDate.BackBornTime; //调整回退速度
+            float tailProcess = SnakeSegment[SnakeSegment.Count - 1].Tail.process;
+            float backDistance = tailProcess + GameDate.MinDistance;
+            backToBornSpeed = backDistance / GameDate.BackBornTime; //调整回退速度
 
-            SetMoveState(-1);
+            SetMoveState(GameEntryExtension.MoveState.back);
             SetSpeed(backToBornSpeed);
         }
 
@@ -882,8 +882,8 @@ namespace DalviRia
             {
                 speakTime = 0;
                 speakTimer = UnityEngine.Random.Range(3f, 5f);
-                int inx = UnityEngine.Random.Range(10, 13);
-                SoundExtension.PlaySound(GameEntry.Sound, inx, null, null);
+                int soundId = UnityEngine.Random.Range(10, 13);
+                SoundExtension.PlaySound(GameEntry.Sound, soundId, null, null);
             }
         }
 
@@ -894,8 +894,8 @@ namespace DalviRia
         {
             Ball head;
             Ball tail;
-            int num = ball.TheSameColorQueue(out head, out tail);
-            if (num >= 3)
+            int sameColorCount = ball.TheSameColorQueue(out head, out tail);
+            if (sameColorCount >= 3)
             {
                 return true;
             }
@@ -938,9 +938,9 @@ namespace DalviRia
             moveSpeed = speed;
         }
 
-        public void SetMoveState(int index)
+        public void SetMoveState(int state)
         {
-            moveState = index;
+            moveState = state;
         }
 
         public bool IsReduceEffectComplect { get { return isReduceEffectComplect; } }
