@@ -33,7 +33,7 @@ namespace DalviRia
         }
 
         int maxSum;
-        int index;
+        int colorRunCount;
         BallColor currColor;
 
 
@@ -79,7 +79,7 @@ namespace DalviRia
         public void Leave()
         {
             maxSum = 0;
-            index = 0;
+            colorRunCount = 0;
             strongerCount = 0;
             variationCount = 0;
             endLessUpgradeCount = 0;
@@ -166,20 +166,20 @@ namespace DalviRia
             }
             else
             {
-                if (index >= maxSum)
+                if (colorRunCount >= maxSum)
                 {
-                    index = 0;
-                    int  currInt;
+                    colorRunCount = 0;
+                    int  colorValue;
                     if (TestForm.modelList == null || TestForm.modelList.Count == 0)
                     {
                         //拿普通色
-                        currInt = UnityEngine.Random.Range(1, (1 + LevelDate.ColorSum));
+                        colorValue = UnityEngine.Random.Range(1, (1 + LevelDate.ColorSum));
                     }
                     else
                     {
-                        currInt = TestForm.modelList[UnityEngine.Random.Range(0, TestForm.modelList.Count)];
+                        colorValue = TestForm.modelList[UnityEngine.Random.Range(0, TestForm.modelList.Count)];
                     }
-                    currColor = (BallColor)currInt;
+                    currColor = (BallColor)colorValue;
                     ballDate = new BallDate(id, BallType.normal, currColor, roadIndex);
                     float[] array = new float[5] { ballManager.RatioList[0], ballManager.RatioList[1], ballManager.RatioList[2], ballManager.RatioList[3], ballManager.RatioList[4] };
                     maxSum = GetRate(array, 1);
@@ -197,7 +197,7 @@ namespace DalviRia
                     ballDate.ChangeBallColor(ballColor);
                     ball = ShowBall(id, BallType.normal, ballColor, ballDate);
                 }
-                index++;
+                colorRunCount++;
             }
             ball.CachedTransform.position = GameEntry.Map.GetBornPos(roadIndex);
             return ball;
@@ -220,9 +220,9 @@ namespace DalviRia
                 guideIndex++;
             }
                 ballDate = new BallDate(id, BallType.normal, (BallColor)GameEntry.Guide .GuideColorIndexArray[guideArrayIndex], roadIndex);
-                Ball ball2 = ShowBall(id, BallType.normal, (BallColor)GameEntry.Guide.GuideColorIndexArray[guideArrayIndex], ballDate);
-                ball2.CachedTransform.position = GameEntry.Map.GetBornPos(roadIndex);
-                return ball2;
+                Ball ball = ShowBall(id, BallType.normal, (BallColor)GameEntry.Guide.GuideColorIndexArray[guideArrayIndex], ballDate);
+                ball.CachedTransform.position = GameEntry.Map.GetBornPos(roadIndex);
+                return ball;
         }
 
         private int GetRate(float[] rate, float total)
@@ -240,15 +240,15 @@ namespace DalviRia
             return 0;
         }
 
-        public Ball CreateRewardBall(List<BallColor> array)
+        public Ball CreateRewardBall(List<BallColor> colors)
         {
             Ball ball = null;
             BallDate ballDate = null;
             int id = GameEntry.Entity.GenerateSerialId();
-            if (index >= maxSum)
+            if (colorRunCount >= maxSum)
             {
-                index = 0;
-                currColor = array[UnityEngine.Random.Range(0, array.Count)];
+                colorRunCount = 0;
+                currColor = colors[UnityEngine.Random.Range(0, colors.Count)];
                 ballDate = new BallDate(id, BallType.normal, currColor, 0);
                 maxSum = 5;
             }
@@ -257,7 +257,7 @@ namespace DalviRia
                 ballDate = new BallDate(id, BallType.normal, currColor, 0);
             }
             ball = ShowBall(id, BallType.normal, currColor, ballDate);
-            index++;
+            colorRunCount++;
             ball.CachedTransform.position = GameEntry.Map.GetBornPos(ball.BallDate.RoadIndex);
             return ball;
         }
@@ -267,8 +267,7 @@ namespace DalviRia
             int id = GameEntry.Entity.GenerateSerialId();
             ballDate.SetPill(true);
             ballDate.SetId(id);
-            Ball ball = ShowBall(id, ballDate.BallType, ballDate.BallColor, ballDate, true);
-            return ball;
+            return ShowBall(id, ballDate.BallType, ballDate.BallColor, ballDate, true);
         }
 
         public Ball DyeBall(FireBall fireBall, BallDate virusDate)
@@ -276,8 +275,7 @@ namespace DalviRia
             int id = GameEntry.Entity.GenerateSerialId();
             virusDate.ChangeBallColor(fireBall.BallDate.BallColor);
             virusDate.SetId(id);
-            Ball ball = ShowBall(id, virusDate.BallType, virusDate.BallColor, virusDate);
-            return ball;
+            return ShowBall(id, virusDate.BallType, virusDate.BallColor, virusDate);
         }
 
         Ball ShowBall(int id, BallType ballType, BallColor ballColor, BallDate ballDate, bool isPill = false)
@@ -482,7 +480,7 @@ namespace DalviRia
         {
             GameEntry.Effect.VirusDeathAfterEnd(allBalls);
             var token = ClassicGame.cts.Token;
-            await GameEntry.Timer.WaitAsync((long)(200), token);
+            await GameEntry.Timer.WaitAsync(200, token);
             HideAllBalls();
         }
         public void HideAllBalls()
@@ -559,20 +557,20 @@ namespace DalviRia
             }
             else
             {
-                if (index >= maxSum)
+                if (colorRunCount >= maxSum)
                 {
-                    index = 0;
-                    int currInt;
+                    colorRunCount = 0;
+                    int colorValue;
                     if (TestForm.modelList == null || TestForm.modelList.Count == 0)
                     {
                         //拿普通色
-                        currInt = UnityEngine.Random.Range(1, (1 + LevelDate.ColorSum));
+                        colorValue = UnityEngine.Random.Range(1, (1 + LevelDate.ColorSum));
                     }
                     else
                     {
-                        currInt = TestForm.modelList[UnityEngine.Random.Range(0, TestForm.modelList.Count)];
+                        colorValue = TestForm.modelList[UnityEngine.Random.Range(0, TestForm.modelList.Count)];
                     }
-                    currColor = (BallColor)currInt;
+                    currColor = (BallColor)colorValue;
                     ballDate = new BallDate(id, BallType.normal, currColor, roadIndex);
                     float[] array = new float[5] { ballManager.RatioList[0], ballManager.RatioList[1], ballManager.RatioList[2], ballManager.RatioList[3], ballManager.RatioList[4] };
                     maxSum = GetRate(array, 1);
@@ -591,7 +589,7 @@ namespace DalviRia
                     ballDate.ChangeBallColor(ballColor);
                     ball = ShowEndLessBall(id, BallType.normal, ballColor, ballDate);
                 }
-                index++;
+                colorRunCount++;
             }
             ball.CachedTransform.position = GameEntry.Map.GetBornPos(roadIndex);
             return ball;
