@@ -113,10 +113,10 @@ namespace DalviRia
             CachedTransform.localEulerAngles = GameEntry.Map.GetBatteryEuler(index);
         }
 
-        public void LookAtCamera(bool v)
+        public void LookAtCamera(bool isWin)
         {
             comboNode.SetActive(false);
-            if (v)
+            if (isWin)
             {
                 CachedTransform.DOLocalRotate(new Vector3(0, 180, 0f), 0.6f).OnComplete(() =>
                 {
@@ -138,14 +138,14 @@ namespace DalviRia
         {
             if (GameEntry.Guide.IsFinishGuide)
             {
-                GameBulletinBord.FireManager.ChangeBall(this as Battery);
-                GameBulletinBord.FireManager.ChangeBattery(this as Battery);
+                GameBulletinBord.FireManager.ChangeBall(this);
+                GameBulletinBord.FireManager.ChangeBattery(this);
             }
         }
 
-        public void SetStatus(int index)
+        public void SetStatus(int status)
         {
-            if (index == 0)
+            if (status == 0)
             {
                 nurse.SetActive(true);
                 mat.SetFloat("_AlphaFlag", 1);
