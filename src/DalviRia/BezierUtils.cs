@@ -6,7 +6,7 @@ namespace DalviRia {
         /// <summary>
         /// 计算两次贝塞尔曲线点
         /// </summary>
-        static Vector3 CalculateCubicBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
+        static Vector3 CalculateQuadraticBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
         {
             float u = 1 - t;
             float tt = t * t;
@@ -27,7 +27,7 @@ namespace DalviRia {
             for (int i = 1; i <= segmentNum; i++)
             {
                 
-               Vector3 point=CalculateCubicBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
+               Vector3 point=CalculateQuadraticBezierPoint(i / (float)segmentNum, startPoint, controlPoint, endPoint);
 
                 beizerList[i - 1] = point;
                 Debug.Log(beizerList[i-1]);
