@@ -82,8 +82,7 @@ namespace DalviRia
                     id = GameEntry.UI.OpenUIForm(UIType.CountDownForm, data);
                 }));
             
-                var ct = cts.Token;
-                await GameEntry.Timer.WaitAsync((long)(GameDate.PauseTime * 1000), ct);
+                await GameEntry.Timer.WaitAsync((long)(GameDate.PauseTime * 1000), cts.Token);
 
                 GameEntry.UI.CloseUIForm(id);
             }
