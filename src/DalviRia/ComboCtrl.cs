@@ -230,10 +230,10 @@ namespace DalviRia
         }
         public async void BackBall()
         {
-            float back = GameDate.MinDistance * 1f * GameDate.BackDistance / ballManager.GetMoveSpeed(RoadIndex);
+            float backTime = GameDate.MinDistance * GameDate.BackDistance / ballManager.GetMoveSpeed(RoadIndex);
             ballManager.BreakingBall(RoadIndex, BreakBallType.Back);
             breakSoundId = GameEntry.Sound.PlaySound(SoundId.BackEffect).Value;
-            await GameEntry.Timer.WaitAsync((long)(back * 1000), cts.Token);
+            await GameEntry.Timer.WaitAsync((long)(backTime * 1000), cts.Token);
             ballManager.RemoveBreakingBall(RoadIndex, BreakBallType.Back);
             RemoveBreakList();
         }
