@@ -34,7 +34,7 @@ namespace DalviRia
         {
             // Remaining milliseconds are rounded up to whole seconds: 2500 shows 3, 1000 shows 1
             // and 0 shows 0.
-            Timer.text = Math.Ceiling(leftTime * 1f / 1000f).ToString();
+            Timer.text = Math.Ceiling(leftTime / 1000f).ToString();
             particle.Play();
 
             //播放音效
