@@ -201,16 +201,16 @@ namespace DalviRia
             // add no line or round.
             for (int i = 0; i < m_DrDialogueInfo.FirstSpeakerWordCount; i++)
             {
-                string str = m_DrDialogueInfo.GetFirstSpeakerWordAt(i);
-                if(str != "0" && str != "")
+                string firstWord = m_DrDialogueInfo.GetFirstSpeakerWordAt(i);
+                if(firstWord != "0" && firstWord != "")
                 {
-                    firstSpeakerWordQueue.Enqueue(str);
+                    firstSpeakerWordQueue.Enqueue(firstWord);
                 }
 
-                string str2 = m_DrDialogueInfo.GetSecondSpeakerWordAt(i);
-                if (str2 != "0" && str2 != "")
+                string secondWord = m_DrDialogueInfo.GetSecondSpeakerWordAt(i);
+                if (secondWord != "0" && secondWord != "")
                 {
-                    secondSpeakerWordQueue.Enqueue(str2);
+                    secondSpeakerWordQueue.Enqueue(secondWord);
                 }
             }
 
@@ -240,50 +240,50 @@ namespace DalviRia
             // Enum.Parse throws an ArgumentException when the string names no DialogueHeadImgType
             // member, and the match is case-sensitive.
             DialogueHeadImgType headType = (DialogueHeadImgType)System.Enum.Parse(typeof(DialogueHeadImgType), headImgStr);
-            Image tempImg = null;
+            Image headImg = null;
 
             switch (headType)
             {
                 case DialogueHeadImgType.Nurse:
-                    tempImg = NurseImg;
+                    headImg = NurseImg;
                     break;
                 case DialogueHeadImgType.Boss:
                     // The boss image is chosen by Level.Process counted from one, so Process 1
                     // picks BossImgArr[0]; a Process of 0 or one beyond the array length throws.
                     BossImgArr[GameEntry.Level.Process - 1].gameObject.SetActive(true);
-                    tempImg = BossImgArr[GameEntry.Level.Process - 1];
+                    headImg = BossImgArr[GameEntry.Level.Process - 1];
                     break;
                 case DialogueHeadImgType.NPC:
                     // NPC images follow CurProcess values 1 to 5, which map to NpcImgArr[0] to
-                    // NpcImgArr[4]; any other value leaves tempImg null.
+                    // NpcImgArr[4]; any other value leaves headImg null.
                     switch (GameEntry.Level.CurProcess)
                     {
                         case 1:
                             NpcImgArr[0].gameObject.SetActive(true);
-                            tempImg = NpcImgArr[0];
+                            headImg = NpcImgArr[0];
                             break;
                         case 2:
                             NpcImgArr[1].gameObject.SetActive(true);
-                            tempImg = NpcImgArr[1];
+                            headImg = NpcImgArr[1];
                             break;
                         case 3:
                             NpcImgArr[2].gameObject.SetActive(true);
-                            tempImg = NpcImgArr[2];
+                            headImg = NpcImgArr[2];
                             break;
                         case 4:
                             NpcImgArr[3].gameObject.SetActive(true);
-                            tempImg = NpcImgArr[3];
+                            headImg = NpcImgArr[3];
                             break;
                         case 5:
                             NpcImgArr[4].gameObject.SetActive(true);
-                            tempImg = NpcImgArr[4];
+                            headImg = NpcImgArr[4];
                             break;
                     }
                     break;
             }
 
 
-            return tempImg;
+            return headImg;
         }
 
 
