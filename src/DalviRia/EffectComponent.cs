@@ -243,12 +243,12 @@ namespace DalviRia
         /// <param name="word">内容</param>
         public async void PathFloatWord(VertexPath path, float NearEndBallProcess, string word)
         {
-            float i = NearEndBallProcess;
-            while (i < path.length)
+            float distance = NearEndBallProcess;
+            while (distance < path.length)
             {
                 await GameEntry.Timer.WaitAsync(20, ClassicGame.cts.Token);
-                this.FloatWord(path.GetPointAtDistance(i, EndOfPathInstruction.Stop), word, 0.5f, 1, FloatWordType.Score);
-                i = i + GameDate.MinDistance;
+                this.FloatWord(path.GetPointAtDistance(distance, EndOfPathInstruction.Stop), word, 0.5f, 1, FloatWordType.Score);
+                distance = distance + GameDate.MinDistance;
             }
         }
 
