@@ -10,22 +10,22 @@ namespace DalviRia
 
         public override FireBall CreateBall()
         {
-            int iD = EntityExtension.GenerateSerialId(GameEntry.Entity);
+            int entityId = EntityExtension.GenerateSerialId(GameEntry.Entity);
             BallDate fireBallDate = null;
             List<BallColor> existColor = GameBulletinBord.BallManager.GetExistColor();
 
             if (GameBulletinBord.BallManager.GetAllBall().Count <= rangeSum)
             {
                 int random = Random.Range(1, LevelDate.ColorSum + 1);
-                fireBallDate = new BallDate(iD, BallType.normal, (BallColor)random, -1, false, false);
+                fireBallDate = new BallDate(entityId, BallType.normal, (BallColor)random, -1, false, false);
             }
             else
             {
                 int random = Random.Range(0, existColor.Count);
-                fireBallDate = new BallDate(iD, BallType.normal, existColor[random], -1, false, false);
+                fireBallDate = new BallDate(entityId, BallType.normal, existColor[random], -1, false, false);
             }
 
-            FireBall fireball = GameEntry.Entity.ShowEntitySynchronous(iD, typeof(FireBall), AssetUtility.GetPillAsset("pill"), "FireBall", fireBallDate).Logic as FireBall;
+            FireBall fireball = GameEntry.Entity.ShowEntitySynchronous(entityId, typeof(FireBall), AssetUtility.GetPillAsset("pill"), "FireBall", fireBallDate).Logic as FireBall;
             fireball.SetMaterial(fireBallDate);
             return fireball;
         }
