@@ -98,11 +98,11 @@ namespace DalviRia
         private void UpdateShadow()
         {
 
-            Vector4 w = new Vector4(transform.position.x, 0, transform.position.z);
-            Vector4 p = lightTran.forward;
+            Vector4 worldPos = new Vector4(transform.position.x, 0, transform.position.z);
+            Vector4 shadowProjDir = lightTran.forward;
 
-            mat.SetVector("_WorldPos", w);
-            mat.SetVector("_ShadowProjDir", p);
+            mat.SetVector("_WorldPos", worldPos);
+            mat.SetVector("_ShadowProjDir", shadowProjDir);
             mat.SetVector("_ShadowPlane", new Vector4(0, 1, 0, 0.1f));
             mat.SetVector("_ShadowFadeParams", new Vector4(0, 1.5f, 0.7f, 0));
             mat.SetFloat("_ShadowFalloff", 1.35f);
