@@ -24,7 +24,7 @@ namespace DalviRia
         {
         }
 
-        public void SetFeverPosList(List<GameObject> pos)
+        public void SetFeverPosList(List<GameObject> feverObjects)
         {
             if (feverPosList == null)
             {
@@ -32,9 +32,9 @@ namespace DalviRia
             }
 
             feverPosList.Clear();
-            for (int i = 0; i < pos.Count; i++)
+            for (int i = 0; i < feverObjects.Count; i++)
             {
-                feverPosList.Add(pos[i].transform.position);
+                feverPosList.Add(feverObjects[i].transform.position);
             }
         }
 
