@@ -72,14 +72,14 @@ namespace DalviRia
         /// <param name="angle"></param>
         /// <param name="dir"></param>
         /// <param name="center"></param>
-        /// <param name="r"></param>
-        public void MoveToOrbital(float angle,Vector3 dir,Vector3 center,int r)
+        /// <param name="rotateSign"></param>
+        public void MoveToOrbital(float angle,Vector3 dir,Vector3 center,int rotateSign)
         {
             arriveAngle = angle;
             direction = dir;
             this.center = center;
             rotateSpeed = angle * 1f / GameDate.InsertTime;
-            rotateDir = r;
+            rotateDir = rotateSign;
         }
 
         private int rotateDir = 1;
@@ -113,12 +113,12 @@ namespace DalviRia
         /// <summary>
         /// 是否碰撞
         /// </summary>
-        /// <param name="p"></param>
-        /// <param name="r"></param>
+        /// <param name="ball"></param>
+        /// <param name="radius"></param>
         /// <returns></returns>
-        public bool IsCross(Ball p,float r)
+        public bool IsCross(Ball ball,float radius)
         {
-            if (Vector3.Distance(CachedTransform.position, p.CachedTransform.position) <= r)
+            if (Vector3.Distance(CachedTransform.position, ball.CachedTransform.position) <= radius)
             {
                 List<Vector3> posList = GameEntry.Map.GetCurrMaskPosList();
                 if (posList != null)
@@ -127,7 +127,7 @@ namespace DalviRia
                     {
                         if (Vector3.Distance(CachedTransform.position, posList[i]) <= GameDate.MaskRadius)
                         {
-                            if (p.Mat.renderQueue < (3600 + i*200))
+                            if (ball.Mat.renderQueue < (3600 + i*200))
                                 return false;
                         }
                     }
