@@ -40,7 +40,7 @@ namespace DalviRia
             BallDate ballData = null;
             ballData = new BallDate(virusId, type, color, 0, false,false);
             ballData.SetDisplay(true);
-            UnityGameFramework.Runtime.Entity loadEntity = (UnityGameFramework.Runtime.Entity)GameEntry.Entity.ShowEntitySynchronous(virusId, typeof(Normal), AssetUtility.GetJsAsset(type,color), color.ToString(), ballData);
+            UnityGameFramework.Runtime.Entity loadEntity = GameEntry.Entity.ShowEntitySynchronous(virusId, typeof(Normal), AssetUtility.GetJsAsset(type,color), color.ToString(), ballData);
             loadEntity.Logic.CachedTransform.position = parent.position;
             loadEntity.Logic.CachedTransform.localEulerAngles = new Vector3(20f, 180f, -90f);
             loadEntity.Logic.CachedTransform.localScale = Vector3.one;

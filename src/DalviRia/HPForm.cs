@@ -54,7 +54,7 @@ namespace DalviRia
 
         void SetSliderValue()
         {
-            HpSlider.value = (float)currentHp;
+            HpSlider.value = currentHp;
         }
     }
 }
