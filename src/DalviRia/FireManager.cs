@@ -285,9 +285,9 @@ namespace DalviRia
             }
 
             GameEntry.Sound.PlaySound(SoundId.SwitchPill);
-            FireBall newBall = fireBall;
+            FireBall oldBall = fireBall;
             fireBall = nextBall;
-            nextBall = newBall;
+            nextBall = oldBall;
             AttachBall(fireBall, 0);
             HideBall(ref nextBall);
             ProductBall(ref nextBall, 1);
@@ -637,7 +637,7 @@ namespace DalviRia
         /// </summary>
         protected void CreateFireForm()
         {
-            var uiForm = GameEntry.UI.OpenUIFormSynchronous(UIType.FireForm) as UIForm;
+            var uiForm = GameEntry.UI.OpenUIFormSynchronous(UIType.FireForm);
             fireForm = (FireForm) uiForm.Logic;
         }
 
