@@ -38,23 +38,19 @@ namespace DalviRia
         //获取病毒特效
         public static Material GetVirusChange(BallDate date)
         {
-            var material =
-                GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetMaterialAsset(date.BallType.ToString())) as Material;
-            return material;
+            return GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetMaterialAsset(date.BallType.ToString())) as Material;
         }
         
         //获取字母病毒特效
         public static Material GetLetterMaterial(int index)
         {
-            var material =
-                GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetMaterialAsset("letter")) as Material;
-            return material;
+            return GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetMaterialAsset("letter")) as Material;
         }
 
         public static Material GetFireBall(BallDate date)
         {
             string matName = "";
-            var s = date.BallType.ToString().Substring(4).ToLower();
+            var pillName = date.BallType.ToString().Substring(4).ToLower();
             switch (date.BallType)
             {
                 case BallType.normal:
@@ -63,10 +59,10 @@ namespace DalviRia
                     break;
                 case BallType.pillDoubleColor:
                 case BallType.pillSpecial:
-                    matName = "pill/" + s;
+                    matName = "pill/" + pillName;
                     break;
                 case BallType.pillStrong:
-                    matName = string.Format("pill/{0}_{1}", s, date.BallColor);
+                    matName = string.Format("pill/{0}_{1}", pillName, date.BallColor);
                     break;
                 case BallType.pillSame:
                     matName = "pill/same";
@@ -77,23 +73,19 @@ namespace DalviRia
                 default:
                     break;
             }
-            var material =
-                GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetMaterialAsset(matName)) as Material;
-            return material;
+            return GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetMaterialAsset(matName)) as Material;
         }
         
         public static Texture GetTexture(string assestName)
         {
-            var tx = (Texture) GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetTexture(assestName), typeof(Texture));
-            return tx;
+            return (Texture) GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetTexture(assestName), typeof(Texture));
         }
 
         public static Texture GetDoubleColorTexture(string color0, string color1)
         {
-            string s = color0 + "_" + color1;
-            if (!System.Enum.IsDefined(typeof(DoubleColorGroup), s)) s = color1 + "_" + color0;
-            var tx = GetTexture("Pill/double_" + s);
-            return tx;
+            string colorPair = color0 + "_" + color1;
+            if (!System.Enum.IsDefined(typeof(DoubleColorGroup), colorPair)) colorPair = color1 + "_" + color0;
+            return GetTexture("Pill/double_" + colorPair);
         }
     }
 }
