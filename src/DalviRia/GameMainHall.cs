@@ -297,28 +297,28 @@ namespace DalviRia
         void FeverShow()
         {
             GameDate.FeverSum++;
-            string str = "";
+            string animationName = "";
             switch (GameDate.FeverSum - 1)
             {
                 case 0:
-                    str = "E_zimu_F";
+                    animationName = "E_zimu_F";
                     break;
                 case 1:
-                    str = "E_zimu_E01";
+                    animationName = "E_zimu_E01";
                     break;
                 case 2:
-                    str = "E_zimu_V";
+                    animationName = "E_zimu_V";
                     break;
                 case 3:
-                    str = "E_zimu_E02";
+                    animationName = "E_zimu_E02";
                     break;
                 case 4:
-                    str = "E_zimu_R";
+                    animationName = "E_zimu_R";
                     break;
             }
             feverSpine.enabled = true;
             feverSpine.transform.position = feverList[GameDate.FeverSum - 1].transform.position;
-            feverSpine.AnimationState.SetAnimation(0, str, false);
+            feverSpine.AnimationState.SetAnimation(0, animationName, false);
         }
 
         void CollectAllFever()
@@ -450,10 +450,10 @@ namespace DalviRia
                 illsurateSpine.AnimationState.SetAnimation(0, "tishi", true);
             }
         }
-        void IllsurateTip(object obj1, object obj2)
+        void IllsurateTip(object type, object index)
         {
-            illustrateType = (IllustrateType)obj1;
-            illustrateIndex = (int)obj2;
+            illustrateType = (IllustrateType)type;
+            illustrateIndex = (int)index;
             ChangeIllustrateSpineAni(1);
         }
     }

@@ -48,12 +48,12 @@ namespace DalviRia
 
         void BtnCanUse(object obj)
         {
-            bool result = (bool)obj;
-            ShopBtn.enabled = result;
-            CloseBtn.enabled = result;
+            bool isCanUse = (bool)obj;
+            ShopBtn.enabled = isCanUse;
+            CloseBtn.enabled = isCanUse;
             for (int i = 0; i < PropBtnList.Count; i++)
             {
-                PropBtnList[i].enabled = result;
+                PropBtnList[i].enabled = isCanUse;
             }
         }
 
@@ -121,9 +121,9 @@ namespace DalviRia
         {
             for (int i = 0; i < PropBtnList.Count; i++)
             {
-                var sum = PropBtnList[i].transform.Find("sum").GetComponent<Text>();
+                var sumText = PropBtnList[i].transform.Find("sum").GetComponent<Text>();
                 int num = GameEntry.Props.GetPropNum((PropType)(i + 1001));
-                sum.text = num.ToString();
+                sumText.text = num.ToString();
                 if (num <= 0)
                 {
                     PropBtnList[i].interactable = false;
@@ -140,8 +140,8 @@ namespace DalviRia
         void OnClickProp(int index,  PropType propType)
         {
             GameEntry.Props.UseProp(propType);
-            var sum = PropBtnList[index].transform.Find("sum").GetComponent<Text>();
-            sum.text = GameEntry.Props.GetPropNum(propType).ToString();
+            var sumText = PropBtnList[index].transform.Find("sum").GetComponent<Text>();
+            sumText.text = GameEntry.Props.GetPropNum(propType).ToString();
         }
 
         void OnCloseClick()
