@@ -122,15 +122,15 @@ namespace DalviRia
 
         private void JsonToData(string responseContent)
         {
-            var ret = JsonMapper.ToObject(responseContent);
-            var sum = (int)ret["count"];
-            for (int i = 0; i < ret["data"]["rankingList"].Count; i++)
+            var jsonData = JsonMapper.ToObject(responseContent);
+            var sum = (int)jsonData["count"];
+            for (int i = 0; i < jsonData["data"]["rankingList"].Count; i++)
             {
                 NewRankData data = new NewRankData();
-                data.UserName = (string)ret["data"]["rankingList"][i][1];
-                data.Ranking = (int)ret["data"]["rankingList"][i][4];
-                data.ScoreNum = (int)ret["data"]["rankingList"][i][3];
-                data.KillNum = (int)ret["data"]["rankingList"][i][6];
+                data.UserName = (string)jsonData["data"]["rankingList"][i][1];
+                data.Ranking = (int)jsonData["data"]["rankingList"][i][4];
+                data.ScoreNum = (int)jsonData["data"]["rankingList"][i][3];
+                data.KillNum = (int)jsonData["data"]["rankingList"][i][6];
 
                 rankDataList.Add(data);
 
@@ -144,15 +144,15 @@ namespace DalviRia
             {
                 NoRankText.gameObject.SetActive(false);
 
-                if ((int)ret["data"]["userInfo"][4] <= 3)
+                if ((int)jsonData["data"]["userInfo"][4] <= 3)
                 {
-                    SetPlayerRankImg((int)ret["data"]["userInfo"][4]);
+                    SetPlayerRankImg((int)jsonData["data"]["userInfo"][4]);
                     PlayerRankText.gameObject.SetActive(false);
                 }
                 else
                 {
                     SetPlayerRankImg(4);
-                    PlayerRankText.text = ((int)ret["data"]["userInfo"][4]).ToString();
+                    PlayerRankText.text = ((int)jsonData["data"]["userInfo"][4]).ToString();
                     PlayerRankText.gameObject.SetActive(true);
                 }
             }
@@ -163,7 +163,7 @@ namespace DalviRia
             SetRectZPos(tran as RectTransform);
 
             Text rankText = tran.Find("RankText").GetComponent<Text>();
-            Text useNameText = tran.Find("UserNameText").GetComponent<Text>();
+            Text userNameText = tran.Find("UserNameText").GetComponent<Text>();
             Text scoreNumText = tran.Find("ScoreNumText").GetComponent<Text>();
             Text killNumText = tran.Find("KillNumText").GetComponent<Text>();
             if (index < 3)
@@ -186,7 +186,7 @@ namespace DalviRia
             if (rankDataList.Count > index)
             {
                 rankText.text = rankDataList[index].Ranking.ToString();
-                useNameText.text = rankDataList[index].UserName.ToString();
+                userNameText.text = rankDataList[index].UserName.ToString();
                 scoreNumText.text = rankDataList[index].ScoreNum.ToString();
                 killNumText.text = rankDataList[index].KillNum.ToString();
             }

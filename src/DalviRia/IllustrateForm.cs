@@ -187,7 +187,7 @@ namespace DalviRia
 
         void VirusModel(int modelId, string assestPath)
         {
-            int id = ((modelId - 100) % 4);//类型
+            int typeIndex = ((modelId - 100) % 4);//类型
             int colorIndex = ((modelId - 101) / 4); //颜色
             int serial = GameEntry.Entity.GenerateSerialId();
             BallType ballType;
@@ -215,7 +215,7 @@ namespace DalviRia
                     break;
             }
 
-            switch (id)
+            switch (typeIndex)
             {
                 case 0:
                     ballType = BallType.virusBoss;
@@ -251,7 +251,7 @@ namespace DalviRia
                     break;
             }
             currentModel.Logic.CachedTransform.position = modelNodeList[0].position;
-            if (id==0)
+            if (typeIndex==0)
             {
                 currentModel.Logic.CachedTransform.localPosition += new Vector3(0, -0.6f, 0);
             }
