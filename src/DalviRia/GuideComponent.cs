@@ -50,7 +50,7 @@ namespace DalviRia
         /// <summary>
         /// 引导上一步用的时间
         /// </summary>
-        private int lastTime = 0;
+        private int guideEndCount = 0;
 
         public bool IsFinishGuide
         {
@@ -127,7 +127,7 @@ namespace DalviRia
         {
             isFinishGuide = true;
             GameEntry.Setting.SetBool(SettingKey.IsFinishGuide, isFinishGuide);
-            lastTime = 0;
+            guideEndCount = 0;
             await GameEntry.Timer.WaitAsync(1000);
             GameEntry.SimpleEvent.SendMsg("Stop");
             DialogueFormData dialogueFormData = new DialogueFormData(7, () =>
@@ -165,10 +165,10 @@ namespace DalviRia
 
         public async void GuideEnd()
         {
-            lastTime++;
+            guideEndCount++;
             GameEntry.SimpleEvent.SendMsg("Continue",false);
             GameEntry.UI.CloseUIForm(guideFormId);
-            if (lastTime >= 2)
+            if (guideEndCount >= 2)
             {
                 FinishGuide();
             }

@@ -14,7 +14,7 @@ namespace DalviRia
         private int batteryRadius = 87;
         public Transform[] virusArray;
         public Transform[] batteryArray;
-        private int flag;
+        private int guideIndex;
         private float scale;
 
         public override void OnInit(object userData)
@@ -26,9 +26,9 @@ namespace DalviRia
         public override void OnOpen(object userData)
         {
             base.OnOpen(userData);
-            flag = (int)userData;
+            guideIndex = (int)userData;
             InitMaterialData();
-            SetHightsObjetct(flag);
+            SetHightsObjetct(guideIndex);
             ArrowGuide();
         }
 
@@ -57,7 +57,7 @@ namespace DalviRia
             bgMat.SetFloat("_Radius",batteryRadius);           
         }
 
-        void SetHightsObjetct(int flag)
+        void SetHightsObjetct(int guideIndex)
         {
             if (hightsArray == null)
             {
@@ -69,13 +69,13 @@ namespace DalviRia
             sourcePos = GameEntry.Map.WorldToUIPos(GameBulletinBord.FireManager.CurrBattery.CachedTransform.position + new Vector3(0, 0.5f, 0));            
             hightsArray[0] = sourcePos;
             //目标球体
-            var ballTemps = GameBulletinBord.BallManager.GetAllBall();
+            var allBalls = GameBulletinBord.BallManager.GetAllBall();
             var balls = new List<Ball>();
-            if (flag == 0)
+            if (guideIndex == 0)
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    balls.Add(ballTemps[i]);
+                    balls.Add(allBalls[i]);
                     hightsArray[i + 1] = GameEntry.Map.WorldToUIPos(balls[i].CachedTransform.position);
                 }
                 GameEntry.Guide.TargetPos = (balls[0].CachedTransform.position + balls[3].CachedTransform.position) / 2;
@@ -90,7 +90,7 @@ namespace DalviRia
             {
                 for (int i = 0; i < 2; i++)
                 {
-                    balls.Add(ballTemps[i + 2]);
+                    balls.Add(allBalls[i + 2]);
                     hightsArray[i + 1] = GameEntry.Map.WorldToUIPos(balls[i].CachedTransform.position);
                 }
                 GameEntry.Guide.TargetPos = (balls[0].CachedTransform.position + balls[1].CachedTransform.position) / 2;
