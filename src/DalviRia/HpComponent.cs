@@ -138,8 +138,8 @@ namespace DalviRia
         /// </summary>
         private void LoadHpObjectSuccessful(string assetName, object asset, float duration, object userData)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(asset as GameObject);
-            HpInstanceObject instanceObject = HpInstanceObject.Create(assetName, gameObject);
+            GameObject hpGameObject = UnityEngine.Object.Instantiate(asset as GameObject);
+            HpInstanceObject instanceObject = HpInstanceObject.Create(assetName, hpGameObject);
             HpPool.Register(instanceObject, true);
             InternalShowHp(instanceObject, userData as GameObject);
         }

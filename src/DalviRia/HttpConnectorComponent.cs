@@ -231,8 +231,8 @@ namespace DalviRia
 			// Each of the 16 hash bytes becomes two uppercase hex digits through X2, giving a
 			// 32-character string; e.g. byte 10 gives "0A".
 			StringBuilder sb = new StringBuilder();
-			var sha512 = MD5.Create();
-			byte[] bytes = sha512.ComputeHash(Encoding.UTF8.GetBytes(str));
+			var md5 = MD5.Create();
+			byte[] bytes = md5.ComputeHash(Encoding.UTF8.GetBytes(str));
 			for (int i = 0; i < bytes.Length; i++)
 			{
 				sb.Append(bytes[i].ToString("X2"));
@@ -274,9 +274,9 @@ namespace DalviRia
 
                 // The previous server time saved in settings. When its calendar day differs from
                 // the new one, the endless high score is cleared before the new time is stored.
-                long clientTimeStamp = (long)GameEntry.Setting.GetFloat(SettingKey.SeverTimeStamp);
+                long savedTimeStamp = (long)GameEntry.Setting.GetFloat(SettingKey.SeverTimeStamp);
                 // 更新时间戳
-                if (IsOneDay(ConverUtcToDateTime(clientTimeStamp), ConverUtcToDateTime(severTimeStamp)) == false)
+                if (IsOneDay(ConverUtcToDateTime(savedTimeStamp), ConverUtcToDateTime(severTimeStamp)) == false)
                 { GameEntry.Score.ClearEndlessHighestScore(); }
                 GameEntry.Setting.SetFloat(SettingKey.SeverTimeStamp, severTimeStamp);
                 surplusTimeRefresh = (int)jsonData["data"]["surplusTime"];
