@@ -135,11 +135,11 @@ namespace DalviRia
         public override void Victory()
         {
             base.Victory();
-            int count1 = ((LevelDate.CustomValue - (BallProductCtrl.StrongerCount + BallProductCtrl.VariationCount + BallProductCtrl.BossCount))) * 100;
-            int count2 = BallProductCtrl.StrongerCount * 500;
-            int count3 = BallProductCtrl.VariationCount * 1000;
-            int count4 = BallProductCtrl.BossCount * 5000;
-            LevelDate.OneStarScore = count1 + count2 + count3 + count4;
+            int normalScore = ((LevelDate.CustomValue - (BallProductCtrl.StrongerCount + BallProductCtrl.VariationCount + BallProductCtrl.BossCount))) * 100;
+            int strongerScore = BallProductCtrl.StrongerCount * 500;
+            int variationScore = BallProductCtrl.VariationCount * 1000;
+            int bossScore = BallProductCtrl.BossCount * 5000;
+            LevelDate.OneStarScore = normalScore + strongerScore + variationScore + bossScore;
             LevelDate.TwoStarScore = LevelDate.OneStarScore + 4000;
             LevelDate.ThreeStarScore = LevelDate.OneStarScore + 8000;
         }
