@@ -174,9 +174,9 @@ namespace DalviRia
           
         }
 
-        public void SetPass(bool b)
+        public void SetPass(bool pass)
         {
-            IsPass = b;
+            IsPass = pass;
         }
 
         /// <summary>

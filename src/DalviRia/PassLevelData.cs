@@ -16,9 +16,9 @@ public class PassLevelData : UIBaseData
         }
     }
 
-    public void SetPass(bool b)
+    public void SetPass(bool pass)
     {
-        isPass = b;
+        isPass = pass;
     }
 
     public override void Clear()
