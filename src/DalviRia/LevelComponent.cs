@@ -155,8 +155,8 @@ namespace DalviRia
 
         public void Start()
         {
-            int process = UnityGameFramework.Runtime.GameEntry.GetComponent<SettingComponent>().GetInt(SettingKey.Process);
-            this.process = process > 0 ? process : 1;
+            int savedProcess = UnityGameFramework.Runtime.GameEntry.GetComponent<SettingComponent>().GetInt(SettingKey.Process);
+            this.process = savedProcess > 0 ? savedProcess : 1;
             isPass = UnityGameFramework.Runtime.GameEntry.GetComponent<SettingComponent>().GetBool(SettingKey.PassGame);
             if (Process == 0)
             {
@@ -291,8 +291,7 @@ namespace DalviRia
         public DRLevelInfo GetCurrLevelInfo()
         {
             int id = curProcess * this.ChapterLevel() + curLevel;
-            DRLevelInfo drLevelInfo = LevelInfo.GetDataRow(id);
-            return drLevelInfo;
+            return LevelInfo.GetDataRow(id);
         }
 
         /// <summary>
