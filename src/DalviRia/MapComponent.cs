@@ -74,8 +74,8 @@ namespace DalviRia
             double displayWindow = 2340 * 1f / 1080;
             double sourceWindow = Screen.height * 1f / Screen.width;
             ratio = displayWindow / sourceWindow;
-            x *= ratio;
-            y *= ratio;
+            canvaScaleX *= ratio;
+            canvaScaleY *= ratio;
             scale = Rect.width * 1f / Screen.width;
         }
         public void OnDestroy()
@@ -220,8 +220,8 @@ namespace DalviRia
 
 
 
-        double x = 1f / 78;
-        double y = 1f / 78;
+        double canvaScaleX = 1f / 78;
+        double canvaScaleY = 1f / 78;
         /// <summary>
         /// 根据关卡的编号来产生对应的信息
         /// </summary>
@@ -235,7 +235,7 @@ namespace DalviRia
             levelObject.name = string.Format("Level_{0}", level);
             levelObject.transform.SetParent(transform);
             Transform mapCanvaTran = levelObject.transform.Find("mapCanva").transform;
-            mapCanvaTran.localScale = new Vector3((float)x, (float)y, 1);
+            mapCanvaTran.localScale = new Vector3((float)canvaScaleX, (float)canvaScaleY, 1);
             roadMatCount = 0;
             if (!LevelPathList.Keys.Contains(level))
             {
@@ -259,7 +259,7 @@ namespace DalviRia
                     Transform linesTran = mapCanvaTran.GetChild(i);
                     if (linesTran.name.StartsWith("Level"))
                     {
-                        List<float> str = new List<float>();
+                        List<float> crossDisList = new List<float>();
 
                         List<VertexPath> childpathList = new List<VertexPath>();
                         List<Transform> roadList = new List<Transform>();
@@ -286,12 +286,12 @@ namespace DalviRia
                                 Transform crossNode = road.GetChild(k);
                                 if (crossNode.name.StartsWith("cross"))
                                 {
-                                    str.Add(childpathList[j].GetClosestDistanceAlongPath(crossNode.position));
+                                    crossDisList.Add(childpathList[j].GetClosestDistanceAlongPath(crossNode.position));
                                 }
                             }
                         }
                         VertexPath path = new VertexPath(roadList,childpathList);
-                        info.crossList.Add(str);
+                        info.crossList.Add(crossDisList);
                         info.vertexPath.Add(path);
                         info.matList.Add(childMat);
                     }
@@ -747,9 +747,8 @@ namespace DalviRia
         {
             Vector3 screenPos = GameEntry.Map.ModelCamera.WorldToScreenPoint(worldPos); //将三维宇宙坐标转屏幕上的真实分辨率坐标.
                                                                                                      //计算按照缩放系数后UI的坐标
-            Vector3 distance = new Vector3(screenPos.x * scale - Rect.width / 2,
+            return new Vector3(screenPos.x * scale - Rect.width / 2,
                 screenPos.y * scale - Rect.height / 2, 0f);
-            return distance;
         }
     }
 }
