@@ -12,7 +12,7 @@ namespace DalviRia
         public const int PlayNeedPower = 5;
         public const int VideoPower = 5;
         public const int MaxPower = 50;
-        float tempTime = 0;
+        float elapsedTime = 0;
         private int curPower;
 
         public int CurPower
@@ -32,10 +32,10 @@ namespace DalviRia
         public void Start()
         {           
             curPower = UnityGameFramework.Runtime.GameEntry.GetComponent<SettingComponent>().GetInt(SettingKey.PowerSum);
-            var currTime = UnityGameFramework.Runtime.GameEntry.GetComponent<SettingComponent>().GetString(SettingKey.PowerTime);
-            if (currTime!=null&&currTime!="0"&&currTime!="")
+            var powerTime = UnityGameFramework.Runtime.GameEntry.GetComponent<SettingComponent>().GetString(SettingKey.PowerTime);
+            if (powerTime!=null&&powerTime!="0"&&powerTime!="")
             {
-                DateTime dateTime = DateTime.Parse(currTime);
+                DateTime dateTime = DateTime.Parse(powerTime);
                 TimeSpan timeSpan = DateTime.Now.Subtract(dateTime);
                 UpdatePower((int)timeSpan.TotalMinutes/5*5);
                 GameDate.PowerUpdateSum=(int)timeSpan.TotalMinutes / 5 * 5;
@@ -53,10 +53,10 @@ namespace DalviRia
 
         public void Update()
         {  
-            tempTime += Time.deltaTime;
-            if (tempTime>5*60)
+            elapsedTime += Time.deltaTime;
+            if (elapsedTime>5*60)
             {
-                tempTime = 0;
+                elapsedTime = 0;
                 UpdatePower(5);
             }
         }
