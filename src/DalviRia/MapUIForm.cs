@@ -46,8 +46,8 @@ namespace DalviRia
             else if (GameDate.IsThroughNewProcess)
             {
                 GameDate.IsThroughNewProcess = false;
-                DialogueFormData firstPlay = new DialogueFormData(5, () => { SetBrokenAnim(); });
-                GameEntry.UI.OpenUIForm(UIType.DialogueForm, firstPlay);
+                DialogueFormData newProcessData = new DialogueFormData(5, () => { SetBrokenAnim(); });
+                GameEntry.UI.OpenUIForm(UIType.DialogueForm, newProcessData);
             }
             else
             {
