@@ -229,7 +229,7 @@ namespace DalviRia
         {
             if (GameEntry.Power.IsCanEnterGame())
             {
-                GameEntry.Power.UpdatePower(-5);
+                GameEntry.Power.UpdatePower(-PowerComponent.PlayNeedPower);
                 GameDate.GameId = 1;
                 int curProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess() + 1);
                 GameEntry.Level.SetCurrProcess(curProcess);

@@ -112,7 +112,7 @@ namespace DalviRia
         private void EnterGame(int process)
         {
             GameEntry.Level.SetCurrProcess(process);
-            GameEntry.Power.UpdatePower(-5);
+            GameEntry.Power.UpdatePower(-PowerComponent.PlayNeedPower);
             (GameEntry.Procedure.CurrentProcedure as ProcedureMain).StartGame();
         }
 
