@@ -1,7 +1,7 @@
 /*
  * Pulses marker dots along a map path. Start sorts each child dot's sprite into a bucket for one
  * segment under PathTextureGo. FixedUpdate then calls ChangeColor every intervalTime seconds.
- * ChangeColor dims every dot to 30% alpha and fully lights alternating groups of pathIndex
+ * ChangeColor dims every dot to 30% alpha and fully lights alternating groups of groupSize
  * consecutive buckets. It shifts the start by one bucket per call, so the lit groups travel along
  * the path. The buckets in pathDotIndexList must exist before the first ChangeColor.
  */
@@ -15,7 +15,7 @@ namespace DalviRia
         public GameObject PathTextureGo;
         private float intervalTime = 0.4f;
         private float distance = 0.65f;
-        private int pathIndex = 5;
+        private int groupSize = 5;
         private float currentTime;
         private int currentIndex;
         private int lineNum;
@@ -81,9 +81,9 @@ namespace DalviRia
                 }
                 pathDotIndexList[index].Add(sprite);
             }
-            // Integer division: 23 buckets with pathIndex 5 give lineNum 4. Fewer than 5 buckets
+            // Integer division: 23 buckets with groupSize 5 give lineNum 4. Fewer than 5 buckets
             // give 0, and ChangeColor then lights nothing.
-            lineNum = pathDotIndexList.Count / pathIndex;
+            lineNum = pathDotIndexList.Count / groupSize;
         }
         void GetPathDotList()
         {
@@ -113,7 +113,7 @@ namespace DalviRia
                 }
                 pathDotIndexList.Add(sr);
             }
-            lineNum = pathDotIndexList.Count / pathIndex;
+            lineNum = pathDotIndexList.Count / groupSize;
         }
         public void ChangeColor()
         {
@@ -127,7 +127,7 @@ namespace DalviRia
             }
             // Keeps the last group inside the list. With 23 buckets and lineNum 4, currentIndex
             // runs from 1 to 3; then 4 + 20 > 23 resets it to 0.
-            if (currentIndex + pathIndex * lineNum > pathDotIndexList.Count)
+            if (currentIndex + groupSize * lineNum > pathDotIndexList.Count)
             {
                 currentIndex = 0;
             }
@@ -138,7 +138,7 @@ namespace DalviRia
                 isChangeColor = !isChangeColor;
                 if (isChangeColor)
                 {
-                    for (int i = currentIndex + pathIndex * j; i < currentIndex + pathIndex * (j + 1); i++)
+                    for (int i = currentIndex + groupSize * j; i < currentIndex + groupSize * (j + 1); i++)
                     {
                         for (int k = 0; k < pathDotIndexList[i].Count; k++)
                         {
