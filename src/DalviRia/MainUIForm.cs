@@ -120,19 +120,19 @@ namespace DalviRia
                 TitleImg.gameObject.SetActive(false);
             }
              
-            LoadInfo batteryTextureInfo = await ResourcesUtiliy.LoadResourceAsync(AssetUtility.GetBatteryTexture(0), 90, null);
+            LoadInfo nurseTextureInfo = await ResourcesUtiliy.LoadResourceAsync(AssetUtility.GetBatteryTexture(0), 90, null);
+
+            if (nurseTextureInfo.GetType() == typeof(LoadInfoSuccess))
+            {
+                Texture asset = (nurseTextureInfo as LoadInfoSuccess).Asset as Texture;
+                nurseMat.SetTexture("_MainTex", asset);
+            }
+
+            LoadInfo batteryTextureInfo = await ResourcesUtiliy.LoadResourceAsync(AssetUtility.GetBatteryTexture(1), 90, null);
 
             if (batteryTextureInfo.GetType() == typeof(LoadInfoSuccess))
             {
                 Texture asset = (batteryTextureInfo as LoadInfoSuccess).Asset as Texture;
-                nurseMat.SetTexture("_MainTex", asset);
-            }
-
-            LoadInfo bagTextureInfo = await ResourcesUtiliy.LoadResourceAsync(AssetUtility.GetBatteryTexture(1), 90, null);
-
-            if (bagTextureInfo.GetType() == typeof(LoadInfoSuccess))
-            {
-                Texture asset = (bagTextureInfo as LoadInfoSuccess).Asset as Texture;
                 batteryMat.SetTexture("_MainTex", asset);
             }
             GameEntry.Setting.SetString(SettingKey.PowerTime, DateTime.Now.ToString());
