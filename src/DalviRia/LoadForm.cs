@@ -22,7 +22,7 @@ namespace DalviRia
         private Boolean isStart;
         private Single timer;
         private Single value;
-        private float x;
+        private float offsetX;
         public void Awake()
         {
             proceeLength = process.rectTransform.rect.width;
@@ -91,9 +91,9 @@ namespace DalviRia
             }
             else
             {
-                x = proceeLength * value;
-                nurse.localPosition += new Vector3(x, 0, 0);
-                loadEffect.localPosition += new Vector3(x, 0, 0);
+                offsetX = proceeLength * value;
+                nurse.localPosition += new Vector3(offsetX, 0, 0);
+                loadEffect.localPosition += new Vector3(offsetX, 0, 0);
             }
         }
     }
