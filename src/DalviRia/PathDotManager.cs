@@ -64,8 +64,8 @@ namespace DalviRia
                 int index = 0;
                 for (int k = PathTextureGo.transform.childCount - 1; k >= 0; k--)
                 {
-                    GameObject g1 = PathTextureGo.transform.GetChild(k).gameObject;
-                    pathTextureList.Add(g1);
+                    GameObject segment = PathTextureGo.transform.GetChild(k).gameObject;
+                    pathTextureList.Add(segment);
                     dis = Vector3.Distance(go.transform.position, PathTextureGo.transform.GetChild(k).gameObject.transform.position);
                     // A segment is a candidate only when 4k < i < 10k; for dot 20, only segments 3
                     // and 4 qualify. The nearest candidate within 30 units wins, ties go to the
@@ -100,13 +100,13 @@ namespace DalviRia
             // none.
             for (int i = PathTextureGo.transform.childCount-1; i >=0; i--)
             {
-               GameObject g1 = PathTextureGo.transform.GetChild(i).gameObject;
-                pathTextureList.Add(g1);
+               GameObject segment = PathTextureGo.transform.GetChild(i).gameObject;
+                pathTextureList.Add(segment);
                 List<SpriteRenderer> sr = new List<SpriteRenderer>();
 
                 for (int j = 0; j < pathDotList.Count; j++)
                 {
-                    if (Vector3.Distance(g1.transform.position, pathDotList[j].transform.position) < distance && Mathf.Abs(j -  i*5) < 100)
+                    if (Vector3.Distance(segment.transform.position, pathDotList[j].transform.position) < distance && Mathf.Abs(j -  i*5) < 100)
                     {
                         sr.Add(pathDotList[j]);
                     }

@@ -58,12 +58,12 @@ namespace DalviRia
             do
             {
                 i++;
-                GameObject g1 = GameObject.Instantiate(PathTexture);
+                GameObject segment = GameObject.Instantiate(PathTexture);
                 distance = distance + PathInterval;
-                g1.transform.position = pathCreator.path.GetPointAtDistance(distance, EndOfPathInstruction.Stop);
-                g1.transform.rotation = pathCreator.path.GetRotationAtDistance(distance, EndOfPathInstruction.Stop);
-                g1.transform.parent = parentTran;
-                pathTextureList.Add(g1);
+                segment.transform.position = pathCreator.path.GetPointAtDistance(distance, EndOfPathInstruction.Stop);
+                segment.transform.rotation = pathCreator.path.GetRotationAtDistance(distance, EndOfPathInstruction.Stop);
+                segment.transform.parent = parentTran;
+                pathTextureList.Add(segment);
             } while (distance < pathCreator.path.length);
         }
         /// <summary>
@@ -81,18 +81,18 @@ namespace DalviRia
             do
             {
                 i++;
-                GameObject g1 = GameObject.Instantiate(PathDotTexture);
+                GameObject dot = GameObject.Instantiate(PathDotTexture);
                 distance = distance + DotInterval;
-                g1.transform.position = pathCreator.path.GetPointAtDistance(distance, EndOfPathInstruction.Stop);
-                g1.transform.rotation = pathCreator.path.GetRotationAtDistance(distance, EndOfPathInstruction.Stop);
-                g1.transform.parent = parentTran;
+                dot.transform.position = pathCreator.path.GetPointAtDistance(distance, EndOfPathInstruction.Stop);
+                dot.transform.rotation = pathCreator.path.GetRotationAtDistance(distance, EndOfPathInstruction.Stop);
+                dot.transform.parent = parentTran;
                 if (isLeft)
                 {
-                    pathDotLeftList.Add(g1);
+                    pathDotLeftList.Add(dot);
                 }
                 else
                 {
-                    pathDotRightList.Add(g1);
+                    pathDotRightList.Add(dot);
                 }
             } while (distance < pathCreator.path.length);
         }
