@@ -72,9 +72,9 @@ namespace DalviRia
             GameEntry.Sound.SetAllSoundVolume(GameEntry.Setting.GetFloat(SoundType.Sound.ToString(), 1f));
 
             DateTime lastTime;
-            bool isStarted = DateTime.TryParse(GameEntry.Setting.GetString(SettingKey.LastSignInTime), out lastTime);
+            bool hasLastTime = DateTime.TryParse(GameEntry.Setting.GetString(SettingKey.LastSignInTime), out lastTime);
             GameDate.LastSignInTime = lastTime;
-            GameDate.IsNewDay = !isStarted || lastTime.Date != DateTime.Now.Date;
+            GameDate.IsNewDay = !hasLastTime || lastTime.Date != DateTime.Now.Date;
             GameEntry.Setting.SetString(SettingKey.LastSignInTime, DateTime.Now.ToString());
             if (GameDate.IsNewDay)
             {
