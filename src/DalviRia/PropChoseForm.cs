@@ -94,22 +94,22 @@ namespace DalviRia
             //产生随机号码
             int length = randList.Count;
             int index = 0;
-            int temp = length;
+            int remaining = length;
             int val = 0;
             for (int i = 0; i < getCount; i++)
             {
-                index = Random.Range(0, temp);
+                index = Random.Range(0, remaining);
                 getList.Add(randList[index]);
 
                 //留下未取到的值　
-                if (index != temp - 1)
+                if (index != remaining - 1)
                 {
                     val = randList[index];
-                    randList[index] = randList[temp - 1];
-                    randList[temp - 1] = val;
+                    randList[index] = randList[remaining - 1];
+                    randList[remaining - 1] = val;
                 }
 
-                temp--;
+                remaining--;
             }
 
             return getList;
