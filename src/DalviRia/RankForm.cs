@@ -118,8 +118,8 @@ namespace DalviRia
                 playChapter.text = GetChapterStr((int)data["data"]["userInfo"][3]);
                 int level = (int)data["data"]["userInfo"][4];
                 playLevelNameText.text = level.ToString();
-                int core = (int)data["data"]["userInfo"][5];
-                playScoreNumText.text = core.ToString();
+                int score = (int)data["data"]["userInfo"][5];
+                playScoreNumText.text = score.ToString();
                 int rank = (int)data["data"]["userInfo"][6];
                 playRankText.text = rank.ToString();
             }
@@ -145,8 +145,8 @@ namespace DalviRia
                 var playNameText = UnlimitedPlayBgImg.transform.Find("PlayHeadImg/PlayNameText").GetComponent<Text>();
                 var playScoreNumText = UnlimitedPlayBgImg.transform.Find("PlayScoreNumText").GetComponent<Text>();
                 playNameText.text = (string)data["data"]["userInfo"][1];
-                int core = (int)data["data"]["userInfo"][3];
-                playScoreNumText.text = core.ToString();
+                int score = (int)data["data"]["userInfo"][3];
+                playScoreNumText.text = score.ToString();
                 int rank = (int)data["data"]["userInfo"][4];
                 playRankText.text = rank.ToString();
             }
