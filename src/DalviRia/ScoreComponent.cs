@@ -164,28 +164,28 @@ namespace DalviRia
         /// <param name="combo"></param>
         public void AddComboScore(int combo)
         {
-            int temp;
+            int gainedScore;
             if (currScore != 0)
             {
-                temp = currScore + (int)Math.Pow(2, combo) * 100;
-                LevelDate.CurrScore += temp;
-                TotalScore += temp;
+                gainedScore = currScore + (int)Math.Pow(2, combo) * 100;
+                LevelDate.CurrScore += gainedScore;
+                TotalScore += gainedScore;
             }
             else
             {
-                temp = 0;
+                gainedScore = 0;
             }
             GameEntry.SimpleEvent.SendMsg("ScoreChange");
             ClearScore();
         }
 
         public void AddEndlessScore(int combo) {
-            int temp;
+            int gainedScore;
             if (currScore != 0)
             {
-                temp = currScore + (int)Math.Pow(2, combo) * 100;
-                LevelDate.CurrScore += temp;
-                endlessTotalScore += temp;
+                gainedScore = currScore + (int)Math.Pow(2, combo) * 100;
+                LevelDate.CurrScore += gainedScore;
+                endlessTotalScore += gainedScore;
                 endlessTotalKillSum += currKillSum;
                 if (endlessTotalScore > EndlessHighestScore)
                 {
@@ -196,7 +196,7 @@ namespace DalviRia
             }
             else
             {
-                temp = 0;
+                gainedScore = 0;
             }
             GameEntry.SimpleEvent.SendMsg("ScoreChange");
             GameEntry.SimpleEvent.SendMsg("EliminateVirusSum", 0);
