@@ -98,17 +98,17 @@ namespace DalviRia
         public void InitTodayTask()
         {
             todayTaskIdList = new List<int>();
-            List<int> tempTask = new List<int>();
+            List<int> candidateIds = new List<int>();
             var task = DRTask.GetAllDataRows();
             for (var i = 0; i < task.Length; i++)
             {
-                tempTask.Add(task[i].Id);
+                candidateIds.Add(task[i].Id);
             }
             for (var i = 0; i < todayTaskSum; i++)
             {
-                int id = UnityEngine.Random.Range(0, tempTask.Count);
-                todayTaskIdList.Add(tempTask[id]);
-                tempTask.RemoveAt(id);
+                int index = UnityEngine.Random.Range(0, candidateIds.Count);
+                todayTaskIdList.Add(candidateIds[index]);
+                candidateIds.RemoveAt(index);
             }
 
             RenewalTaskInfo();
