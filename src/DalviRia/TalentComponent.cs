@@ -121,22 +121,22 @@ namespace DalviRia
         /// </summary>
         public void UnLockTalent(int process)
         {
-            var index = 0;
+            var firstTalentId = 0;
             if (UnLockProcess >= process) { return; }
 
             switch (process)
             {
                 case 1:
-                    index = 101;
+                    firstTalentId = 101;
                     break;
                 case 2:
-                    index = 104;
+                    firstTalentId = 104;
                     break;
                 case 3:
-                    index = 107;
+                    firstTalentId = 107;
                     break;
             }
-            for (var i = index; i < index + 3; i++)
+            for (var i = firstTalentId; i < firstTalentId + 3; i++)
             {
                 SaveTalent(i, new TalentItem { IsUnLock = true, Level = 1 });
             }
