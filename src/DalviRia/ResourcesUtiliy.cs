@@ -14,18 +14,18 @@ namespace DalviRia
         /// <param name="userData">附带数据</param>
         public static Task<LoadInfo> LoadResourceAsync(string assetName, int priority = 0, object userData = null)
         {
-            TaskCompletionSource<LoadInfo> tsc = new TaskCompletionSource<LoadInfo>();
+            TaskCompletionSource<LoadInfo> tcs = new TaskCompletionSource<LoadInfo>();
             LoadAssetCallbacks loadAssetCallbacks = new LoadAssetCallbacks(
                 delegate (string AssetName, object asset, float duration, object data)
                 {
                     try
                     {
                         LoadInfoSuccess loadInfoSuccess = new LoadInfoSuccess(AssetName, asset, duration, data);
-                        tsc.SetResult(loadInfoSuccess);
+                        tcs.SetResult(loadInfoSuccess);
                     }
                     catch (Exception ex)
                     {
-                        tsc.SetException(new Exception(string.Format("Error: {0}", ex)));
+                        tcs.SetException(new Exception(string.Format("Error: {0}", ex)));
                     }
                 },
                 delegate (string AssetName, LoadResourceStatus status, string err, object data)
@@ -33,17 +33,17 @@ namespace DalviRia
                     try
                     {
                         LoadInfoFail loadInfoFail = new LoadInfoFail(AssetName, status, err, data);
-                        tsc.SetResult(loadInfoFail);
+                        tcs.SetResult(loadInfoFail);
                     }
                     catch (Exception ex)
                     {
-                        tsc.SetException(new Exception(string.Format("Error: {0}", ex)));
+                        tcs.SetException(new Exception(string.Format("Error: {0}", ex)));
                     }
                 });
 
             GameEntry.Resource.LoadAsset(assetName, priority, loadAssetCallbacks, userData);
 
-            return tsc.Task;
+            return tcs.Task;
         }
     }
 
