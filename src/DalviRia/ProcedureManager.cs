@@ -56,11 +56,11 @@ namespace DalviRia
             // This parses the same way as AdManager.AndroidCallBackEvenId. It needs four
             // underscore-separated fields, with the first, third and fourth numeric; otherwise
             // indexing or int.Parse throws.
-            string[] arrs = message.Split('_');
-            string type = arrs[0];
-            string id = arrs[1];
-            string timesStr = arrs[2];
-            string stateStr = arrs[3];
+            string[] parts = message.Split('_');
+            string type = parts[0];
+            string id = parts[1];
+            string timesStr = parts[2];
+            string stateStr = parts[3];
             Debug.Log("type: " + type);
             Debug.Log("id: " + id);
             Debug.Log("times: " + timesStr);
