@@ -202,10 +202,10 @@ namespace DalviRia
             {
                 GameEntry.Power.UpdatePower(-5);
                 GameDate.GameId = 1;
-                int tempProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess() + 1);
-                GameEntry.Level.SetCurrProcess(tempProcess);
-                int tempLevel = UnityEngine.Random.Range(1, GameEntry.Level.GetCurrProcessLevelSum() + 1);
-                GameEntry.Level.SetEndlessLevel(tempLevel);
+                int randomProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess() + 1);
+                GameEntry.Level.SetCurrProcess(randomProcess);
+                int randomLevel = UnityEngine.Random.Range(1, GameEntry.Level.GetCurrProcessLevelSum() + 1);
+                GameEntry.Level.SetEndlessLevel(randomLevel);
                 (GameEntry.Procedure.CurrentProcedure as ProcedureMain).StartGame();
             }
             else
