@@ -58,14 +58,14 @@ namespace DalviRia
         {
             today = DateTime.Now.AddDays(GameDate.TestSignNum);
             signNum = GetSignNum();
-            string signTimeTemp = GetSignTime();
-            if ((signTimeTemp == null) || (signTimeTemp == "0") || (signTimeTemp == ""))
+            string signTimeStr = GetSignTime();
+            if ((signTimeStr == null) || (signTimeStr == "0") || (signTimeStr == ""))
             {
                 signNum = 0;
                 SetSignUI(signNum);
                 return;
             }
-            signTime = DateTime.Parse(signTimeTemp);
+            signTime = DateTime.Parse(signTimeStr);
             if (IsOneDay(signTime, today))
             {
                 todayIsSign = true;
@@ -126,15 +126,15 @@ namespace DalviRia
             {
                 Transform rewardRoot = dayImgs[i].Find("Reward");
                 Transform rewardItem = dayImgs[i].Find("Reward/IconImg");
-                DRSignPack tmpPack = GetSignPack(i + 1);
-                for (int index = 0, len = tmpPack.PropsId.Length; index < len; index++)
+                DRSignPack signPack = GetSignPack(i + 1);
+                for (int index = 0, len = signPack.PropsId.Length; index < len; index++)
                 {
-                    Transform tmpItem = Instantiate(rewardItem,rewardRoot);
-                    tmpItem.gameObject.SetActive(true);
-                    Image iconImg  = tmpItem.GetComponent<Image>();
-                    Text sumText = tmpItem.Find("IconSumText").GetComponent<Text>();
-                    iconImg.sprite = GameEntry.Resource.LoadsSpriteSynchronous(AssetUtility.GetTexture(GameEntry.Props.GetPropSmallIcon(tmpPack.PropsId[index])));
-                    sumText.text = "X" + tmpPack.PropsNum[index].ToString();
+                    Transform iconItem = Instantiate(rewardItem,rewardRoot);
+                    iconItem.gameObject.SetActive(true);
+                    Image iconImg  = iconItem.GetComponent<Image>();
+                    Text sumText = iconItem.Find("IconSumText").GetComponent<Text>();
+                    iconImg.sprite = GameEntry.Resource.LoadsSpriteSynchronous(AssetUtility.GetTexture(GameEntry.Props.GetPropSmallIcon(signPack.PropsId[index])));
+                    sumText.text = "X" + signPack.PropsNum[index].ToString();
                 }
             }
         }
@@ -245,24 +245,24 @@ namespace DalviRia
             {
                 times*=2;
             }
-            DRSignPack tmpPack = GetSignPack(currentDay);
-            for (int i = 0; i < tmpPack.PropsId.Length; i++)
+            DRSignPack signPack = GetSignPack(currentDay);
+            for (int i = 0; i < signPack.PropsId.Length; i++)
             {
-                if (GameEntry.Props.GetPropsType(tmpPack.PropsId[i]) == PropType.Coin)
+                if (GameEntry.Props.GetPropsType(signPack.PropsId[i]) == PropType.Coin)
                 {
-                    GameEntry.Coin.AddCoin(tmpPack.PropsNum[i]*times,false,SoundId.GetGold);
+                    GameEntry.Coin.AddCoin(signPack.PropsNum[i]*times,false,SoundId.GetGold);
                 }
-                else if (GameEntry.Props.GetPropsType(tmpPack.PropsId[i]) == PropType.Power)
+                else if (GameEntry.Props.GetPropsType(signPack.PropsId[i]) == PropType.Power)
                 {
-                    GameEntry.Power.UpdatePower(tmpPack.PropsNum[i]*times);
+                    GameEntry.Power.UpdatePower(signPack.PropsNum[i]*times);
                 }
-                else if (GameEntry.Props.GetPropsType(tmpPack.PropsId[i]) == PropType.Diamond)
+                else if (GameEntry.Props.GetPropsType(signPack.PropsId[i]) == PropType.Diamond)
                 {
-                    GameEntry.Diamond.UpdateDiamond(tmpPack.PropsNum[i]*times);
+                    GameEntry.Diamond.UpdateDiamond(signPack.PropsNum[i]*times);
                 }
                 else
                 {
-                    GameEntry.Props.PropsChange(GameEntry.Props.GetPropsType(tmpPack.PropsId[i]), tmpPack.PropsNum[i]*times); //道具类
+                    GameEntry.Props.PropsChange(GameEntry.Props.GetPropsType(signPack.PropsId[i]), signPack.PropsNum[i]*times); //道具类
                 }
             }
 
@@ -270,11 +270,11 @@ namespace DalviRia
             choseTipData.Type = ChoseTipType.OKClose;
             if (isDouble)
             {
-                choseTipData.Content = string.Format("{0}\n领取成功",tmpPack.DoubleDescription);
+                choseTipData.Content = string.Format("{0}\n领取成功",signPack.DoubleDescription);
             }
             else
             {
-                choseTipData.Content = string.Format("{0}\n领取成功",tmpPack.Description);
+                choseTipData.Content = string.Format("{0}\n领取成功",signPack.Description);
             }
             GameEntry.UI.OpenChoseTip(choseTipData);
         }
