@@ -182,13 +182,13 @@ namespace DalviRia
             btn_saveDate.onClick.RemoveAllListeners();
         }
 
-        private void PanelChange(int index, bool b)
+        private void PanelChange(int index, bool isOpen)
         {
             switch (index)
             {
                 case 1:
-                    ballPanel.SetActive(b);
-                    if (b == false && ballFlag != 0)
+                    ballPanel.SetActive(isOpen);
+                    if (isOpen == false && ballFlag != 0)
                     {
                         switch (ballFlag)
                         {
@@ -214,8 +214,8 @@ namespace DalviRia
                     }
                     break;
                 case 2:
-                    procedurePanel.SetActive(b);
-                    if (b == false && procedureFlag != 0)
+                    procedurePanel.SetActive(isOpen);
+                    if (isOpen == false && procedureFlag != 0)
                     {
                         switch (procedureFlag)
                         {
@@ -232,8 +232,8 @@ namespace DalviRia
                     }
                     break;
                 case 3:
-                    datePanel.SetActive(b);
-                    if (b == false)
+                    datePanel.SetActive(isOpen);
+                    if (isOpen == false)
                     {
                         float value;
                         GameDate.MoveSpeed = float.TryParse(inputSpeed.text, out value) ? value : GameDate.MoveSpeed;
@@ -272,8 +272,8 @@ namespace DalviRia
                 case 4:
                     break;
                 case 5:
-                    modelPanel.SetActive(b);
-                    if (b == false)
+                    modelPanel.SetActive(isOpen);
+                    if (isOpen == false)
                     {
                         modelList.Clear();
                         if (toggleRed.isOn)
@@ -312,8 +312,8 @@ namespace DalviRia
                     }
                     break;
                 case 6:
-                    animationPanel.SetActive(b);
-                    if (b == false)
+                    animationPanel.SetActive(isOpen);
+                    if (isOpen == false)
                     {
                         switch (animationFlag)
                         {
