@@ -50,14 +50,12 @@ namespace DalviRia
         {
             // The seconds are added to the epoch first and then the sum is shifted into the local
             // zone, so the result is local wall-clock time.
-            DateTime targetTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddSeconds(curSeconds));
-            return targetTime;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddSeconds(curSeconds));
         }
 
         public static DateTime GetDateTime(long curSeconds)
         {
-            DateTime targetTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddSeconds(curSeconds));
-            return targetTime;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1).AddSeconds(curSeconds));
         }
 
         /// <summary>
