@@ -6,18 +6,18 @@ namespace DalviRia
     public class WhiteBossSkill:BaseSkill
     {
         private float originalAccumulateTime;
-        private float halfAccumulateTime;
+        private float doubleAccumulateTime;
         public WhiteBossSkill(VirusBoss virusBoss) : base(virusBoss,15,8)
         {
             originalAccumulateTime = GameDate.AccumulateTime;
-            halfAccumulateTime = originalAccumulateTime * 2;
+            doubleAccumulateTime = originalAccumulateTime * 2;
             tailEffectDir=TailEffectDir.OppositeGreen;
         }
 
         public override void Execute()
         {
             base.Execute();
-            GameDate.AccumulateTime = halfAccumulateTime;
+            GameDate.AccumulateTime = doubleAccumulateTime;
             GameEntry.Sound.PlaySound(SoundId.BossGreen, null, null);
             
         }
