@@ -92,29 +92,29 @@ namespace DalviRia
 
         private void OnTitleClick(int index)
         {
-            string titleName = "";
+            string titleTip = "";
             switch (index)
             {
                 case 0:
-                    titleName = "通过办公室主题可获得乡村卫士称号";
+                    titleTip = "通过办公室主题可获得乡村卫士称号";
                     break;
                 case 1:
-                    titleName = "通过机场主题可获得城镇卫士称号";
+                    titleTip = "通过机场主题可获得城镇卫士称号";
                     break;
                 case 2:
-                    titleName = "通过医院主题可获得城市卫士称号";
+                    titleTip = "通过医院主题可获得城市卫士称号";
                     break;
                 case 3:
-                    titleName = "通过公园主题可获得洲际卫士称号";
+                    titleTip = "通过公园主题可获得洲际卫士称号";
                     break;
                 case 4:
-                    titleName = "通过餐厅主题可获得地球卫士称号";
+                    titleTip = "通过餐厅主题可获得地球卫士称号";
                     break;
                 case 5:
-                    titleName = "通过虚幻空间主题可获得宇宙卫士称号";
+                    titleTip = "通过虚幻空间主题可获得宇宙卫士称号";
                     break;
             }
-            GameEntry.UI.OpenNormalTip(titleName);
+            GameEntry.UI.OpenNormalTip(titleTip);
         }
 
         private void SetPropsList()
@@ -142,7 +142,7 @@ namespace DalviRia
         {
             GameEntry.SimpleEvent.AddSingleMsg("ChangeName", ChangeName);
             InfoTab.AddSelectedListener(SelectInfoType);
-            CloseBtn.AddClickListener(OnClickBtn);
+            CloseBtn.AddClickListener(OnCloseBtnClick);
             RandomNameBtn.AddClickListener(OnRandomNameBtnClick);
             ChangeNameBtn.AddClickListener(OnChangeNameBtnClick);
         }
@@ -181,7 +181,7 @@ namespace DalviRia
             NameText.text = string.Format("昵称:{0}", userName);
         }
 
-        private void OnClickBtn()
+        private void OnCloseBtnClick()
         {
             GameEntry.UI.CloseUIForm(UIForm);
         }
