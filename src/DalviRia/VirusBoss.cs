@@ -234,32 +234,32 @@ namespace DalviRia
         /// <summary>
         /// 修改特效效果
         /// </summary>
-        /// <param name="transform"></param>
-        private void SetBossEffectTran(Transform transform)
+        /// <param name="bossEffectTran"></param>
+        private void SetBossEffectTran(Transform bossEffectTran)
         {
             // Places the effect for boss levels 1 to 5; level 3 also turns it -90 degrees on X,
             // and other levels leave the transform untouched.
             switch (date.BossLevel)
             {
                 case 1:
-                    transform.localPosition = new Vector3(0f, 1.93f, 0f);
-                    transform.localEulerAngles = Vector3.zero;
+                    bossEffectTran.localPosition = new Vector3(0f, 1.93f, 0f);
+                    bossEffectTran.localEulerAngles = Vector3.zero;
                     break;
                 case 2:
-                    transform.localPosition = new Vector3(0f, 0.27f, 0f);
-                    transform.localEulerAngles = Vector3.zero;
+                    bossEffectTran.localPosition = new Vector3(0f, 0.27f, 0f);
+                    bossEffectTran.localEulerAngles = Vector3.zero;
                     break;
                 case 3:
-                    transform.localPosition = new Vector3(0f, -0.71f, 0f);
-                    transform.localEulerAngles = new Vector3(-90, 0f, 0f);
+                    bossEffectTran.localPosition = new Vector3(0f, -0.71f, 0f);
+                    bossEffectTran.localEulerAngles = new Vector3(-90, 0f, 0f);
                     break;
                 case 4:
-                    transform.localPosition = new Vector3(0f, 0.48f, 0f);
-                    transform.localEulerAngles = Vector3.zero;
+                    bossEffectTran.localPosition = new Vector3(0f, 0.48f, 0f);
+                    bossEffectTran.localEulerAngles = Vector3.zero;
                     break;
                 case 5:
-                    transform.localPosition = new Vector3(0f, 0.87f, 0f);
-                    transform.localEulerAngles = Vector3.zero;
+                    bossEffectTran.localPosition = new Vector3(0f, 0.87f, 0f);
+                    bossEffectTran.localEulerAngles = Vector3.zero;
                     break;
                 default:
                     break;
