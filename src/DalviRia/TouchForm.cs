@@ -28,7 +28,7 @@ namespace DalviRia
             rect = CachedTransform.GetComponent<RectTransform>().rect;
             scale =  Screen.width / rect.width;
 
-            GetRadius();
+            InitRadius();
             originalPos = JoystickBg.position;
 
             modelCamera= GameObject.Find("ModelCamera").GetComponent<Camera>();
@@ -44,7 +44,7 @@ namespace DalviRia
             isChangeBattery = false;
         }
 
-        private void GetRadius()
+        private void InitRadius()
         {
             radius = 54f;
         }    
@@ -54,7 +54,7 @@ namespace DalviRia
         {
             if (!isChangeBattery)
             {
-                Vector3 dir = (Vector3)(eventData.position - eventData.pressPosition);
+                Vector3 dir = eventData.position - eventData.pressPosition;
                 if (dir.magnitude >= radius)
                 {
                     dir = dir.normalized * radius;
