@@ -40,7 +40,7 @@ namespace DalviRia
         /// <param name="PastPos">上一帧的位置</param>
         /// <param name="CurrentPos">当前帧的位置</param>
         /// <returns></returns>
-        public static bool IsRayHitInFrame(Vector3 PastPos, Vector3 CurrentPos , int layer)
+        public static bool IsRayHitInFrame(Vector3 PastPos, Vector3 CurrentPos , int layerMask)
         {
             float distance = Vector3.Distance(PastPos, CurrentPos);
             Vector3 direct = CurrentPos - PastPos;
@@ -49,7 +49,7 @@ namespace DalviRia
 
             // The int is passed as a layer mask, so each set bit enables one layer; any hit on the
             // segment returns true.
-            if (Physics.Raycast(PastPos, direct, out hit, distance, layer))
+            if (Physics.Raycast(PastPos, direct, out hit, distance, layerMask))
             {
                return true;
             }
