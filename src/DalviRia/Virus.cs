@@ -325,9 +325,9 @@ namespace DalviRia
             }
         }
 
-        public void SetCoverActive(bool b)
+        public void SetCoverActive(bool isActive)
         {
-            if (b)
+            if (isActive)
             {
                 cover?.SetActive(true);
                 coverBroken?.SetActive(false);
