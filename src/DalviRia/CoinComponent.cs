@@ -50,12 +50,12 @@ namespace DalviRia
             
             if (todayUseCoin >=1000)
             {
-                GameEntry.Task.CompleteTask(113);
-                GameEntry.Task.CompleteTask(112);
+                GameEntry.Task.CompleteTask((int)TaskType.ThousandCoin);
+                GameEntry.Task.CompleteTask((int)TaskType.FiveHunderdCoin);
             }
             else if (todayUseCoin >=500)
             {
-                GameEntry.Task.CompleteTask(112);
+                GameEntry.Task.CompleteTask((int)TaskType.FiveHunderdCoin);
             }
         }
 

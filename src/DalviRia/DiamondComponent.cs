@@ -40,12 +40,12 @@ namespace DalviRia
             
             if (todayUseDiamond >=50)
             {
-                GameEntry.Task.CompleteTask(105);
-                GameEntry.Task.CompleteTask(106);
+                GameEntry.Task.CompleteTask((int)TaskType.FiftyDiamond);
+                GameEntry.Task.CompleteTask((int)TaskType.TenDiamond);
             }
             else if (todayUseDiamond >=10)
             {
-                GameEntry.Task.CompleteTask(106);
+                GameEntry.Task.CompleteTask((int)TaskType.TenDiamond);
             }
         }
 

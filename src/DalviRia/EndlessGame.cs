@@ -19,7 +19,7 @@ namespace DalviRia
         public override void Enter()
         {
             base.Enter();
-            GameEntry.Task.CompleteTask(111);
+            GameEntry.Task.CompleteTask((int)TaskType.Endless);
             PrepareBeforeStart();
         }
         

@@ -357,7 +357,7 @@ namespace DalviRia
         {
             ChangeBall(BallType.pillSpecial);
             isAccumulateComplete = true;
-            GameEntry.Task.CompleteTask(116);
+            GameEntry.Task.CompleteTask((int)TaskType.TwoAccumulate);
         }
 
         private void SetAlpha(int alpha)
@@ -742,12 +742,12 @@ namespace DalviRia
             if (fireBall.BallDate.BallColor == nextBall.BallDate.BallColor)
             {
                 ChangeBall(BallType.pillStrong);
-                GameEntry.Task.CompleteTask(115);
+                GameEntry.Task.CompleteTask((int)TaskType.TwoStrongPill);
                 return;
             }
 
             ChangeBall(BallType.pillDoubleColor);
-            GameEntry.Task.CompleteTask(114);
+            GameEntry.Task.CompleteTask((int)TaskType.TwoDoublePill);
         }
 
         private void ProductStrong()

@@ -43,9 +43,9 @@ namespace DalviRia
         /// </summary>
         protected override void PrepareBeforeStart()
         {
-            GameEntry.Task.CompleteTask(101);
-            GameEntry.Task.CompleteTask(102);
-            GameEntry.Task.CompleteTask(103);
+            GameEntry.Task.CompleteTask((int)TaskType.OneClassicGame);
+            GameEntry.Task.CompleteTask((int)TaskType.TwoClassicGame);
+            GameEntry.Task.CompleteTask((int)TaskType.ThreeClassicGame);
             StartAsync();
             GameEntry.Sound.PlayGameMusic(false);
             GameEntry.Map.InitMapInfo();

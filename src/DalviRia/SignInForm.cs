@@ -239,7 +239,7 @@ namespace DalviRia
         private void GetSignReward(int currentDay,bool isDouble)
         {
             GameEntry.Sound.PlaySound(SoundId.SignIn);
-            GameEntry.Task.CompleteTask(107);
+            GameEntry.Task.CompleteTask((int)TaskType.SignIn);
             int times = 1;
             if (isDouble)
             {

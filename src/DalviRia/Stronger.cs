@@ -37,7 +37,7 @@ namespace DalviRia
             {
                 // Each clearing path reports task 115 and drops coins at the virus position before
                 // returning true; this path never touches eliminateCount.
-                GameEntry.Task.CompleteTask(115);
+                GameEntry.Task.CompleteTask((int)TaskType.TwoStrongPill);
                 GameBulletinBord.RewardManager.VirusRewardCoin(BallType.virusStonger,CachedTransform.position);
                 return true;
             }
@@ -49,7 +49,7 @@ namespace DalviRia
                 // followed by red, red strong pill, blue, the second step finds the pill.
                 if (ball.BallDate.BallType == BallType.pillStrong)
                 {
-                    GameEntry.Task.CompleteTask(115);
+                    GameEntry.Task.CompleteTask((int)TaskType.TwoStrongPill);
                     GameBulletinBord.RewardManager.VirusRewardCoin(BallType.virusStonger,CachedTransform.position);
                     return true;
                 }
@@ -61,7 +61,7 @@ namespace DalviRia
                 // no strong pill.
                 if (ball.BallDate.BallType == BallType.pillStrong)
                 {
-                    GameEntry.Task.CompleteTask(115);
+                    GameEntry.Task.CompleteTask((int)TaskType.TwoStrongPill);
                     GameBulletinBord.RewardManager.VirusRewardCoin(BallType.virusStonger,CachedTransform.position);
                     return true;
                 }
@@ -78,7 +78,7 @@ namespace DalviRia
                 return false;
             }
             // 第二次消除病毒。
-            GameEntry.Task.CompleteTask(115);
+            GameEntry.Task.CompleteTask((int)TaskType.TwoStrongPill);
             GameBulletinBord.RewardManager.VirusRewardCoin(BallType.virusStonger,CachedTransform.position);
             return true;
         }
@@ -98,7 +98,7 @@ namespace DalviRia
                 // Fired pills of these three types clear it whatever their colour. Any other fired
                 // ball returns false and, unlike the inserted-ball path, does not advance the hit
                 // tally.
-                GameEntry.Task.CompleteTask(115);
+                GameEntry.Task.CompleteTask((int)TaskType.TwoStrongPill);
                 GameBulletinBord.RewardManager.VirusRewardCoin(BallType.virusStonger,CachedTransform.position);
                 return true;
             }

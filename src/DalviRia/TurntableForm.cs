@@ -133,7 +133,7 @@ namespace DalviRia
         private void StartTurntable()
         {
             UseTurntableTime();
-            GameEntry.Task.CompleteTask(108);
+            GameEntry.Task.CompleteTask((int)TaskType.TurnTable);
             StartBtn.enabled = false;
             CloseBtn.enabled = false;
             BGImg.transform.rotation = Quaternion.identity;

@@ -57,7 +57,7 @@ namespace DalviRia
                 // Only pillSpecial and pillSingle qualify here; pillSame, which clears a strong
                 // virus, has no effect on this one.
                 GameBulletinBord.RewardManager.VirusRewardCoin(BallType.virusVariation, CachedTransform.position);
-                GameEntry.Task.CompleteTask(120);
+                GameEntry.Task.CompleteTask((int)TaskType.KillTwoVariation);
                 return true;
             }
             return false;

@@ -142,7 +142,7 @@ namespace DalviRia
             // kill.
             if (currHeath <= 0)
             {
-                GameEntry.Task.CompleteTask(118);
+                GameEntry.Task.CompleteTask((int)TaskType.KillBoss);
                 return true;
             }
             return false;
@@ -173,7 +173,7 @@ namespace DalviRia
             ReduceHP();
             if (currHeath <= 0)
             {
-                GameEntry.Task.CompleteTask(118);
+                GameEntry.Task.CompleteTask((int)TaskType.KillBoss);
                 return true;
             }
             return false;
