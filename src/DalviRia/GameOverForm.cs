@@ -257,7 +257,7 @@ namespace DalviRia
         {
             GameEntry.UI.CloseUIForm(UIForm);
             GameEntry.SimpleEvent.SendMsg("Restart");
-            GameEntry.Power.UpdatePower(-5);
+            GameEntry.Power.UpdatePower(-PowerComponent.PlayNeedPower);
         }
 
         private void OnMainMenuBtnClick()

@@ -51,7 +51,7 @@ namespace DalviRia
         private void InitUIInfo()
         {
             DiamondPowerText.text = "20体力";
-            VideoPowerText.text = string.Format("{0}体力", 5);
+            VideoPowerText.text = string.Format("{0}体力", PowerComponent.VideoPower);
             if (GameDate.IsNewDay)
             {
                 UpdateRemainVideoTimes(4);
@@ -107,9 +107,9 @@ namespace DalviRia
 
         private void VideoSuccessful(object obj)
         {
-            GameEntry.Power.UpdatePower(5);
+            GameEntry.Power.UpdatePower(PowerComponent.VideoPower);
             UpdateRemainVideoTimes(GameEntry.Video.TodayVideoPowerRemainTime);
-            GameEntry.UI.OpenNormalTip(string.Format("成功获得{0}体力！", 5));
+            GameEntry.UI.OpenNormalTip(string.Format("成功获得{0}体力！", PowerComponent.VideoPower));
             OnClickCloseBtn();
         }
         

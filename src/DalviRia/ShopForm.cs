@@ -145,7 +145,7 @@ namespace DalviRia
             GameEntry.Diamond.UpdateDiamond(diamondSum);
             UIExtension.OpenNormalTip(GameEntry.UI, string.Format("观看视频成功，获得{0}颗钻石!", diamondSum));
             svList[1].RefreshList();
-            GameEntry.Task.CompleteTask(104);
+            GameEntry.Task.CompleteTask((int)TaskType.ReCharge);
         }
         #endregion
 
@@ -198,11 +198,11 @@ namespace DalviRia
             propImg.sprite = GameEntry.Resource.LoadsSpriteSynchronous(AssetUtility.GetTexture(string.Format("UI/Icon/{0}", (PropType)drShop.PropsId)));
             propImg.SetNativeSize();
 
-            if (drShop.CurrencyId == 102)
+            if (drShop.CurrencyId == (int)PropType.Diamond)
             {
                 currencyText.text = "钻石";
             }
-            else if (drShop.CurrencyId == 103)
+            else if (drShop.CurrencyId == (int)PropType.Coin)
             {
                 currencyText.text = "金币";
             }
@@ -214,7 +214,7 @@ namespace DalviRia
 
         void BuyProp(DRShopInfo drShop)
         {
-            if (drShop.CurrencyId == 102)
+            if (drShop.CurrencyId == (int)PropType.Diamond)
             {
                 if (GameEntry.Diamond.UseDiamond((int)drShop.CurrencySum))
                 {

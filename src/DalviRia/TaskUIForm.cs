@@ -88,15 +88,15 @@ namespace DalviRia
         {
             switch (dRTasks.TaskRwardPropId)
             {
-                case 102:
+                case (int)PropType.Diamond:
                     GameEntry.Diamond.UpdateDiamond(dRTasks.TaskRewardPropSum);
                     GameEntry.UI.OpenNormalTip(string.Format("恭喜获得{0}个钻石", dRTasks.TaskRewardPropSum));
                     break;
-                case 103:
+                case (int)PropType.Coin:
                     GameEntry.Coin.AddCoin(dRTasks.TaskRewardPropSum, true, SoundId.GetGold);
                     GameEntry.UI.OpenNormalTip(string.Format("恭喜获得{0}个金币", dRTasks.TaskRewardPropSum));
                     break;
-                case 104:
+                case (int)PropType.Power:
                     GameEntry.Power.UpdatePower(dRTasks.TaskRewardPropSum);
                     GameEntry.UI.OpenNormalTip(string.Format("恭喜获得{0}个体力", dRTasks.TaskRewardPropSum));
                     break;
@@ -200,7 +200,7 @@ namespace DalviRia
             bool isEnough = GameEntry.Power.IsCanEnterGame();
             if (isEnough)
             {
-                GameEntry.Power.UpdatePower(-5);
+                GameEntry.Power.UpdatePower(-PowerComponent.PlayNeedPower);
                 GameDate.GameId = 1;
                 int randomProcess = UnityEngine.Random.Range(1, GameEntry.Level.GetTotalProcess() + 1);
                 GameEntry.Level.SetCurrProcess(randomProcess);
