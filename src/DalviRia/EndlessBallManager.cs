@@ -105,7 +105,7 @@ namespace DalviRia
             for (int i = 0; i < BallMoveCtrl.Count; i++)
             {
                 BallMoveCtrl[i].SetSpeed(GameDate.EnterSpeed);
-                BallMoveCtrl[i].SetMoveState(-1);
+                BallMoveCtrl[i].SetMoveState(GameEntryExtension.MoveState.back);
             }
         }
 
@@ -116,7 +116,7 @@ namespace DalviRia
             for (int i = 0; i < BallMoveCtrl.Count; i++)
             {
                 BallMoveCtrl[i].RecoverSpeed();
-                BallMoveCtrl[i].SetMoveState(1);
+                BallMoveCtrl[i].SetMoveState(GameEntryExtension.MoveState.forward);
             }
         }
 

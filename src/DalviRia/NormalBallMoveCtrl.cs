@@ -18,7 +18,7 @@ namespace DalviRia {
             CheckFallBackBall();
             if (CheckFireBallCross())
                 return true;
-            if (MoveState == 1)
+            if (MoveState == GameEntryExtension.MoveState.forward)
             {
                 if (isHit)
                     HitBack();
@@ -30,7 +30,7 @@ namespace DalviRia {
                     return true;
                 }
             }
-            if (MoveState == -1)
+            if (MoveState == GameEntryExtension.MoveState.back)
                 CheckLastSegmentAttack();
             CheckSnakeConnect();
             UpdateBallMove();
