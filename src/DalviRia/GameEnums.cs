@@ -290,7 +290,7 @@ namespace DalviRia
     }
 
     /// <summary>
-    /// Values run from 101 to 121 with no gaps, in declaration order.
+    /// Values run from 101 to 122 with no gaps, in declaration order.
     /// </summary>
     public enum TaskType
     {

@@ -48,7 +48,7 @@ namespace DalviRia
         private int guideFormId;
 
         /// <summary>
-        /// 引导上一步用的时间
+        /// 已结束的引导步数
         /// </summary>
         private int guideEndCount = 0;
 
