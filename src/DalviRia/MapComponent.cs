@@ -620,41 +620,41 @@ namespace DalviRia
         public void ChangeLineMaterial(BallType ballType)
         {         
             string name = "";       
-            float scale = 1;
+            float widthMultiplier = 1;
             switch (ballType)
             {
                 case BallType.normal:
                     name = "normal";
                     break;
                 case BallType.pillDoubleColor:
-                    scale = 2;
+                    widthMultiplier = 2;
                     name="doubleColor";
                     break;
                 case BallType.pillDye:
-                    scale = 2;
+                    widthMultiplier = 2;
                     name = "dye";
                     break;
                 case BallType.pillSame:
-                     scale = 2f;
+                     widthMultiplier = 2f;
                     name = "same";
                     break;
                 case BallType.pillSingle:
-                    scale = 2;
+                    widthMultiplier = 2;
                     name = "single";
                     break;
                 case BallType.pillSpecial:  
-                    scale = 3;
+                    widthMultiplier = 3;
                     name = "special";
                     break;
                 case BallType.pillStrong:
-                    scale = 1.5f;
+                    widthMultiplier = 1.5f;
                     name = "stronge"; 
                     break;    
             }
             currLineTypeId = (int)ballType;          
             Material lineMat1 = GameEntry.Resource.LoadAssetSynchronous(AssetUtility.GetLineMaterialName(name), null, 40, null) as Material;
             lineRenderer.material = lineMat1;
-            lineRenderer.widthMultiplier = scale;
+            lineRenderer.widthMultiplier = widthMultiplier;
             lineMat = lineMat1;
             lineMat.renderQueue = GetCrossNum() * 100 + 3600;
             lineMat.SetVector("_MainTex_ST", new Vector4(lineScale, 1, 0, 0));
