@@ -78,7 +78,7 @@ namespace DalviRia
             arriveAngle = angle;
             direction = dir;
             this.center = center;
-            rotateSpeed = angle * 1f / GameDate.InsertTime;
+            rotateSpeed = angle / GameDate.InsertTime;
             rotateDir = rotateSign;
         }
 

@@ -89,7 +89,7 @@ namespace DalviRia
             {
                 throw new Exception("这个物体没有血条");
             }
-            float nowLeft = leftValue * 1f / totalValue;
+            float nowLeft = leftValue / totalValue;
             FollowerDic[follower].HpMat.SetFloat("_CurrValue", nowLeft);
             if (nowLeft <= 0)
             {

@@ -76,7 +76,7 @@ namespace DalviRia
             ratio = displayWindow / sourceWindow;
             canvaScaleX *= ratio;
             canvaScaleY *= ratio;
-            scale = Rect.width * 1f / Screen.width;
+            scale = Rect.width / Screen.width;
         }
         public void OnDestroy()
         {

@@ -37,7 +37,7 @@ namespace DalviRia
             }
 
             moveDis = 0;
-            speed = Dis * 1f / AllTime;
+            speed = Dis / AllTime;
         }
 
         private float moveDis;

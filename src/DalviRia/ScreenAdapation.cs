@@ -15,7 +15,7 @@ namespace DalviRia
         /// </summary>
         public void ScreenAdaptation(string height)
         {
-            GameDate.CutOutRatio = (float.Parse(height) * 1f) / Screen.height;
+            GameDate.CutOutRatio = float.Parse(height) / Screen.height;
             Debug.Log("刘海屏的高度为" + height);
         }
     }
